@@ -173,8 +173,8 @@ namespace SpacePirates
 					MediaPlayer.Play(GameSongLib[NextSong]);
 
 					SongTitle = GameSongLib[NextSong].Name;
-					SongArtist = GameSongLib[NextSong].Artist.Name;
-					SongAlbum = GameSongLib[NextSong].Album.Name;
+					SongArtist = GameSongLib[NextSong].Artist == null ? " " : GameSongLib[NextSong].Artist.Name;
+					SongAlbum = GameSongLib[NextSong].Album == null ? " " : GameSongLib[NextSong].Album.Name;
 
 					NewSong = false;
 					AlbumArt = null;

@@ -28,8 +28,9 @@ namespace SpacePirates
 
 		SpriteBatch spriteBatch;
 
-		ResolveTexture2D sceneMap;
-		ResolveTexture2D distortionMap;
+		Texture2D sceneMap;
+		Texture2D distortionMap;
+		Color[] backBufferData;
 
 		Effect distortEffect;
 
@@ -70,10 +71,11 @@ namespace SpacePirates
 			SurfaceFormat format = pp.BackBufferFormat;
 
 			// Both resolve targets match the back buffer size and format, because
-			// ResolveBackBuffer copies the whole back buffer.
-			sceneMap = new ResolveTexture2D(GraphicsDevice, windowWidth, windowHeight, 1, format);
+			// GetBackBufferData copies the whole back buffer.
+			sceneMap = new Texture2D(GraphicsDevice, windowWidth, windowHeight, false, format);
 
-			distortionMap = new ResolveTexture2D(GraphicsDevice, windowWidth,windowHeight, 1, format);
+			distortionMap = new Texture2D(GraphicsDevice, windowWidth,windowHeight, false, format);
+			backBufferData = new Color[windowWidth * windowHeight];
 
 			// One texel in texture coordinates, e.g. 1/1280 across and 1/720 down.
 			SetBlurEffectParameters(1.0f / windowWidth, 1.0f / windowHeight);
@@ -159,10 +161,11 @@ namespace SpacePirates
 			{
 				// Resolve the scene into a texture, so we can
 				// use it as an input while drawing the distortion.
-				GraphicsDevice.ResolveBackBuffer(sceneMap);
+				GraphicsDevice.GetBackBufferData(backBufferData);
+				sceneMap.SetData(backBufferData);
 			}
 
-			GraphicsDevice.Clear(Color.TransparentBlack);
+			GraphicsDevice.Clear(Color.Transparent);
 
 			foreach (Distorter d in Distorters)
 			{
@@ -175,7 +178,7 @@ namespace SpacePirates
 					d.Model.CopyAbsoluteBoneTransformsTo(transforms);
 
 
-					GraphicsDevice.RenderState.DepthBufferEnable = true;
+					GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
 					foreach (ModelMesh mesh in d.Model.Meshes)
 					{
@@ -200,7 +203,8 @@ namespace SpacePirates
 
 			if (!ShowDistortionMap)
 			{
-				GraphicsDevice.ResolveBackBuffer(distortionMap);
+				GraphicsDevice.GetBackBufferData(backBufferData);
+				distortionMap.SetData(backBufferData);
 				// The distortion map goes in sampler 1, since SpriteBatch puts the scene texture
 				// in sampler 0.
 				GraphicsDevice.Textures[1] = distortionMap;
@@ -220,21 +224,12 @@ namespace SpacePirates
 
 		void DrawFullscreenQuad(Texture2D texture, int width, int height, Effect effect)
 		{
-			// Immediate mode lets the pass begun below apply to the sprite draw; SaveState
-			// restores render state afterwards.
-			spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.SaveState);
-
-			effect.Begin();
-
-			effect.CurrentTechnique.Passes[0].Begin();
+			// Immediate mode with the effect given to Begin applies its pass to the sprite draw.
+			spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque, null, null, null, effect);
 
 			spriteBatch.Draw(texture, new Rectangle(0, 0, width, height), Color.White);
 
 			spriteBatch.End();
-
-			effect.CurrentTechnique.Passes[0].End();
-
-			effect.End();
 		}
 
 		/// <summary>

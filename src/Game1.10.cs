@@ -32,9 +32,7 @@ namespace SpacePirates
                 float rt;
                 float gt;
                 float at;
-                // SaveStateMode.SaveState makes End restore the device state that was set before
-                // Begin, so the splash sprites leave no sprite render states behind.
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
                 
 
 
@@ -203,13 +201,10 @@ namespace SpacePirates
                         {
 
 
-                            GraphicsDevice.RenderState.DepthBufferEnable = true;
+                            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
                             // This pass renders into an offscreen target with its own depth
-                            // buffer. The current depth buffer is saved in HypOld so it can be put
-                            // back afterwards.
-                            graphics.GraphicsDevice.SetRenderTarget(0, HyperSpaceRenderTarget);
-                            HypOld = GraphicsDevice.DepthStencilBuffer;
-                            GraphicsDevice.DepthStencilBuffer = renderDBuffer;
+                            // buffer.
+                            graphics.GraphicsDevice.SetRenderTarget(HyperSpaceRenderTarget);
                             GraphicsDevice.Clear(Color.Black);
                             Rectangle screenSeq;
                             screenSeq = new Rectangle(0, 0,
@@ -228,7 +223,7 @@ namespace SpacePirates
                             screenSeq.X = screenSeq.X - 80;
                             screenSeq.Y = screenSeq.Y - 50;
 
-                            spriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
                             // This is the feedback step: last frame's image is drawn back
                             // additively. Two copies at 0.19 brightness are turned by +0.005 and
                             // -0.005 radians about the centre. A third copy at 0.6 is drawn
@@ -318,25 +313,12 @@ namespace SpacePirates
 
 
 
-                            // Unbinding the target has to come before GetTexture, which returns
-                            // the image rendered in this pass. The next frame draws that image
-                            // back in as HyperspaceBuffer.
-                            graphics.GraphicsDevice.SetRenderTarget(0, (RenderTarget2D)null);
+                            // Unbinding the target has to come before the swap: the image rendered
+                            // in this pass becomes HyperspaceBuffer, drawn back in next frame, and
+                            // the old buffer becomes the target the next pass renders into.
+                            graphics.GraphicsDevice.SetRenderTarget(null);
 
-                            HyperspaceBuffer = HyperSpaceRenderTarget.GetTexture();
-
-                            // The saved depth buffer is put back if it is still alive. Otherwise a
-                            // new one is built with renderDBuffer's size and format, so the back
-                            // buffer always has a depth buffer when the pass ends.
-                            if (!HypOld.IsDisposed)
-                            {
-                                GraphicsDevice.DepthStencilBuffer = HypOld;
-
-                            }
-                            else
-                            {
-                                GraphicsDevice.DepthStencilBuffer = new DepthStencilBuffer(GraphicsDevice, renderDBuffer.Width, renderDBuffer.Height, renderDBuffer.Format);
-                            }
+                            RenderTarget2D HypSwap = HyperspaceBuffer; HyperspaceBuffer = HyperSpaceRenderTarget; HyperSpaceRenderTarget = HypSwap;
 
 
                             // Any exception while drawing the result to the back buffer is
@@ -345,7 +327,7 @@ namespace SpacePirates
                             {
                                 GraphicsDevice.Clear(Color.Black);
 
-                                spriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
                                 spriteBatch.Draw(HyperspaceBuffer, Vector2.Zero, Color.White);
                                 // LOADING is centred on the back buffer using its measured width
                                 // and height.
@@ -378,7 +360,7 @@ namespace SpacePirates
                     teleportParticles.Visible = false;
                     starFieldParts.Visible = false;
                     GraphicsDevice.Clear(Color.Black);
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                    spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
                     spriteBatch.Draw(HandBookSlide, graphics.GraphicsDevice.Viewport.TitleSafeArea, Color.White);
 
                     spriteBatch.End();
@@ -432,6 +414,10 @@ namespace SpacePirates
                     }
 
                     // The sky sphere is drawn first, so everything drawn after it lies on top.
+                    // SpriteBatch.End leaves depth off and counter-clockwise culling, so the 3D
+                    // states the last world pass left (depth on, no culling) are set again here.
+                    GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+                    GraphicsDevice.RasterizerState = RasterizerState.CullNone;
                     SkySphereEffect.Parameters["ViewMatrix"].SetValue(Camera.View);
                     SkySphereEffect.Parameters["ProjectionMatrix"].SetValue(Camera.Projection);
 
@@ -454,9 +440,8 @@ namespace SpacePirates
                     {
                         // The 3D pass re-enables depth testing and writing. Clockwise faces are
                         // culled only for the planets and the sun.
-                        GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-                        GraphicsDevice.RenderState.DepthBufferEnable = true;
-                        GraphicsDevice.RenderState.CullMode = CullMode.CullClockwiseFace;
+                        GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+                        GraphicsDevice.RasterizerState = RasterizerState.CullClockwise;
 
                         
                         float minDist = 0.0f;
@@ -467,7 +452,7 @@ namespace SpacePirates
 
                         // Culling is turned off for every model after this point, so both sides of
                         // their faces are drawn.
-                        GraphicsDevice.RenderState.CullMode = CullMode.None;
+                        GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
                         // basicEffect is shared by every model below. Any light that isn't set for
                         // an object keeps whatever the previous object left in it.
@@ -515,9 +500,6 @@ namespace SpacePirates
                                     }
 
                                 }
-                                // CommitChanges pushes the light settings to the effect before the
-                                // model is drawn.
-                                basicEffect.CommitChanges();
                                 DrawBasicEffectModel(AsteroidZoo[asty.Model],
                                     asty.World, Camera, true);
                             }
@@ -568,7 +550,6 @@ namespace SpacePirates
                                     }
 
                                 }
-                                basicEffect.CommitChanges();
                                 DrawBasicEffectModel(ModelZoo[CurrentSolarSystem.Station.Model],
                                     CurrentSolarSystem.Station.World, Camera, true);
 
@@ -639,7 +620,6 @@ namespace SpacePirates
 
 
 
-                                    basicEffect.CommitChanges();
                                     DrawBasicEffectModel(ModelZoo[pShip.Model],
                                         pShip.World, Camera, true);
 
@@ -682,7 +662,6 @@ namespace SpacePirates
                                         }
 
                                     }
-                                    basicEffect.CommitChanges();
                                     DrawBasicEffectModel(ModelZoo[mDroid.Model],
                                         mDroid.World, Camera, true);
                                 }
@@ -753,7 +732,6 @@ namespace SpacePirates
                                         DrawHyperSpaceEffect(ap, gameTime);
 
 
-                                    basicEffect.CommitChanges();
                                     DrawBasicEffectModel(ModelZoo[ap.Model],
                                         ap.World, Camera, true);
 
@@ -824,7 +802,6 @@ namespace SpacePirates
                                         basicEffect.DirectionalLight2.Enabled = false;
                                     }
 
-                                    basicEffect.CommitChanges();
                                     DrawBasicEffectModel(ModelZoo[ar.Model],
                                         ar.World, Camera, true);
                                 }
@@ -883,7 +860,6 @@ namespace SpacePirates
                                         basicEffect.DirectionalLight2.DiffuseColor = Color.HotPink.ToVector3();
                                         basicEffect.DirectionalLight2.Enabled = true;
                                     }
-                                    basicEffect.CommitChanges();
                                     DrawBasicEffectModel(ModelZoo[cCharge.Model],
                                         cCharge.World, Camera, true);
                                 }
@@ -934,7 +910,6 @@ namespace SpacePirates
 
                                     }
 
-                                    basicEffect.CommitChanges();
                                     DrawBasicEffectModel(WreckageZoo[Bits.Model],
                                         Bits.World, Camera, true);
                                 }
@@ -982,7 +957,6 @@ namespace SpacePirates
                                             }
                                         }
 
-                                        basicEffect.CommitChanges();
                                         DrawBasicEffectModel(ModelZoo[LocalPlayer.Missiles[X].Model],
                                             LocalPlayer.Missiles[X].World, Camera, true);
                                     }
@@ -1024,7 +998,6 @@ namespace SpacePirates
                                             basicEffect.DirectionalLight1.Enabled = true;
                                         }
                                     }
-                                    basicEffect.CommitChanges();
                                     DrawBasicEffectModel(ModelZoo[8],
                                         pm.World, Camera, true);
 
@@ -1079,7 +1052,6 @@ namespace SpacePirates
                                 basicEffect.DirectionalLight2.DiffuseColor = Color.DarkRed.ToVector3() * LocalPlayer.ShieldStatus;
                             }
 
-                            basicEffect.CommitChanges();
                             // The ship matrix is built from the chase camera, not from the
                             // player's own world matrix. Right is Forward crossed with Up, keeping
                             // the basis consistent with the camera.
@@ -1128,7 +1100,7 @@ namespace SpacePirates
 
                             if (dpos != Vector3.Zero)
                             {
-                                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
 
                                 // Projection gives screen X and Y. Z is below 1 only when the
                                 // point lies in front of the camera within the depth range.
@@ -1180,7 +1152,7 @@ namespace SpacePirates
                             {
                                 Vector2 V2 = FlightTutorial[LocalPlayer.FlightTutorialStage].SlideScreenPos;
 
-                                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+                                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
                                 spriteBatch.Draw(FlightTutorial[LocalPlayer.FlightTutorialStage].Slide, V2, Color.White);
 
                                 spriteBatch.End();

@@ -28,8 +28,8 @@ namespace SpacePirates
             // centred on it.
             World_.Translation = (body.Position) - (body.Direction * 50f);
             // Blending state is saved here and restored at the end, so later draws are unaffected.
-            bool PREV = GraphicsDevice.RenderState.AlphaBlendEnable;
-            GraphicsDevice.RenderState.AlphaBlendEnable = true;
+            BlendState PREV = GraphicsDevice.BlendState;
+            GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
             var worldMatrix = World_;
             Matrix worldViewProj2;
@@ -42,11 +42,9 @@ namespace SpacePirates
             // Bone transforms are filled once and reused by both layers.
             sun.CopyAbsoluteBoneTransformsTo(transforms);
 
-            ShieldsEffect.Begin();
 
             foreach (EffectPass pass in ShieldsEffect.CurrentTechnique.Passes)
             {
-                pass.Begin();
 
                 foreach (ModelMesh mesh in sun.Meshes)
                 {
@@ -63,20 +61,18 @@ namespace SpacePirates
                         ShieldsEffect.Parameters["ColorMap"].SetValue(Shields1);
                         ShieldsEffect.Parameters["AlphaMap"].SetValue(Shields2);
                         ShieldsEffect.Parameters["blendlevel"].SetValue(body.ShieldStatus);
-                        // Parameters change inside an active pass, so CommitChanges must run
+                        // Parameters change inside the pass, so pass.Apply() must run
                         // before the draw call for them to take effect.
-                        ShieldsEffect.CommitChanges();
-                        GraphicsDevice.Vertices[0].SetSource(mesh.VertexBuffer, meshPart.StreamOffset, meshPart.VertexStride);
-                        GraphicsDevice.Indices = mesh.IndexBuffer;
+                        pass.Apply();
+                        GraphicsDevice.SetVertexBuffer(meshPart.VertexBuffer, meshPart.VertexOffset);
+                        GraphicsDevice.Indices = meshPart.IndexBuffer;
 
-                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, meshPart.BaseVertex, 0, meshPart.NumVertices, meshPart.StartIndex, meshPart.PrimitiveCount);
+                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, meshPart.StartIndex, meshPart.PrimitiveCount);
                     }
                 }
 
-                pass.End();
             }
 
-            ShieldsEffect.End();
             World_ = Matrix.Identity * Matrix.CreateScale(119.5f * (body.Mass / 100.0f));
             World_.Translation = body.Position;
             World_ *= Matrix.CreateRotationX(Rx2) * Matrix.CreateRotationY(Ry2);
@@ -91,11 +87,9 @@ namespace SpacePirates
             // Draw model
             ShieldsEffect.CurrentTechnique = ShieldsEffect.Techniques["DiffuseShader"];
 
-            ShieldsEffect.Begin();
 
             foreach (EffectPass pass in ShieldsEffect.CurrentTechnique.Passes)
             {
-                pass.Begin();
 
                 foreach (ModelMesh mesh in sun.Meshes)
                 {
@@ -112,19 +106,17 @@ namespace SpacePirates
                         ShieldsEffect.Parameters["ColorMap"].SetValue(Shields1);
                         ShieldsEffect.Parameters["AlphaMap"].SetValue(Shields3);
                         ShieldsEffect.Parameters["blendlevel"].SetValue(body.ShieldStatus);
-                        ShieldsEffect.CommitChanges();
-                        GraphicsDevice.Vertices[0].SetSource(mesh.VertexBuffer, meshPart.StreamOffset, meshPart.VertexStride);
-                        GraphicsDevice.Indices = mesh.IndexBuffer;
+                        pass.Apply();
+                        GraphicsDevice.SetVertexBuffer(meshPart.VertexBuffer, meshPart.VertexOffset);
+                        GraphicsDevice.Indices = meshPart.IndexBuffer;
 
-                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, meshPart.BaseVertex, 0, meshPart.NumVertices, meshPart.StartIndex, meshPart.PrimitiveCount);
+                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, meshPart.StartIndex, meshPart.PrimitiveCount);
                     }
                 }
 
-                pass.End();
             }
 
-            ShieldsEffect.End();
-            GraphicsDevice.RenderState.AlphaBlendEnable = PREV;
+            GraphicsDevice.BlendState = PREV;
 
         }
         /// <summary>
@@ -151,11 +143,9 @@ namespace SpacePirates
             // Draw model
             ShieldsEffect.CurrentTechnique = ShieldsEffect.Techniques["DiffuseShader"];
 
-            ShieldsEffect.Begin();
 
             foreach (EffectPass pass in ShieldsEffect.CurrentTechnique.Passes)
             {
-                pass.Begin();
 
                 foreach (ModelMesh mesh in sun.Meshes)
                 {
@@ -172,18 +162,16 @@ namespace SpacePirates
                         ShieldsEffect.Parameters["ColorMap"].SetValue(HS1);
                         ShieldsEffect.Parameters["AlphaMap"].SetValue(HS2);
                         ShieldsEffect.Parameters["blendlevel"].SetValue(0.6f);
-                        ShieldsEffect.CommitChanges();
-                        GraphicsDevice.Vertices[0].SetSource(mesh.VertexBuffer, meshPart.StreamOffset, meshPart.VertexStride);
-                        GraphicsDevice.Indices = mesh.IndexBuffer;
+                        pass.Apply();
+                        GraphicsDevice.SetVertexBuffer(meshPart.VertexBuffer, meshPart.VertexOffset);
+                        GraphicsDevice.Indices = meshPart.IndexBuffer;
 
-                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, meshPart.BaseVertex, 0, meshPart.NumVertices, meshPart.StartIndex, meshPart.PrimitiveCount);
+                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, meshPart.StartIndex, meshPart.PrimitiveCount);
                     }
                 }
 
-                pass.End();
             }
 
-            ShieldsEffect.End();
 
             World__ = Matrix.Identity * Matrix.CreateScale(43.0f);
             World__.Translation = (body.Position);
@@ -200,11 +188,9 @@ namespace SpacePirates
             ShieldsEffect.CurrentTechnique = ShieldsEffect.Techniques["DiffuseShader"];
            
 
-            ShieldsEffect.Begin();
 
             foreach (EffectPass pass in ShieldsEffect.CurrentTechnique.Passes)
             {
-                pass.Begin();
 
                 foreach (ModelMesh mesh in sun.Meshes)
                 {
@@ -221,18 +207,16 @@ namespace SpacePirates
                         ShieldsEffect.Parameters["ColorMap"].SetValue(HS1);
                         ShieldsEffect.Parameters["AlphaMap"].SetValue(HS3);
                         ShieldsEffect.Parameters["blendlevel"].SetValue(0.4f);
-                        ShieldsEffect.CommitChanges();
-                        GraphicsDevice.Vertices[0].SetSource(mesh.VertexBuffer, meshPart.StreamOffset, meshPart.VertexStride);
-                        GraphicsDevice.Indices = mesh.IndexBuffer;
+                        pass.Apply();
+                        GraphicsDevice.SetVertexBuffer(meshPart.VertexBuffer, meshPart.VertexOffset);
+                        GraphicsDevice.Indices = meshPart.IndexBuffer;
 
-                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, meshPart.BaseVertex, 0, meshPart.NumVertices, meshPart.StartIndex, meshPart.PrimitiveCount);
+                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, meshPart.StartIndex, meshPart.PrimitiveCount);
                     }
                 }
 
-                pass.End();
             }
 
-            ShieldsEffect.End();
         }
         /// <summary>
         /// Takes a position rather than a ship and draws layers at scales 1400 and 810. It uses the
@@ -257,11 +241,9 @@ namespace SpacePirates
             Matrix[] transforms = new Matrix[sun.Bones.Count];
             sun.CopyAbsoluteBoneTransformsTo(transforms);
 
-            ShieldsEffect.Begin();
 
             foreach (EffectPass pass in ShieldsEffect.CurrentTechnique.Passes)
             {
-                pass.Begin();
 
                 foreach (ModelMesh mesh in sun.Meshes)
                 {
@@ -278,18 +260,16 @@ namespace SpacePirates
                         ShieldsEffect.Parameters["ColorMap"].SetValue(HS1);
                         ShieldsEffect.Parameters["AlphaMap"].SetValue(HS2);
                         ShieldsEffect.Parameters["blendlevel"].SetValue(0.6f);
-                        ShieldsEffect.CommitChanges();
-                        GraphicsDevice.Vertices[0].SetSource(mesh.VertexBuffer, meshPart.StreamOffset, meshPart.VertexStride);
-                        GraphicsDevice.Indices = mesh.IndexBuffer;
+                        pass.Apply();
+                        GraphicsDevice.SetVertexBuffer(meshPart.VertexBuffer, meshPart.VertexOffset);
+                        GraphicsDevice.Indices = meshPart.IndexBuffer;
 
-                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, meshPart.BaseVertex, 0, meshPart.NumVertices, meshPart.StartIndex, meshPart.PrimitiveCount);
+                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, meshPart.StartIndex, meshPart.PrimitiveCount);
                     }
                 }
 
-                pass.End();
             }
 
-            ShieldsEffect.End();
             World_ = Matrix.Identity * Matrix.CreateScale(810f);
             World_.Translation = body;
             World_ *= Matrix.CreateRotationX(Rx2) * Matrix.CreateRotationY(Ry2);
@@ -304,11 +284,9 @@ namespace SpacePirates
             // Draw model
             ShieldsEffect.CurrentTechnique = ShieldsEffect.Techniques["DiffuseShader"];
 
-            ShieldsEffect.Begin();
 
             foreach (EffectPass pass in ShieldsEffect.CurrentTechnique.Passes)
             {
-                pass.Begin();
 
                 foreach (ModelMesh mesh in sun.Meshes)
                 {
@@ -325,18 +303,16 @@ namespace SpacePirates
                         ShieldsEffect.Parameters["ColorMap"].SetValue(HS1);
                         ShieldsEffect.Parameters["AlphaMap"].SetValue(HS3);
                         ShieldsEffect.Parameters["blendlevel"].SetValue(0.4f);
-                        ShieldsEffect.CommitChanges();
-                        GraphicsDevice.Vertices[0].SetSource(mesh.VertexBuffer, meshPart.StreamOffset, meshPart.VertexStride);
-                        GraphicsDevice.Indices = mesh.IndexBuffer;
+                        pass.Apply();
+                        GraphicsDevice.SetVertexBuffer(meshPart.VertexBuffer, meshPart.VertexOffset);
+                        GraphicsDevice.Indices = meshPart.IndexBuffer;
 
-                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, meshPart.BaseVertex, 0, meshPart.NumVertices, meshPart.StartIndex, meshPart.PrimitiveCount);
+                        GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, meshPart.StartIndex, meshPart.PrimitiveCount);
                     }
                 }
 
-                pass.End();
             }
 
-            ShieldsEffect.End();
 
         }
 

@@ -25,8 +25,8 @@ namespace SpacePirates
 
             // Resolve targets must match the back buffer's size and format, so both are sized from
             // pp; if the back buffer changes they no longer match.
-            colorBuffer = new ResolveTexture2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1, pp.BackBufferFormat);
-            HyperspaceBuffer = new ResolveTexture2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1, pp.BackBufferFormat);
+            colorBuffer = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false, pp.BackBufferFormat, DepthFormat.None);
+            HyperspaceBuffer = new RenderTarget2D(GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false, pp.BackBufferFormat, pp.DepthStencilFormat);
             // Create a new SpriteBatch, which can be used to draw textures.
             spriteBatch = new SpriteBatch(GraphicsDevice);
             spriteBatch2 = new SpriteBatch(GraphicsDevice);
@@ -355,10 +355,11 @@ namespace SpacePirates
             while (CurrentPlanet <= CurrentSolarSystem.NumberOfPlanets)
             {
                 // List<T> is not thread-safe, so anything reading Planets from another thread must
-                // take syncLock too. GeneratePlanet runs inside the lock, so such readers wait for
-                // a whole planet to be built.
+                // take syncLock too. GeneratePlanet runs outside the lock (it loads content, which
+                // waits for the main loop), so only the Add is guarded.
+                Planet NewPlanet = CurrentSolarSystem.GeneratePlanet(CurrentPlanet, GraphicsDevice, Content);
                 lock (syncLock)
-                { CurrentSolarSystem.Planets.Add(CurrentSolarSystem.GeneratePlanet(CurrentPlanet, GraphicsDevice, Content)); }
+                { CurrentSolarSystem.Planets.Add(NewPlanet); }
 
                 CurrentPlanet++;
                 // Adds 100 ms of sleep per loop pass; eight passes cost 0.8 s.

@@ -27,18 +27,12 @@ namespace SpacePirates
             // Both render targets take the back buffer size as it is at this moment. A later
             // resolution change is not picked up.
             HyperSpaceRenderTarget = new RenderTarget2D(base.GraphicsDevice,
-                                             pp.BackBufferWidth, pp.BackBufferHeight, 1,
-                                             base.GraphicsDevice.DisplayMode.Format);
+                                             pp.BackBufferWidth, pp.BackBufferHeight, false,
+                                             base.GraphicsDevice.DisplayMode.Format, pp.DepthStencilFormat);
 
             ShieldsRenderTarget = new RenderTarget2D(base.GraphicsDevice,
-                                             pp.BackBufferWidth, pp.BackBufferHeight, 1,
-                                             base.GraphicsDevice.DisplayMode.Format);
-
-            // The depth buffer copies the hyperspace target's size and multisample settings, so
-            // the two can be bound together. A mismatch makes the device reject the pair.
-            renderDBuffer = new DepthStencilBuffer(base.GraphicsDevice, HyperSpaceRenderTarget.Width,
-                HyperSpaceRenderTarget.Height, HyperSpaceRenderTarget.GraphicsDevice.DepthStencilBuffer.Format,
-                            HyperSpaceRenderTarget.MultiSampleType, HyperSpaceRenderTarget.MultiSampleQuality);
+                                             pp.BackBufferWidth, pp.BackBufferHeight, false,
+                                             base.GraphicsDevice.DisplayMode.Format, pp.DepthStencilFormat);
 
             SaveGameExists = new bool[7];
 
@@ -90,7 +84,7 @@ namespace SpacePirates
 
 
 
-            basicEffect = new BasicEffect(graphics.GraphicsDevice, null);
+            basicEffect = new BasicEffect(graphics.GraphicsDevice);
             basicEffect.Alpha = 1.0f;
             basicEffect.DiffuseColor = new Vector3(1, 0, 1);
             basicEffect.SpecularColor = new Vector3(0.25f, 0.25f, 0.25f);
@@ -98,7 +92,6 @@ namespace SpacePirates
             basicEffect.AmbientLightColor = new Vector3(10000, 10000, 10000);
             basicEffect.PreferPerPixelLighting = true;
             basicEffect.LightingEnabled = true;
-            basicEffect.CommitChanges();
 
 
             //load all the models up
@@ -349,7 +342,7 @@ namespace SpacePirates
 
                         // The name depends only on the seeds. For example, Seed4 = 10, Seed2 = 60,
                         // Seed1 = 5 and Seed3 = 1 give arguments 600, 90 and π.
-                        newSystem.Name = CreateSystemName(newSystem.Seed4 * newSystem.Seed2, newSystem.Seed1 * 18f, newSystem.Seed3 * MathHelper.Pi);
+                        newSystem.Name = CreateName(newSystem.Seed4 * newSystem.Seed2, newSystem.Seed1 * 18f, newSystem.Seed3 * MathHelper.Pi);
                         newSystem.Missions = new List<Mission>();
 
                     }

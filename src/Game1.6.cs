@@ -2791,7 +2791,7 @@ namespace SpacePirates
                                                 try
                                                 {
                                                     OKSave = playerDevice.Save("N" + LocalPlayer.SelectedSaveSlot.ToString(), QuickSave);
-                                                    playerDevice.Save("NewGameOtions", SaveGameOptions);
+                                                    playerDevice.Save("NewGameOptions", SaveGameOptions);
                                                 }
                                                 catch
                                                 {

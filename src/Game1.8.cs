@@ -1196,7 +1196,7 @@ namespace SpacePirates
                                 if (ENEMY2.TargetName == ENEMY.Name || ENEMY2.TargetIndex == EnemyNamed(ENEMY.Name))
                                     ChooseNewAITarget(ENEMY2, ENEMY2.RndGen);
                             HLine NOT = new HLine();
-                            NOT.BaseColour = Microsoft.Xna.Framework.Graphics.Color.White.ToVector3();
+                            NOT.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
                             NOT.Fade = 1;
                             NOT.Text = ENEMY.Name + " docked at the station.";
                             PlayerHUD.HUDLines.Add(NOT);
@@ -1311,7 +1311,7 @@ namespace SpacePirates
                         // Using a power-up consumes its crate from the hold, found by CargoIndex.
                         ENEMY.Hold.RemoveAt(ENEMY.PowerUps[ENEMY.ActivePowerUp].CargoIndex);
                         HLine NOT = new HLine();
-                        NOT.BaseColour = Microsoft.Xna.Framework.Graphics.Color.HotPink.ToVector3();
+                        NOT.BaseColour = Microsoft.Xna.Framework.Color.HotPink.ToVector3();
                         NOT.Fade = 1;
                         NOT.Text = ENEMY.Name + " re-stocked missiles!";
                         PlayerHUD.HUDLines.Add(NOT);
@@ -1324,7 +1324,7 @@ namespace SpacePirates
                         ENEMY.LaserMode = 2;
                         ENEMY.LaserBoostStart = System.DateTime.Now;
                         HLine NOT = new HLine();
-                        NOT.BaseColour = Microsoft.Xna.Framework.Graphics.Color.HotPink.ToVector3();
+                        NOT.BaseColour = Microsoft.Xna.Framework.Color.HotPink.ToVector3();
                         NOT.Fade = 1;
                         NOT.Text = ENEMY.Name + " got a Laser Boost!";
                         PlayerHUD.HUDLines.Add(NOT);
@@ -1342,7 +1342,7 @@ namespace SpacePirates
                                 Cargo.Position = ENEMY.Position;
                         }
                         HLine NOT = new HLine();
-                        NOT.BaseColour = Microsoft.Xna.Framework.Graphics.Color.HotPink.ToVector3();
+                        NOT.BaseColour = Microsoft.Xna.Framework.Color.HotPink.ToVector3();
                         NOT.Fade = 1;
                         NOT.Text = ENEMY.Name + " used a Cargo Capture Teleport!";
                         PlayerHUD.HUDLines.Add(NOT);
@@ -1461,7 +1461,7 @@ namespace SpacePirates
                         // name, so ship names need to be unique.
                         RemoveEnemies.Add(Enemies[NumShips].Name);
                         HLine NOT = new HLine();
-                        NOT.BaseColour = Microsoft.Xna.Framework.Graphics.Color.White.ToVector3();
+                        NOT.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
                         NOT.Fade = 1;
 
                         // LastHitBy -1 means the player made the last hit, by laser, missile or
@@ -1471,7 +1471,7 @@ namespace SpacePirates
                             NOT.Text = "You destroyed ship " + Enemies[NumShips].Name + "!";
                             PlayerHUD.HUDLines.Add(NOT);
                             NOT = new HLine();
-                            NOT.BaseColour = Microsoft.Xna.Framework.Graphics.Color.Yellow.ToVector3();
+                            NOT.BaseColour = Microsoft.Xna.Framework.Color.Yellow.ToVector3();
                             NOT.Fade = 1;
                             NOT.Text = "Bounty of " + Enemies[NumShips].Bounty.ToString("F2") + " awarded!";
                             LocalPlayer.Cash += Enemies[NumShips].Bounty;
@@ -1979,7 +1979,7 @@ namespace SpacePirates
                             if (Enemies[i].TrackerAttached == false && !Enemies[i].IsMissionEnemy)
                             {
                                 HLine NOT = new HLine();
-                                NOT.BaseColour = Microsoft.Xna.Framework.Graphics.Color.White.ToVector3();
+                                NOT.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
                                 NOT.Fade = 1;
                                 NOT.Text = "Ship " + Enemies[i].Name + " entered Hyperspace.";
                                 PlayerHUD.HUDLines.Add(NOT);
@@ -2022,7 +2022,7 @@ namespace SpacePirates
                                     tempEnemy.Velocity = Microsoft.Xna.Framework.Vector3.Zero;
                                     ExternalEnemies.Add(tempEnemy);
                                     HLine NOT = new HLine();
-                                    NOT.BaseColour = Microsoft.Xna.Framework.Graphics.Color.White.ToVector3();
+                                    NOT.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
                                     NOT.Fade = 1;
                                     NOT.Text = "Ship " + tempEnemy.Name + " jumped to " + Sector[tempEnemy.CurrentSolarSystem].Name + ".";
                                     PlayerHUD.HUDLines.Add(NOT);

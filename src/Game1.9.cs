@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 #endregion
 
@@ -49,7 +48,6 @@ namespace SpacePirates
             foreach (ModelMesh mesh in BodyModel.Meshes)
             {
                 // This is where the mesh orientation is set, as well as our camera and projection.
-                basicEffect.Begin();
                 // Each effect is cast to BasicEffect by the foreach, so a model loaded with any
                 // other effect type throws InvalidCastException.
                 foreach (BasicEffect currenteffect in mesh.Effects)
@@ -100,7 +98,6 @@ namespace SpacePirates
 
                 }
                 mesh.Draw();
-                basicEffect.End();
             }
         }
 
@@ -127,11 +124,9 @@ namespace SpacePirates
                 Matrix[] transforms = new Matrix[CheckPointModel.Bones.Count];
                 CheckPointModel.CopyAbsoluteBoneTransformsTo(transforms);
 
-                DrawEffect.Begin();
 
                 foreach (EffectPass pass in DrawEffect.CurrentTechnique.Passes)
                 {
-                    pass.Begin();
 
                     foreach (ModelMesh mesh in CheckPointModel.Meshes)
                     {
@@ -151,22 +146,20 @@ namespace SpacePirates
                             // Both layers fade together through the checkpoint's Alpha.
                             DrawEffect.Parameters["blendlevel"].SetValue(TutorialCheckPoint.Alpha);
                             // Parameters set inside an active pass only reach the device after
-                            // CommitChanges, so it must come before the draw call.
-                            DrawEffect.CommitChanges();
+                            // pass.Apply(), so it must come before the draw call.
+                            pass.Apply();
 
 
                             // Each mesh part has its own offset and stride in the shared vertex
                             // buffer, so the stream source is set per part.
-                            GraphicsDevice.Vertices[0].SetSource(mesh.VertexBuffer, meshPart.StreamOffset, meshPart.VertexStride);
-                            GraphicsDevice.Indices = mesh.IndexBuffer;
+                            GraphicsDevice.SetVertexBuffer(meshPart.VertexBuffer, meshPart.VertexOffset);
+                            GraphicsDevice.Indices = meshPart.IndexBuffer;
                             GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList,
-                                meshPart.BaseVertex, 0, meshPart.NumVertices,
+                                0,
                                  meshPart.StartIndex, meshPart.PrimitiveCount);
                         }
                     }
-                    pass.End();
                 }
-                DrawEffect.End();
 
                 // The same model is drawn a second time, larger at 1000, with its own rotation
                 // angles and AlphaTexture2, giving two independently spinning layers.
@@ -184,11 +177,9 @@ namespace SpacePirates
                 transforms = new Matrix[CheckPointModel.Bones.Count];
                 CheckPointModel.CopyAbsoluteBoneTransformsTo(transforms);
 
-                DrawEffect.Begin();
 
                 foreach (EffectPass pass in DrawEffect.CurrentTechnique.Passes)
                 {
-                    pass.Begin();
 
                     foreach (ModelMesh mesh in CheckPointModel.Meshes)
                     {
@@ -206,19 +197,17 @@ namespace SpacePirates
                             DrawEffect.Parameters["ColorMap"].SetValue(BaseTexture);
                             DrawEffect.Parameters["AlphaMap"].SetValue(AlphaTexture2);
                             DrawEffect.Parameters["blendlevel"].SetValue(TutorialCheckPoint.Alpha);
-                            DrawEffect.CommitChanges();
+                            pass.Apply();
 
 
-                            GraphicsDevice.Vertices[0].SetSource(mesh.VertexBuffer, meshPart.StreamOffset, meshPart.VertexStride);
-                            GraphicsDevice.Indices = mesh.IndexBuffer;
+                            GraphicsDevice.SetVertexBuffer(meshPart.VertexBuffer, meshPart.VertexOffset);
+                            GraphicsDevice.Indices = meshPart.IndexBuffer;
                             GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList,
-                                meshPart.BaseVertex, 0, meshPart.NumVertices,
+                                0,
                                  meshPart.StartIndex, meshPart.PrimitiveCount);
                         }
                     }
-                    pass.End();
                 }
-                DrawEffect.End();
 
             }
         }

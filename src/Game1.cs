@@ -20,6 +20,214 @@ namespace SpacePirates
 {
     public partial class Game1 : Game
     {
+        #region fields
+
+        // Graphics device, effects, models and textures
+        GraphicsDeviceManager graphics;
+        SpriteBatch spriteBatch;
+        SpriteBatch spriteBatch2;
+        SpriteFont spriteFont;
+        SpriteFont spriteFont2;
+        SpriteFont commodoreFont;
+        BasicEffect basicEffect;
+        Matrix Projection;
+        Vector3 CameraPosition;
+        Vector3 LightPosition;
+        Model[] AsteroidZoo;
+        Model BlueLaser;
+        Model GreenLaser;
+        Model RedLaser;
+        Model CheckPointModel;
+        Model ring;
+        Model sphere;
+        Model sun;
+        Model SkySphere;
+        Effect DrawEffect;
+        Effect ShieldsEffect;
+        Effect SunEffect;
+        Effect SkySphereEffect;
+        Texture2D AlphaTexture;
+        Texture2D AlphaTexture2;
+        Texture2D BaseTexture;
+        Texture2D Boxes;
+        Texture2D NovaLoadBorder;
+        Texture2D VelteRoLogo;
+        Texture2D spot;
+        Texture2D noise;
+        Texture2D NavArrow;
+        Texture2D HyperBlob;
+        Texture2D HS1;
+        Texture2D HS2;
+        Texture2D HS3;
+        Texture2D Shields1;
+        Texture2D Shields2;
+        Texture2D Shields3;
+        Texture2D Sun1;
+        Texture2D Sun2;
+        Texture2D Sun3;
+        Texture2D Sun4;
+        Texture2D HandBookSlide;
+        Texture2D[] InterSysSlides;
+        // The loading screen's feedback image; it swaps places with HyperSpaceRenderTarget each
+        // frame, so both are render targets.
+        RenderTarget2D HyperspaceBuffer;
+        RenderTarget2D colorBuffer;
+        RenderTarget2D HyperSpaceRenderTarget;
+        RenderTarget2D ShieldsRenderTarget;
+        skyBoxRenderer MakeSkyBox;
+        float Rx1, Rx2, Ry1, Ry2;
+
+        // Cameras. Camera is static because other classes draw from its view (Game1.Camera).
+        internal static ChaseCamera Camera;
+        internal static ChaseCamera RadarC;
+        Vector3[] CameraLootAtOffsets;
+        Vector3[] CameraPositionOffsets;
+
+        // Particle systems
+        ParticleSystem explosionParticles;
+        ParticleSystem explosionSmokeParticles;
+        ParticleSystem projectileTrailParticles;
+        ParticleSystem smokePlumeParticles;
+        ParticleSystem fireParticles;
+        ParticleSystem plasmaParticles;
+        ParticleSystem railGunParticles;
+        ParticleSystem teleportParticles;
+        ParticleSystem starFieldParts;
+
+        // Audio
+        AudioControl MediaControl;
+        AudioEngine SoundEngine;
+        SoundBank WeaponsSoundBank;
+        WaveBank WeaponsWaveBank;
+        AudioCategory WeaponsFX;
+        AudioCategory DefaultFX;
+        Cue CloakStart;
+        Cue CloakLoop;
+        Cue CloakEnd;
+        Cue HyperSpaceFX;
+        bool CloakStartPlayed;
+        bool CloakLoopPlaying;
+        bool CloakLoopWaitingToStop;
+        bool CloakEndPlayed;
+        bool HyperSpaceFXPlayed;
+
+        // Splash screen
+        bool DoneSplashScreen;
+        bool ShowingSplashGFX;
+        bool SplashGFXDone;
+        DateTime SplashDelay;
+        DateTime ColourChange;
+        string SplashSource;
+        string SplashText;
+        int SplashStep;
+        int TimerStep;
+        int PrevTimerStep;
+        Rectangle SplashGFXRect;
+        Color Nova1;
+        Color Nova2;
+
+        // Menu, handbook and options
+        Menu MainMenu;
+        PlayerIndex MenuUser;
+        GamePadState currentGamePadState;
+        GamePadState lastGamePadState;
+        _globalOption[] gameOptions;
+        int CurrentSlide;
+        DateTime LastSlideChange;
+        bool ShowingHandBook;
+        bool OldMenuClosed;
+
+        // Trial state and saving
+        bool currentTrialState;
+        bool lastTrialState;
+        bool dontSaveGame;
+        bool LoadNewestGame;
+        bool[] SaveGameExists;
+        PlayerSaveDevice playerDevice;
+
+        // Background threads and generation flags. The flags a worker thread sets while the main
+        // loop (or another worker) polls them are volatile.
+        System.Threading.ThreadStart GameGenThread;
+        System.Threading.ThreadStart PlayerHUDThread;
+        System.Threading.ThreadStart SysGenThread;
+        System.Threading.ThreadStart PlanetGenThread;
+        System.Threading.Thread Game;
+        System.Threading.Thread HUD;
+        System.Threading.Thread Sys;
+        bool GameGenThreadStarted;
+        volatile bool GameGenThreadCompleted;
+        volatile bool PlayerHUDThreadStarted;
+        volatile bool PlayerHUDThreadCompleted;
+        bool SysGenThreadStarted;
+        volatile bool SysGenThreadCompleted;
+        volatile bool PlanetGenThreadStarted;
+        volatile bool PlanetGenThreadEnded;
+        bool GeneratingGame;
+        bool CreatingSolarSystem;
+        bool MainGameRunning;
+
+        // World, sector and economy
+        internal static List<SystemStub> Sector;
+        List<SystemStub> LocalSector;
+        solarSystem CurrentSolarSystem;
+        int CurrentPlanet;
+        float Elapsed;
+        Random Rnd;
+        cargoCats[] CargoCatagory;
+        shipYardUpgrades[] DefaultUpgrades;
+
+        // Ships and objects in the current system
+        localPlayer LocalPlayer;
+        internal List<aiPlayer> Enemies;
+        List<aiPlayer> ExternalEnemies;
+        List<policeShip> Police;
+        List<aiRacer> Racers;
+        List<miningDroid> MiningDroids;
+        List<proximityMine> ProxMines;
+        List<laser> Lasers;
+        List<Crate> FloatingCargo;
+        List<ShipBits> Wreckage;
+        List<trackedEnemy> TrackedEnemies;
+
+        // Missions
+        internal static List<Mission> AvailableMissions;
+        Mission WaitingToStockMission;
+
+        // Combat and per-frame state
+        int AttackingLocalPlayer;
+        Vector3 ClosestHostile;
+        bool HarryInProgress;
+        bool HarryEnemiesDone;
+        DateTime DeathTimer;
+        DateTime NextLaserHit;
+        DateTime NextShieldAlert;
+        bool currentDocked;
+        bool lastDocked;
+        bool currentFirstDocked;
+        bool lastFirstDocked;
+
+        // Flight tutorial
+        List<TutStep> FlightTutorial;
+        DateTime FlightTutorialStarted;
+        CheckPoint TutorialCheckPoint;
+        bool TutorialCheckPointActive;
+
+        // HUD
+        internal static HeadsUp PlayerHUD;
+        Texture2D PopUpBar;
+        Texture2D PopUpIcon;
+        Texture2D WarningBar;
+        Texture2D WarningIcon;
+
+        static Game1()
+        {
+            // Five save slots exist before anything is loaded: the menu tests SaveGames[0] for
+            // null and the slot loops fill entries 0 to 4 in place.
+            SaveGames = new GameSaveSlot[5];
+        }
+
+        #endregion // fields
+
         #region messaging stuff
 
         /// <summary>
@@ -524,6 +732,129 @@ namespace SpacePirates
             // From, Title, Body and CanReply.
             return message; 
 
+        }
+
+        #endregion
+
+        #region player lasers, projectiles, enemies by name, sign-in
+
+        /// <summary>
+        /// Fires the local player's laser on the side the camera faces: the front laser with
+        /// camera 0, the rear laser with camera 1. The laser's level sets the shot: defensive (1)
+        /// one red beam, combat (3) two green beams 50 to either side, military (5) four blue
+        /// beams. Each shot takes a free slot in Lasers, or grows the list, and is marked FiredBy
+        /// -1 so it never hits the player. During a laser boost (LaserMode 2) each shot carries
+        /// damage 10, so it passes through the ships it hits.
+        /// </summary>
+        private void LaserFire(localPlayer shooter)
+        {
+            Vector3 direction = shooter.Direction;
+            Vector3 right = shooter.Right;
+            int level = shooter.FrontLaser;
+            if (shooter.CameraNumber == 1)
+            {
+                direction = -shooter.Direction;
+                right = -shooter.Right;
+                level = shooter.RearLaser;
+            }
+
+            Model laserModel = RedLaser;
+            string cueName = "DefLaser";
+            Vector3[] offsets = new Vector3[] { Vector3.Zero };
+            if (level >= 3)
+            {
+                laserModel = GreenLaser;
+                cueName = "CombatLaser";
+                offsets = new Vector3[] { right * -50, right * 50 };
+            }
+            if (level >= 5)
+            {
+                laserModel = BlueLaser;
+                offsets = new Vector3[] { right * -50, right * 50, shooter.Up * -50, shooter.Up * 50 };
+            }
+
+            int damage = level;
+            if (shooter.LaserMode == 2)
+            {
+                damage = 10;
+            }
+
+            foreach (Vector3 offset in offsets)
+            {
+                laser shot = new laser();
+                shot.Fire(shooter.Position + direction * 300 + offset, direction, damage, 4,
+                          laserModel, shooter.Up, right);
+                shot.FiredBy = -1;
+                int lnum = FirstFreeLaser();
+                if (lnum == -1)
+                    Lasers.Add(shot);
+                else
+                    Lasers[lnum] = shot;
+            }
+
+            Cue fire = WeaponsSoundBank.GetCue(cueName);
+            fire.Play();
+        }
+
+        /// <summary>
+        /// Moves every explosion projectile on by one frame and drops those that have burst.
+        /// </summary>
+        private void UpdateProjectiles(GameTime gameTime)
+        {
+            int i = 0;
+            while (i < projectiles.Count)
+            {
+                if (!projectiles[i].Update(gameTime))
+                {
+                    projectiles.RemoveAt(i);
+                }
+                else
+                {
+                    i++;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Index in Enemies of the first ship with this name, or -1 when none has it.
+        /// </summary>
+        internal int EnemyNamed(string name)
+        {
+            for (int i = 0; i < Enemies.Count; i++)
+            {
+                if (Enemies[i].Name == name)
+                {
+                    return i;
+                }
+            }
+
+            return -1;
+        }
+
+        /// <summary>
+        /// A profile signed in on the local player's controller becomes the player's profile and
+        /// name.
+        /// </summary>
+        void SignedInGamer_SignedIn(object sender, SignedInEventArgs e)
+        {
+            if (e.Gamer.PlayerIndex == LocalPlayer.ActiveController)
+            {
+                LocalPlayer.Profile = e.Gamer.GetProfile();
+                LocalPlayer.Tag = e.Gamer.Gamertag;
+                LocalPlayer.ProfileFound = true;
+            }
+        }
+
+        /// <summary>
+        /// When the local player's profile signs out, the player has no profile any more.
+        /// </summary>
+        void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e)
+        {
+            if (e.Gamer.PlayerIndex == LocalPlayer.ActiveController)
+            {
+                LocalPlayer.Profile = null;
+                LocalPlayer.ProfileFound = false;
+            }
         }
 
         #endregion

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Radar;
-using SGFont;
 using System.Xml.Serialization;
 
 namespace SpacePirates

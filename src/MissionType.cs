@@ -1,0 +1,22 @@
+namespace SpacePirates
+{
+    /// <summary>
+    /// Kind of a mission. Missions are saved, and XmlSerializer writes only named values, so value 0
+    /// has a name: None, the type of a mission GenBasicMission leaves unset (its Next(4) draw of 0,
+    /// which also gets no description and is never offered). Courier, Taxi and Hit follow as 1, 2
+    /// and 3, the numbers GenBasicMission deals them under.
+    /// </summary>
+    public enum MissionType
+    {
+        None = 0,
+        Courier,
+        Taxi,
+        Hit,
+        Pickup,
+        Escort,
+        FindAndKill,
+        Harry,
+        Heist,
+        Kidnap
+    }
+}

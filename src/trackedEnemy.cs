@@ -1,0 +1,9 @@
+namespace SpacePirates
+{
+    /// <summary>
+    /// An entry of Game1.TrackedEnemies, which the game only allocates.
+    /// </summary>
+    public class trackedEnemy
+    {
+    }
+}

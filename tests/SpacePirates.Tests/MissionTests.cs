@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using SpacePirates;
+using Xunit;
+
+public class MissionTests
+{
+    static List<SystemStub> Line(params float[] xs)
+    {
+        var sector = new List<SystemStub>();
+        foreach (float x in xs)
+            sector.Add(new SystemStub { Name = "S" + x, Position = new Vector3(x, 7, 0) });
+        return sector;
+    }
+
+    [Fact]
+    public void CourierGoesToAnotherSystemInRangeAndPaysByDistance()
+    {
+        // Only the system 40 units away is farther than 1 and inside the first search radius.
+        var sector = Line(0, 0.5f, 40);
+        for (int seed = 0; seed < 200; seed++)
+        {
+            var m = new Mission();
+            m.GenBasicMission(new Random(seed), 1, 1, 1, 0, sector);
+            if (m.Type != MissionType.Courier) continue;
+            Assert.Equal(0, m.StartSystem);
+            Assert.Equal(2, m.EndSystem);
+            Assert.Equal(77 * (6 + 5 * 5), m.Reward, 3);
+            Assert.Equal(TimeSpan.FromSeconds(840), m.MissionDuration);
+            return;
+        }
+        Assert.Fail("no courier mission drawn");
+    }
+}
