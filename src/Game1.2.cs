@@ -43,6 +43,8 @@ namespace SpacePirates
             graphics.PreferredBackBufferHeight = 1080;
 
             graphics.PreferMultiSampling = true;
+            // MonoGame asks for 32 samples; 4 is what GL drivers, software ones too, commonly offer.
+            graphics.PreparingDeviceSettings += (s, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = Math.Min(4, e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount);
             graphics.IsFullScreen = false;
 
             IsMouseVisible = true;

@@ -743,8 +743,8 @@ namespace SpacePirates
         /// camera 0, the rear laser with camera 1. The laser's level sets the shot: defensive (1)
         /// one red beam, combat (3) two green beams 50 to either side, military (5) four blue
         /// beams. Each shot takes a free slot in Lasers, or grows the list, and is marked FiredBy
-        /// -1 so it never hits the player. During a laser boost (LaserMode 2) each shot carries
-        /// damage 10, so it passes through the ships it hits.
+        /// -1 so it never hits the player. During a laser boost (LaserMode 2, "dual parallel") a
+        /// single beam becomes two parallel ones.
         /// </summary>
         private void LaserFire(localPlayer shooter)
         {
@@ -773,16 +773,15 @@ namespace SpacePirates
                 offsets = new Vector3[] { right * -50, right * 50, shooter.Up * -50, shooter.Up * 50 };
             }
 
-            int damage = level;
-            if (shooter.LaserMode == 2)
+            if (shooter.LaserMode == 2 && offsets.Length == 1)
             {
-                damage = 10;
+                offsets = new Vector3[] { right * -50, right * 50 };
             }
 
             foreach (Vector3 offset in offsets)
             {
                 laser shot = new laser();
-                shot.Fire(shooter.Position + direction * 300 + offset, direction, damage, 4,
+                shot.Fire(shooter.Position + direction * 300 + offset, direction, level, 4,
                           laserModel, shooter.Up, right);
                 shot.FiredBy = -1;
                 int lnum = FirstFreeLaser();
