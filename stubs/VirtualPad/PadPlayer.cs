@@ -6,6 +6,7 @@
 //   shot FILE           save the last drawn frame as a PNG
 //   detach              unplug the controller          attach   plug it in again
 //   quit                exit the game
+//   wait NAME           hold everything released until Wait(NAME) is true (set by a test)
 // INPUT: a button (A B X Y Back Guide Start LeftStick RightStick LeftShoulder RightShoulder
 // DPadUp DPadDown DPadLeft DPadRight), a full stick push (LeftStickUp/Down/Left/Right,
 // RightStickUp/Down/Left/Right), a full trigger (LeftTrigger, RightTrigger), or an analog value as
@@ -36,6 +37,10 @@ namespace VirtualPad
         delegate* unmanaged<IntPtr, int, short, int> setVirtualAxis;
         delegate* unmanaged<IntPtr, int, byte, int> setVirtualButton;
         delegate* unmanaged<void> joystickUpdate;
+
+        /// <summary>A test's named conditions for the wait step.</summary>
+        public Func<string, bool> Wait;
+        string waitingFor;
 
         readonly string[] lines;
         int next;                   // index of the next script line
@@ -143,8 +148,10 @@ namespace VirtualPad
 
         public override void Update(GameTime gameTime)
         {
+            if (waitingFor != null && Wait(waitingFor))
+                waitingFor = null;
             // Commands take no frames; a frame step starts and is then held for its count.
-            while (!done && framesLeft == 0)
+            while (!done && framesLeft == 0 && waitingFor == null)
             {
                 if (next == lines.Length)
                 {
@@ -164,6 +171,7 @@ namespace VirtualPad
                     case "detach": Detach(); break;
                     case "attach": Attach(); break;
                     case "quit": Game.Exit(); next = lines.Length; break;
+                    case "wait": Neutral(); waitingFor = words[1]; break;
                     default:
                         framesLeft = int.Parse(words[0], CultureInfo.InvariantCulture);
                         Parse(words);
