@@ -584,7 +584,7 @@ namespace SpacePirates
             gameOptions[1].optName = "FX Vol";
             gameOptions[1].currentSetting = 7;
             gameOptions[1].defaultSetting = 7;
-            gameOptions[1].numSettings = 10;
+            gameOptions[1].numSettings = 11;
             gameOptions[1].settings = new string[11];
             gameOptions[1].settings[0] = "OFF";
             gameOptions[1].settings[1] = "1";
@@ -603,7 +603,7 @@ namespace SpacePirates
             gameOptions[2].optName = "Music Vol";
             gameOptions[2].currentSetting = 5;
             gameOptions[2].defaultSetting = 5;
-            gameOptions[2].numSettings = 10;
+            gameOptions[2].numSettings = 11;
             gameOptions[2].settings = new string[11];
             gameOptions[2].settings[0] = "OFF";
             gameOptions[2].settings[1] = "1";

@@ -334,8 +334,8 @@ namespace SpacePirates
 
                         if (currentGamePadState.IsButtonUp(Buttons.LeftThumbstickLeft) && lastGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft))
                         {
-                            // The slide number stays within 0 to NumSlides. A move past either end
-                            // is undone.
+                            // The slide number stays within 0 to NumSlides - 1 (the 17 slides are 0
+                            // to 16). A move past either end is undone.
                             CurrentSlide -= 1;
                             if (CurrentSlide < 0)
                             {
@@ -346,15 +346,14 @@ namespace SpacePirates
                         if (currentGamePadState.IsButtonUp(Buttons.LeftThumbstickRight) && lastGamePadState.IsButtonDown(Buttons.LeftThumbstickRight))
                         {
                             CurrentSlide += 1;
-                            if (CurrentSlide > NumSlides)
+                            if (CurrentSlide >= NumSlides)
                             {
                                 CurrentSlide -= 1;
                             }
                         }
 
                         // A slide texture is loaded only when the slide number changes or nothing
-                        // has been loaded yet. Textures exist for slides 0 to 16; a higher number
-                        // leaves the previous texture in place.
+                        // has been loaded yet. Textures exist for slides 0 to 16.
                         if (CurrentSlide != PrevSlide || HandBookSlide == null)
                         {
                             if (CurrentSlide == 0)

@@ -157,7 +157,10 @@ namespace SpacePirates
             if (string.IsNullOrEmpty(text)) return;
             float charWidth = font.MeasureString("abcdefghijklmnopqrstuvwxyz").X / 26;
             int width = Math.Max(1, (int)(area.Width / charWidth));
-            string[] lines = FormatText(width, text.Replace("\n", " \n ")).Split('\n');
+            // Each paragraph is wrapped on its own: FormatText counts line length across a "\n".
+            List<string> lines = new List<string>();
+            foreach (string paragraph in text.Split('\n'))
+                lines.AddRange(FormatText(width, paragraph).Split('\n'));
             float y = area.Y;
             foreach (string line in lines)
             {

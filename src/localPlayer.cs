@@ -1893,7 +1893,7 @@ namespace SpacePirates
                                     }
                                 }
                             }
-                            if (!SelectingTeleportMode)
+                            else // not in the frame a mode is picked either, or B would also launch a missile
                             {
                                 // Cannot dock if travelling over 3k/s
                                 if (Velocity.Length() < 3000)
@@ -2010,7 +2010,7 @@ namespace SpacePirates
                                     if (lastGamePadState.Buttons.X == ButtonState.Pressed)
                                     {
                                         // switch targeting on ?
-                                        if (LockAvail)
+                                        if (LockAvailable)
                                         {
                                             if (!FlightTutorialInProgress || FlightTutorialStage >= 10) //<- circle icon shown.
                                             {
@@ -2030,7 +2030,7 @@ namespace SpacePirates
                                                 }
                                             }
                                         }
-                                        if (!LockAvail)
+                                        if (!LockAvailable)
                                         {
                                             try
                                             {

@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using SpacePirates;
+using Xunit;
+
+/// <summary>
+/// Missions, hyperspace, saving and loading, and the trial's gates, played through the game loop.
+/// Licences (earned by flying and fighting) and positions far from the station are set up
+/// directly; the rules under test run in the game's own code.
+/// </summary>
+public class SystemsTests
+{
+    static localPlayer Player(Game1 game) => GameRun.Get<localPlayer>(game, "LocalPlayer");
+
+    static List<FlashMessage> PopUps() => GameRun.Get<List<FlashMessage>>(Game1.PlayerHUD, "PopUps");
+
+    /// <summary>Conditions shared by both tests: "popup:TEXT", "screenN", "unlocked".</summary>
+    static bool Common(Game1 game, string name)
+    {
+        if (name.StartsWith("popup:"))
+            return PopUps().Any(p => p.Message.Replace("\n", " ").Contains(name.Substring(6)));
+        if (name.StartsWith("screen"))
+            return Player(game).OnBoardInUse && Player(game).OnBoardCurrentScreen == int.Parse(name.Substring(6));
+        if (name == "unlocked")
+            return Player(game).OnBoardInUse && !Player(game).HUDTutorialInProgress;
+        return false;
+    }
+
+    static string Screens(string trigger, int count)
+    {
+        return string.Concat(Enumerable.Repeat("10 " + trigger + "\n20\n", count));
+    }
+
+    /// <summary>
+    /// Screens seen for the first time in the full game: each shows its walkthrough slide, which
+    /// locks the computer until A dismisses it.
+    /// </summary>
+    static string NewScreens(int count)
+    {
+        return string.Concat(Enumerable.Repeat("10 RightTrigger\n20\n10 A\n40\n", count));
+    }
+
+    /// <summary>Puts the nav map reticle on a system, as the left stick would.</summary>
+    static void Aim(Game1 game, int system)
+    {
+        localPlayer p = Player(game);
+        Vector3 here = Game1.Sector[p.CurrentSolarSystem].Position;
+        Vector3 there = Game1.Sector[system].Position;
+        Point c = Game1.PlayerHUD.MapDisplayRectangle.Center;
+        p.NavMapRetPosition = new Vector2(c.X, c.Y) + new Vector2(there.X - here.X, there.Z - here.Z) * p.NavMapZoom;
+    }
+
+    static float Distance(int a, int b)
+    {
+        Vector3 pa = Game1.Sector[a].Position, pb = Game1.Sector[b].Position;
+        return Vector2.Distance(new Vector2(pa.X, pa.Z), new Vector2(pb.X, pb.Z));
+    }
+
+    [Fact]
+    public void TrialRefusesJumpsMissionsAndSavingAndEndsInTheMenu()
+    {
+        if (!GameRun.InOwnProcess(GetType())) return;
+        Environment.SetEnvironmentVariable("SPACEPIRATES_DATA", Directory.CreateTempSubdirectory().FullName);
+        bool noDevice = false;
+        int current = -1, target = -1;
+        Game1 game = GameRun.Play(
+            "wait menu\n10 A\nwait space\n60\n" +
+            "10 RightStick\n30\nwait unlocked\n" +
+            Screens("RightTrigger", 3) + "wait screen3\n10 A\nwait popup:hyperspace jumps in trial mode\nshot /tmp/shots-j15/tr-nav.png\n" +
+            Screens("RightTrigger", 2) + "wait screen5\n10 A\nwait popup:this mission in trial mode\nshot /tmp/shots-j15/tr-mis.png\n" +
+            Screens("RightTrigger", 2) + "wait screen7\n10 B\nwait popup:DISABLED in trial mode\nshot /tmp/shots-j15/tr-save.png\n" +
+            "wait endtrial\nwait menu\n30\nshot /tmp/shots-j15/tr-menu.png",
+            (g, name) =>
+            {
+                if (name == "endtrial")
+                {
+                    noDevice = GameRun.Get<PlayerSaveDevice>(g, "playerDevice") == null;
+                    current = Player(g).CurrentSolarSystem;
+                    target = Player(g).TargetSolarSystem;
+                    // The game is bought during play.
+                    Guide.IsTrialMode = false;
+                    return true;
+                }
+                return Common(g, name);
+            }, 600);
+
+        Assert.True(noDevice);
+        Assert.Equal(current, target);
+        Assert.False(GameRun.Get<bool>(game, "MainGameRunning"));
+    }
+
+    /// <summary>
+    /// Two games on one save folder, each in its own process: the first takes missions, saves to a
+    /// slot, loads it back, jumps to the taxi's destination (autosaving there), fails the cargo run
+    /// on its timer and delivers the passenger; the second continues from the menu's
+    /// "Last Saved Game".
+    /// </summary>
+    [Fact]
+    public void MissionsSaveLoadHyperspaceAndLastSavedGame()
+    {
+        if (Environment.GetEnvironmentVariable("GAMERUN_CHILD") != "1")
+        {
+            Environment.SetEnvironmentVariable("SPACEPIRATES_DATA", Directory.CreateTempSubdirectory().FullName);
+            Environment.SetEnvironmentVariable("SYSTEMS_PHASE", "play");
+            GameRun.InOwnProcess(GetType());
+            Environment.SetEnvironmentVariable("SYSTEMS_PHASE", "continue");
+            GameRun.InOwnProcess(GetType());
+            return;
+        }
+        Guide.IsTrialMode = false;
+        string folder = Path.Combine(Environment.GetEnvironmentVariable("SPACEPIRATES_DATA"), "SpacePirates", "One");
+        if (Environment.GetEnvironmentVariable("SYSTEMS_PHASE") == "play")
+            Play(folder);
+        else
+            Continue(folder);
+    }
+
+    static void Play(string folder)
+    {
+        Mission taxi = null, courier = null;
+        int start = -1, cashBefore = 0;
+        float rankBefore = 0, cashAtDock = 0;
+        int cargo = 0;
+        var seen = new List<string>();
+        Game1 game = GameRun.Play(
+            // New game: docked at the station with the computer open.
+            "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\n" +
+            // Jobs: without a hyperspace licence nothing can be accepted.
+            NewScreens(5) + "wait unlocked\nwait screen5\n10 A\nwait popup:until you have your hyperspace licence\n" +
+            "wait pick-taxi\n10 A\nwait popup:Passenger boarded\n" +
+            // A second passenger does not fit: one berth.
+            "wait pick-taxi-2\n10 A\nwait popup:enough room on board\n" +
+            "wait pick-courier\n10 A\nwait popup:Mission cargo loaded\nshot /tmp/shots-j15/pl-accepted.png\n" +
+            // Options: autosave to slot 2 (file N1); then save to slot 1 (file N0) with B.
+            NewScreens(2) + "wait unlocked\nwait screen7\n10 X\n20\n" + Screens("LeftStickDown", 3) + Screens("LeftStickRight", 2) +
+            "10 X\n20\n10 B\nwait popup:Game Save Complete\nshot /tmp/shots-j15/pl-saved.png\n" +
+            // Loading the empty slot 4 does nothing; slot 1 brings the game back.
+            "wait spoil\n" + Screens("LeftStickDown", 3) + "10 A\n30\nwait empty-load\n" + Screens("LeftStickUp", 3) +
+            "10 A\nwait popup:Game Load Complete\nwait space\nwait loaded\nshot /tmp/shots-j15/pl-loaded.png\n" +
+            // Nav map: a system beyond the jump range is not taken; the taxi's destination is.
+            Screens("LeftTrigger", 4) + "wait screen3\nwait aim-far\n10 A\n20\nwait not-targeted\nwait aim-end\n10 A\n20\nwait targeted\nshot /tmp/shots-j15/pl-nav.png\n" +
+            // Close the computer, pick the nav panel icon and jump.
+            "10 RightStick\n30\n" + Screens("RightStickRight", 3) + "10 RightStick\n120\nshot /tmp/shots-j15/pl-jump.png\nwait arrived\n60\nshot /tmp/shots-j15/pl-arrived.png\n" +
+            // The cargo run's clock runs out; then dock at the destination with the passenger.
+            "wait expire\n10\nwait popup:MISSION OVERDUE\nwait near-station\n10 Y\nwait popup:Mission Completed\nshot /tmp/shots-j15/pl-done.png\n30",
+            (g, name) =>
+            {
+                localPlayer p = Player(g);
+                if (name == "menu" || name == "space") return false;
+                File.AppendAllText("/tmp/shots-j15/state.log", name + " scr=" + p.OnBoardCurrentScreen + " on=" + p.OnBoardInUse + " tut=" + p.HUDTutorialInProgress + " fb=" + p.ComputerFeedback + " av=" + Game1.AvailableMissions.Count + " pops=" + string.Join("|", PopUps().Select(f => f.Message.Replace("\n", " "))) + "\n");
+                foreach (FlashMessage f in PopUps())
+                    if (!seen.Contains(f.Message)) seen.Add(f.Message);
+                switch (name)
+                {
+                    case "pick-taxi":
+                    case "pick-taxi-2":
+                    case "pick-courier":
+                        // Licences as if earned; choose the nearest delivery of the type.
+                        p.HasHyperSpaceLicence = true;
+                        p.HasStationLicence = true;
+                        start = p.CurrentSolarSystem;
+                        List<Mission> offered = Game1.AvailableMissions;
+                        MissionType type = name == "pick-courier" ? MissionType.Courier : MissionType.Taxi;
+                        // The offer at ranking 0 is a few missions drawn at random: the nearest
+                        // of the type in the station's list is offered as if it were one of them.
+                        Mission pick = Game1.Sector[start].Missions.Where(m => m.Type == type && m.MissionDescription != null).OrderBy(m => Distance(start, m.EndSystem)).First();
+                        if (!offered.Contains(pick))
+                        {
+                            pick.MinRanking = 0;
+                            offered.Add(pick);
+                            p.AvailableMissionCount = offered.Count;
+                        }
+                        if (name == "pick-taxi") taxi = pick;
+                        if (name == "pick-courier") courier = pick;
+                        p.SelectedMission = offered.IndexOf(pick);
+                        return true;
+                    case "spoil":
+                        // Changes after the save, undone by the load.
+                        cashBefore = (int)p.Cash;
+                        p.Cash += 5000;
+                        return true;
+                    case "empty-load":
+                        Assert.Equal(3, p.SelectedSaveSlot);
+                        Assert.Equal(0, p.ComputerFeedback);
+                        Assert.Equal(cashBefore + 5000, (int)p.Cash);
+                        return true;
+                    case "loaded":
+                        Assert.Equal(cashBefore, (int)p.Cash);
+                        Assert.Equal(2, p.EnrolledMissions.Count);
+                        taxi = p.EnrolledMissions.First(m => m.Type == MissionType.Taxi);
+                        courier = p.EnrolledMissions.First(m => m.Type == MissionType.Escort);
+                        return true;
+                    case "aim-far":
+                        int far = Enumerable.Range(0, Game1.Sector.Count).OrderBy(i => Math.Abs(Distance(start, i) - p.Fuel * 4 * 1.5f)).First();
+                        Assert.True(Distance(start, far) > p.Fuel * 4);
+                        Aim(g, far);
+                        return true;
+                    case "not-targeted":
+                        return p.TargetSolarSystem == start;
+                    case "aim-end":
+                        Assert.True(Distance(start, taxi.EndSystem) <= p.Fuel * 4, "the taxi's destination is out of jump range");
+                        Aim(g, taxi.EndSystem);
+                        return true;
+                    case "targeted":
+                        return p.TargetSolarSystem == taxi.EndSystem;
+                    case "arrived":
+                        return p.CurrentSolarSystem == taxi.EndSystem && GameRun.Get<bool>(g, "MainGameRunning") && !GameRun.Get<bool>(g, "CreatingSolarSystem");
+                    case "expire":
+                        rankBefore = p.Ranking;
+                        cargo = courier.MissionCargo;
+                        courier.TimeMissionActive = courier.MissionDuration + TimeSpan.FromSeconds(1);
+                        return true;
+                    case "near-station":
+                        solarSystem sys = GameRun.Get<solarSystem>(g, "CurrentSolarSystem");
+                        p.Position = sys.Station.Position + new Vector3(2000, 0, 0);
+                        p.Velocity = Vector3.Zero;
+                        cashAtDock = p.Cash;
+                        return true;
+                }
+                return Common(g, name);
+            }, 900);
+
+        localPlayer player = Player(game);
+        // Missions above the player's ranking are never offered.
+        Assert.DoesNotContain(Game1.AvailableMissions, m => m.MinRanking > player.Ranking);
+        // The cargo run failed on its clock, the passenger was delivered and paid.
+        Assert.Empty(player.EnrolledMissions);
+        Assert.Equal(0, player.Passengers);
+        Assert.Contains(seen, m => m.StartsWith("Mission Completed!"));
+        Assert.Equal(cashAtDock + taxi.Reward, player.Cash, 2);
+        Assert.Equal(rankBefore - courier.Reward / 20000 + taxi.Reward / 60000, player.Ranking, 4);
+        Assert.Equal(1, player.CompletedMissions);
+        // The late cargo stays in the hold as ordinary goods.
+        Assert.Equal(cargo, player.Hold.Count);
+        Assert.DoesNotContain(player.Hold, c => c.CargoType == 14);
+        // Saves: slot file N0 and the autosave N1 written on arrival, with the slot list.
+        Assert.True(File.Exists(Path.Combine(folder, "N0")));
+        Assert.True(File.Exists(Path.Combine(folder, "N1")));
+        Assert.Contains("Game saved.", seen);
+        Assert.Equal(taxi.EndSystem, Game1.SaveGames[1].InSystem);
+    }
+
+    static void Continue(string folder)
+    {
+        bool lastSavedEnabled = false;
+        Game1 game = GameRun.Play(
+            "wait menu\n10 LeftStickLeft\n30\n10 LeftStickRight\n10\nwait tile\n10 A\nwait space\n30\nshot /tmp/shots-j15/co-continued.png",
+            (g, name) =>
+            {
+                if (name == "tile")
+                {
+                    Menu menu = GameRun.Get<Menu>(g, "MainMenu");
+                    lastSavedEnabled = menu.Tiles[1].Enabled;
+                    return menu.CurrentItem == 1;
+                }
+                return false;
+            }, 600);
+        Assert.True(lastSavedEnabled);
+        // The newest save is the autosave at the taxi's destination, with the passenger aboard.
+        localPlayer player = Player(game);
+        Assert.Equal(Game1.SaveGames[1].InSystem, player.CurrentSolarSystem);
+        Assert.Contains(player.EnrolledMissions, m => m.Type == MissionType.Taxi);
+    }
+}
