@@ -404,11 +404,11 @@ namespace SpacePirates
                             t = (float)(BigStarMass * Ship.Mass * 0.667f) / g.LengthSquared();
                             if (g.Length() < 12000)
                             {
-                                // Ship.Mass appears twice in this near term, so the crossover
-                                // grows with ship mass. Attraction 66,700*m/g^2 equals
-                                // 1e10*m^2/g^4 at g^2 of about 150,000*m, which is about 387 units
-                                // for a mass of 1.
-                                t -= (float)(BigStarMass * Ship.Mass * BigStarMass * Ship.Mass) / (g.LengthSquared() * g.LengthSquared());
+                                // As in the other near terms, Ship.Mass appears once, so the
+                                // crossover does not depend on ship mass. Attraction
+                                // 66,700*m/g^2 equals 1e10*m/g^4 at g^2 of about 150,000, which is
+                                // about 387 units.
+                                t -= (float)(BigStarMass * Ship.Mass * BigStarMass) / (g.LengthSquared() * g.LengthSquared());
                             }
                             if (Math.Abs(t) > 0.1f)
                             {

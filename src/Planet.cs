@@ -259,7 +259,7 @@ namespace SpacePirates
         /// </summary>
         public void Update(GameTime gameTime, float elapsed)
         {
-            float angle = Seed + elapsed / (OrbitalVelocity * 100);
+            double angle = Seed + (double)elapsed / (OrbitalVelocity * 100);
             Position = new Vector3((float)Math.Cos(angle) * OrbitalDistance, 0, (float)Math.Sin(angle) * OrbitalDistance);
             Rotation = elapsed * RotationRate;
         }

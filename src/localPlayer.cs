@@ -1278,28 +1278,28 @@ namespace SpacePirates
                             {
                                 if (lastGamePadState.Buttons.A == ButtonState.Released)
                                 {
-                                    ComputerFeedback = 1; //buy
+                                    ComputerFeedback = 1; //buy one
                                 }
                             }
                             if (currentGamePadState.Buttons.X == ButtonState.Pressed)
                             {
                                 if (lastGamePadState.Buttons.X == ButtonState.Released)
                                 {
-                                    ComputerFeedback = 2; //Sell
+                                    ComputerFeedback = 2; //buy max
                                 }
                             }
                             if (currentGamePadState.Buttons.B == ButtonState.Pressed)
                             {
                                 if (lastGamePadState.Buttons.B == ButtonState.Released)
                                 {
-                                    ComputerFeedback = 3; //cargo hold
+                                    ComputerFeedback = 3; //sell one
                                 }
                             }
                             if (currentGamePadState.Buttons.Y == ButtonState.Pressed)
                             {
                                 if (lastGamePadState.Buttons.Y == ButtonState.Released)
                                 {
-                                    ComputerFeedback = 4; //Move cargo
+                                    ComputerFeedback = 4; //sell all
                                 }
                             }
                         }

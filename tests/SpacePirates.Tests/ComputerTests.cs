@@ -30,7 +30,9 @@ public class ComputerTests
         Guide.IsTrialMode = false;
         var snaps = new Dictionary<string, Snap>();
         // Screen k's walk-through slide is k + 1; slide 0 leads into slide 1 on screen 0, and
-        // slide 9 follows once slides 1-8 are seen.
+        // slide 9 follows slide 8 once slides 1-8 are seen (with or without a frame between, so
+        // those are waited for by number). Presses last one frame: on a loaded machine a longer
+        // one can outlast the 400/600 ms repeat of the stick and triggers.
         Func<int, string> next = k => "1 RightTrigger\nwait slide" + (k + 1) + "\n1 A\nwait noslide\n10\n";
         const string press = "\n20\nwait ";
         string script = "wait menu\n10 A\nwait space\nwait slide0\n1 A\nwait slide1\n1 A\nwait noslide\n10\n"
@@ -38,14 +40,11 @@ public class ComputerTests
             + next(2) + "wait t0\n1 A" + press + "t1\n1 X" + press + "t2\n1 A" + press + "t3\n"
             + "1 B" + press + "t4\n1 Y" + press + "t5\n1 B" + press + "t6\nwait nohold\n1 A" + press + "t7\n"
             + next(3) + next(4) + "wait y0\n1 A" + press + "y1\n1 LeftStickDown\n10\n1 LeftStickDown\n10\nwait y2\n1 A" + press + "y3\n"
-            + next(5) + next(6) + next(7) + "wait slide9\n1 A\nwait noslide\n10\n1 X\n10\n1 LeftStickLeft" + press + "o0\n"
+            + next(5) + next(6) + "1 RightTrigger\nwait slide8\n1 A\nwait slide9\n1 A\nwait noslide\n10\n1 X\n10\n1 LeftStickLeft" + press + "o0\n"
             + "1 LeftStickRight\n20\n1 LeftStickRight\n20\n1 LeftStickRight" + press + "o1\n1 LeftStickLeft\n20\n1 LeftStickLeft" + press + "o2";
-        string at = "";
-        try {
         GameRun.Play(script, (game, name) =>
         {
             localPlayer p = GameRun.Get<localPlayer>(game, "LocalPlayer");
-            try { at = name + " screen " + p.OnBoardCurrentScreen + " hud " + p.HUDTutorialInProgress + " slide " + GameRun.Get<int>(GameRun.Get<HeadsUp>(game, "PlayerHUD"), "CurrentTutorialSlide") + " stage " + GameRun.Get<HeadsUp>(game, "PlayerHUD").TutorialStage + " docked " + p.Docked + " onboard " + p.OnBoardInUse + " " + DateTime.Now; } catch { } // DIAG
             if (name.StartsWith("slide"))
                 return p.HUDTutorialInProgress && GameRun.Get<int>(GameRun.Get<HeadsUp>(game, "PlayerHUD"), "CurrentTutorialSlide") == int.Parse(name.Substring(5));
             switch (name)
@@ -70,7 +69,6 @@ public class ComputerTests
             };
             return true;
         }, 600);
-        } catch (Exception e) { throw new Exception("DIAG " + at, e); } // DIAG
 
         // Messages: A marks the selected message read, X deletes it and the next one moves up.
         Assert.False(snaps["m0"].Read0);

@@ -26,8 +26,6 @@ public class FlightTests
         return snaps;
     }
 
-    static float UnityDist(localPlayer p) { return Vector3.Distance(p.Position, p.StationPosition); }
-    const string Shots = "/tmp/shots-j14a/";
 
     [Fact]
     public void TriggersThrustStickTurnsPerControlSchemeBackSwapsCameraDPadTogglesAids()
@@ -36,9 +34,9 @@ public class FlightTests
         var snaps = Recorder(out var wait);
         Game1 game = GameRun.Play(
             "wait menu\n10 A\nwait space\n60\n" +
-            "wait start\n60 RightTrigger\nwait thrust\nshot " + Shots + "f1-thrust.png\n" +
+            "wait start\n60 RightTrigger\nwait thrust\n" +
             // Scheme 0 (yaw on bumpers): stick X rolls about the nose; option 5 off: stick up dives.
-            "60\nwait r0\n30 LeftStickLeft\n90\nwait r1\nshot " + Shots + "f2-roll.png\n" +
+            "60\nwait r0\n30 LeftStickLeft\n90\nwait r1\n" +
             "20 LeftStickUp\n90\nwait p1\n" +
             // On-board computer, options page (screen 7, X): option 6 to 1 (roll on bumpers),
             // option 5 to 0 (Y-axis invert on), option 0 to 1 (external camera).
@@ -46,13 +44,13 @@ public class FlightTests
             "5 LeftStickUp\n10\n5 LeftStickUp\n10\n5 LeftStickRight\n10\n" +
             "5 LeftStickUp\n10\n5 LeftStickLeft\n10\n" +
             "5 LeftStickUp\n10\n5 LeftStickUp\n10\n5 LeftStickUp\n10\n5 LeftStickUp\n10\n5 LeftStickUp\n10\n5 LeftStickRight\n10\n" +
-            "shot " + Shots + "f3-options.png\n10 X\n20\n10 RightStick\n60\n" +
+            "10 X\n20\n10 RightStick\n60\n" +
             // Scheme 1: stick X yaws about the up axis; option 5 on: stick up climbs.
-            "wait y0\n30 LeftStickLeft\n90\nwait y1\nshot " + Shots + "f4-yaw.png\n" +
+            "wait y0\n30 LeftStickLeft\n90\nwait y1\n" +
             "20 LeftStickUp\n90\nwait p2\n" +
-            "10 Back\n60\nshot " + Shots + "f5-rear.png\n" +
+            "10 Back\n60\n" +
             // HUD aids off; then Y far from the station (trial start: 50000 or more away).
-            "10 DPadUp\n10 DPadDown\n30\nshot " + Shots + "f6-aids-off.png\n120 LeftTrigger\n10 Y\n30\nshot " + Shots + "f7-y-far.png\n",
+            "10 DPadUp\n10 DPadDown\n30\n120 LeftTrigger\n10 Y\n30\n",
             wait);
         localPlayer player = GameRun.Get<localPlayer>(game, "LocalPlayer");
 
@@ -89,32 +87,29 @@ public class FlightTests
     {
         if (!GameRun.InOwnProcess(GetType())) return;
         Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode = false;
-        var snaps = Recorder(out var wait);
         // Slides 0 and 1 (status screen) are dismissed with A, then the right stick click asks to
         // undock without a licence.
-        string script = "wait menu\n10 A\nwait space\nwait slide0\nshot " + Shots + "d1-docked.png\n" +
-            "5 A\nwait slide1\n5 A\nwait noslide\n5 RightStick\n20\nwait refused\nshot " + Shots + "d2-refused.png\n";
+        string script = "wait menu\n10 A\nwait space\nwait slide0\n" +
+            "5 A\nwait slide1\n5 A\nwait noslide\n5 RightStick\n20\nwait refused\n";
         // The walkthrough slides of screens 1-7: next screen, dismiss its slide; then slide 9.
         for (int i = 1; i <= 7; i++) script += "5 RightTrigger\nwait slide" + (i + 1) + "\n5 A\n" + (i < 7 ? "wait noslide\n" : "");
-        script += "wait slide9\nshot " + Shots + "d3-licence.png\n5 A\nwait noslide\nwait licensed\n" +
-            "5 RightStick\n60\nwait undocked\nshot " + Shots + "d4-undocked.png\n" +
-            "wait nearstation\nwait beforeY\n5 Y\n60\nwait afterY\nshot " + Shots + "d5-docked-again.png\n";
-        string lastDbg = "";
+        script += "wait slide9\n5 A\nwait noslide\nwait licensed\n" +
+            "5 RightStick\n30\nwait undocked\n" +
+            "5 Y\n60\n";
+        // The station rides planet 3 and leaves an idle ship at about 70 units a frame, so Y comes
+        // while it is still within the 5000 units of docking range.
         var states = new Dictionary<string, (bool docked, bool onboard, bool licence, bool warned)>();
         Game1 game = GameRun.Play(script, (g, name) =>
         {
             if (name == "menu" || name == "space") return false;
             localPlayer p = GameRun.Get<localPlayer>(g, "LocalPlayer");
             // slideN: the computer's walk-through slide N is up; noslide: none is.
-            string dbg = name + " " + Game1.PlayerHUD.TutorialMessageActive + p.HUDTutorialInProgress + GameRun.Get<int>(Game1.PlayerHUD, "CurrentTutorialSlide") + " scr=" + p.OnBoardCurrentScreen + " stage=" + Game1.PlayerHUD.TutorialStage + " fb=" + p.ComputerFeedback + " wait=" + p.WaitingForConfirmation + " paused=" + p.Paused;
-            if (dbg != lastDbg) { lastDbg = dbg; System.IO.File.AppendAllText("/tmp/shots-j14a/dbg.txt", "\n" + dbg); }
             if (name.StartsWith("slide"))
                 return Game1.PlayerHUD.TutorialMessageActive && p.HUDTutorialInProgress && GameRun.Get<int>(Game1.PlayerHUD, "CurrentTutorialSlide") == int.Parse(name.Substring(5));
             if (name == "noslide")
                 return !Game1.PlayerHUD.TutorialMessageActive && !p.HUDTutorialInProgress;
             states[name] = (p.Docked, p.OnBoardInUse, p.HasStationLicence, GameRun.Get<System.Collections.Generic.List<FlashMessage>>(Game1.PlayerHUD, "PopUps").Exists(m => m.Message.Contains("can't undock")));
-            System.IO.File.AppendAllText("/tmp/shots-j14a/dbg.txt", "\n" + name + " dock=" + p.DockAvailable + " fast=" + p.TooFastToDock + " dist=" + UnityDist(p) + " paused=" + p.Paused + " hyper=" + p.IntoHyperSpace + " shields=" + p.Shields + " tut=" + p.FlightTutorialInProgress + " stage=" + p.FlightTutorialStage + " tele=" + p.SelectingTeleportMode + " speed=" + p.Velocity.Length());
-            return wait(g, name);
+            return true;
         });
         localPlayer player = GameRun.Get<localPlayer>(game, "LocalPlayer");
         Assert.Equal((true, true, false, true), states["refused"]);

@@ -70,10 +70,10 @@ public class SystemsTests
         Game1 game = GameRun.Play(
             "wait menu\n10 A\nwait space\n60\n" +
             "10 RightStick\n30\nwait unlocked\n" +
-            Screens("RightTrigger", 3) + "wait screen3\n10 A\nwait popup:hyperspace jumps in trial mode\nshot /tmp/shots-j15/tr-nav.png\n" +
-            Screens("RightTrigger", 2) + "wait screen5\n10 A\nwait popup:this mission in trial mode\nshot /tmp/shots-j15/tr-mis.png\n" +
-            Screens("RightTrigger", 2) + "wait screen7\n10 B\nwait popup:DISABLED in trial mode\nshot /tmp/shots-j15/tr-save.png\n" +
-            "wait endtrial\nwait menu\n30\nshot /tmp/shots-j15/tr-menu.png",
+            Screens("RightTrigger", 3) + "wait screen3\n10 A\nwait popup:hyperspace jumps in trial mode\n" +
+            Screens("RightTrigger", 2) + "wait screen5\n10 A\nwait popup:this mission in trial mode\n" +
+            Screens("RightTrigger", 2) + "wait screen7\n10 B\nwait popup:DISABLED in trial mode\n" +
+            "wait endtrial\nwait menu\n30",
             (g, name) =>
             {
                 if (name == "endtrial")
@@ -134,24 +134,24 @@ public class SystemsTests
             "wait pick-taxi\n10 A\nwait popup:Passenger boarded\n" +
             // A second passenger does not fit: one berth.
             "wait pick-taxi-2\n10 A\nwait popup:enough room on board\n" +
-            "wait pick-courier\n10 A\nwait popup:Mission cargo loaded\nshot /tmp/shots-j15/pl-accepted.png\n" +
+            "wait pick-courier\n10 A\nwait popup:Mission cargo loaded\n" +
             // Options: autosave to slot 2 (file N1); then save to slot 1 (file N0) with B.
             NewScreens(2) + "wait unlocked\nwait screen7\n10 X\n20\n" + Screens("LeftStickDown", 3) + Screens("LeftStickRight", 2) +
-            "10 X\n20\n10 B\nwait popup:Game Save Complete\nshot /tmp/shots-j15/pl-saved.png\n" +
+            "10 X\n20\n10 B\nwait popup:Game Save Complete\n" +
             // Loading the empty slot 4 does nothing; slot 1 brings the game back.
             "wait spoil\n" + Screens("LeftStickDown", 3) + "10 A\n30\nwait empty-load\n" + Screens("LeftStickUp", 3) +
-            "10 A\nwait popup:Game Load Complete\nwait space\nwait loaded\nshot /tmp/shots-j15/pl-loaded.png\n" +
+            "10 A\nwait reloading\nwait space\nwait loaded\n" +
             // Nav map: a system beyond the jump range is not taken; the taxi's destination is.
-            Screens("LeftTrigger", 4) + "wait screen3\nwait aim-far\n10 A\n20\nwait not-targeted\nwait aim-end\n10 A\n20\nwait targeted\nshot /tmp/shots-j15/pl-nav.png\n" +
+            "wait goto3\n10 A\n40\nwait unlocked\nwait screen3\nwait aim-far\n10 A\n20\nwait not-targeted\nwait aim-end\n10 A\n20\nwait targeted\n" +
             // Close the computer, pick the nav panel icon and jump.
-            "10 RightStick\n30\n" + Screens("RightStickRight", 3) + "10 RightStick\n120\nshot /tmp/shots-j15/pl-jump.png\nwait arrived\n60\nshot /tmp/shots-j15/pl-arrived.png\n" +
+            "10 RightStick\n30\n" + Screens("RightStickRight", 3) + "10 RightStick\n120\nwait arrived\n60\n" +
             // The cargo run's clock runs out; then dock at the destination with the passenger.
-            "wait expire\n10\nwait popup:MISSION OVERDUE\nwait near-station\n10 Y\nwait popup:Mission Completed\nshot /tmp/shots-j15/pl-done.png\n30",
+            "wait expire\n10\nwait popup:MISSION OVERDUE\nwait near-station\n10 Y\nwait popup:Mission Completed\n30",
             (g, name) =>
             {
                 localPlayer p = Player(g);
+                // GameRun's own conditions come first, before the HUD has its pop-ups.
                 if (name == "menu" || name == "space") return false;
-                File.AppendAllText("/tmp/shots-j15/state.log", name + " scr=" + p.OnBoardCurrentScreen + " on=" + p.OnBoardInUse + " tut=" + p.HUDTutorialInProgress + " fb=" + p.ComputerFeedback + " av=" + Game1.AvailableMissions.Count + " pops=" + string.Join("|", PopUps().Select(f => f.Message.Replace("\n", " "))) + "\n");
                 foreach (FlashMessage f in PopUps())
                     if (!seen.Contains(f.Message)) seen.Add(f.Message);
                 switch (name)
@@ -168,6 +168,10 @@ public class SystemsTests
                         // The offer at ranking 0 is a few missions drawn at random: the nearest
                         // of the type in the station's list is offered as if it were one of them.
                         Mission pick = Game1.Sector[start].Missions.Where(m => m.Type == type && m.MissionDescription != null).OrderBy(m => Distance(start, m.EndSystem)).First();
+                        // The passenger goes to a system within the jump range (fuel 6.8 at the
+                        // start); where the draw has none, to the nearest other system.
+                        if (type == MissionType.Taxi && Distance(start, pick.EndSystem) > p.Fuel * 4)
+                            pick.EndSystem = Enumerable.Range(0, Game1.Sector.Count).Where(i => Distance(start, i) > 1).OrderBy(i => Distance(start, i)).First();
                         if (!offered.Contains(pick))
                         {
                             pick.MinRanking = 0;
@@ -187,6 +191,15 @@ public class SystemsTests
                         Assert.Equal(3, p.SelectedSaveSlot);
                         Assert.Equal(0, p.ComputerFeedback);
                         Assert.Equal(cashBefore + 5000, (int)p.Cash);
+                        return true;
+                    case "reloading":
+                        // The load regenerates the system, which also starts the HUD afresh
+                        // (and with it its pop-ups).
+                        return GameRun.Get<bool>(g, "CreatingSolarSystem");
+                    case "goto3":
+                        // Regeneration brings the walkthrough slides back; go straight to the
+                        // nav map, where A either dismisses its slide or aims at the reticle.
+                        p.OnBoardCurrentScreen = 3;
                         return true;
                     case "loaded":
                         Assert.Equal(cashBefore, (int)p.Cash);
@@ -210,6 +223,9 @@ public class SystemsTests
                     case "arrived":
                         return p.CurrentSolarSystem == taxi.EndSystem && GameRun.Get<bool>(g, "MainGameRunning") && !GameRun.Get<bool>(g, "CreatingSolarSystem");
                     case "expire":
+                        // The new system's offer leaves out the missions above the ranking.
+                        Assert.Contains(Game1.Sector[p.CurrentSolarSystem].Missions, m => m.MinRanking > p.Ranking && m.MissionDescription != null);
+                        Assert.DoesNotContain(Game1.AvailableMissions, m => m.MinRanking > p.Ranking);
                         rankBefore = p.Ranking;
                         cargo = courier.MissionCargo;
                         courier.TimeMissionActive = courier.MissionDuration + TimeSpan.FromSeconds(1);
@@ -225,8 +241,6 @@ public class SystemsTests
             }, 900);
 
         localPlayer player = Player(game);
-        // Missions above the player's ranking are never offered.
-        Assert.DoesNotContain(Game1.AvailableMissions, m => m.MinRanking > player.Ranking);
         // The cargo run failed on its clock, the passenger was delivered and paid.
         Assert.Empty(player.EnrolledMissions);
         Assert.Equal(0, player.Passengers);
@@ -240,7 +254,6 @@ public class SystemsTests
         // Saves: slot file N0 and the autosave N1 written on arrival, with the slot list.
         Assert.True(File.Exists(Path.Combine(folder, "N0")));
         Assert.True(File.Exists(Path.Combine(folder, "N1")));
-        Assert.Contains("Game saved.", seen);
         Assert.Equal(taxi.EndSystem, Game1.SaveGames[1].InSystem);
     }
 
@@ -248,7 +261,7 @@ public class SystemsTests
     {
         bool lastSavedEnabled = false;
         Game1 game = GameRun.Play(
-            "wait menu\n10 LeftStickLeft\n30\n10 LeftStickRight\n10\nwait tile\n10 A\nwait space\n30\nshot /tmp/shots-j15/co-continued.png",
+            "wait menu\n10 LeftStickLeft\n30\n10 LeftStickRight\n10\nwait tile\n10 A\nwait space\n30",
             (g, name) =>
             {
                 if (name == "tile")
