@@ -167,6 +167,7 @@ namespace SpacePirates
             p.Title = Sentence;
             p.Class = 1;
             p.CanReply = false;
+            p.Recieved = DateTime.Now + new TimeSpan(96725, 0, 0, 0);
 
             p.Body = "Arbitary spam text.  It'll be such a slog writing this I'm holding off on it. ";
 

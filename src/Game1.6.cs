@@ -1060,7 +1060,7 @@ namespace SpacePirates
                                         indexf = LocalPlayer.Contacts.IndexOf(LocalPlayer.EnrolledMissions[overduemissions[i]].MissionContact);
                                         PlayerMessage replymessage = new PlayerMessage();
                                         replymessage.From = LocalPlayer.EnrolledMissions[overduemissions[i]].MissionContact.Name;
-                                        replymessage.Title = replymessage.CreateMissionSubject(true);
+                                        replymessage.Title = replymessage.CreateMissionSubject(false);
                                         replymessage.CanReply = false;
                                         int wots = Rnd.Next(4);
                                         if (wots == 0)

@@ -373,9 +373,9 @@ namespace SpacePirates
                     break;
                 case 1:
                     Mission m1 = new Mission();
-                    // Uses the same MissionType.Pickup as case 0. What sets it apart is that it
-                    // sets MissionPassengers and a target ship name rather than MissionCargo.
-                    m1.Type = MissionType.Pickup;
+                    // A kidnap: it sets MissionPassengers and a target ship name rather than
+                    // MissionCargo, and the target ship spawns in the action system.
+                    m1.Type = MissionType.Kidnap;
                     m1.EndSystem = con.HomeSystem;
                     m1.StartSystem = LocalPlayer.CurrentSolarSystem;
                     m1.MissionPassengers = 1;

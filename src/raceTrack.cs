@@ -41,7 +41,9 @@ namespace SpacePirates
         public int PointsPerTurn;
 
         /// <summary>
-        /// How far the track swings out from the straight line, 1 = a quarter of a turn's length
+        /// How far the track swings out from the straight line, 1 = an eightieth of a turn's length.
+        /// The racers' steering (aiRacer) misses a checkpoint on any sharper bend and then circles it
+        /// for good, so the swing stays small.
         /// </summary>
         public float Twist;
 
@@ -84,7 +86,7 @@ namespace SpacePirates
             if (side.LengthSquared() < 0.0001f) side = Vector3.Cross(dir, Vector3.Right);
             side.Normalize();
             Vector3 up = Vector3.Cross(side, dir);
-            float swing = line.Length() / (Turns * 4) * Twist;
+            float swing = line.Length() / (Turns * 80) * Twist;
 
             int count = Turns * PointsPerTurn;
             for (int i = 0; i < count; i++)

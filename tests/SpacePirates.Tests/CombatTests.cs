@@ -289,5 +289,60 @@ public class CombatTests
         Assert.Contains("Your ranking has changed!", popUps);
     }
 
+    [Fact]
+    public void AMiningDroidFliesToTheNearestAsteroidAndItsOreCrateGoesIntoTheHold()
+    {
+        if (!GameRun.InOwnProcess(GetType())) return;
+        int droidsLeft = -1, oreLeft = -1, held = 0;
+        bool mining = false;
+        Crate ore = null;
+        asteroid near = null;
+        Game1 game = GameRun.Play(
+            "wait menu\n10 A\nwait space\n30\n" +
+            "wait near\n5\n10 RightStickRight\n5\n10 RightStickRight\n5\nwait droid\n10 RightStick\n5\n" + // panel 2, deploy
+            "wait mining\nwait crate\n200\nwait grab\n20\nwait held",
+            (g, name) =>
+            {
+                localPlayer lp = Player(g);
+                List<Crate> floating = GameRun.Get<List<Crate>>(g, "FloatingCargo");
+                switch (name)
+                {
+                    case "near":
+                        // 6000 units off the nearest asteroid, with four droids in stock
+                        foreach (asteroid a in GameRun.Get<solarSystem>(g, "CurrentSolarSystem").Asteroids)
+                            if (near == null || Vector3.Distance(a.Position, lp.Position) < Vector3.Distance(near.Position, lp.Position)) near = a;
+                        lp.Position = near.Position + new Vector3(0, 0, 6000);
+                        lp.Velocity = Vector3.Zero;
+                        lp.MiningDroidCount = 4;
+                        return true;
+                    case "droid":
+                        lp.CurrentDeployable = 0;
+                        return true;
+                    case "mining":
+                        List<miningDroid> droids = GameRun.Get<List<miningDroid>>(g, "MiningDroids");
+                        droidsLeft = lp.MiningDroidCount;
+                        return mining = droids.Count == 1 && droids[0].Mining;
+                    case "crate":
+                        // one crate every 20 seconds of the clock
+                        foreach (Crate c in floating)
+                            if (c.CargoType == 5 || c.CargoType == 7) ore = c;
+                        oreLeft = near.Ore + near.HeavyElems;
+                        return ore != null;
+                    case "grab":
+                        lp.Position = ore.Position + new Vector3(300, 0, 0);
+                        lp.Velocity = Vector3.Zero;
+                        return true;
+                    case "held":
+                        held = lp.Hold.Contains(ore) && !floating.Contains(ore) ? 1 : 0;
+                        return true;
+                }
+                return false;
+            }, 400);
+        Assert.Equal(3, droidsLeft);
+        Assert.True(mining);
+        Assert.Equal(14, oreLeft);
+        Assert.Equal(1, held);
+    }
+
     static HeadsUp Game1Hud() => (HeadsUp)typeof(Game1).GetField("PlayerHUD", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
 }

@@ -278,4 +278,90 @@ public class SystemsTests
         Assert.Equal(Game1.SaveGames[1].InSystem, player.CurrentSolarSystem);
         Assert.Contains(player.EnrolledMissions, m => m.Type == MissionType.Taxi);
     }
+    /// <summary>Draws the one-in-52000 spam roll once; everything else is left to chance.</summary>
+    class SpamOnce : Random
+    {
+        public bool Drawn;
+        public override int Next(int maxValue)
+        {
+            if (maxValue == 52000 && !Drawn) { Drawn = true; return 2; }
+            return base.Next(maxValue);
+        }
+    }
+
+    /// <summary>
+    /// Inbox: a spam mail arrives; a contact sends an offer, B on a mail that takes no reply does
+    /// nothing, B then A on the offer accepts it; its clock runs out and the contact drops the
+    /// player. A hit target is shot down and its reward paid.
+    /// </summary>
+    [Fact]
+    public void ContactOfferSpamAndHitMission()
+    {
+        if (!GameRun.InOwnProcess(GetType())) return;
+        Environment.SetEnvironmentVariable("SPACEPIRATES_DATA", Directory.CreateTempSubdirectory().FullName);
+        Guide.IsTrialMode = false;
+        var spam = new SpamOnce();
+        Contact contact = null;
+        Mission hit = null, offer = null;
+        int inbox = 0;
+        float cash = 0;
+        Game1 game = GameRun.Play(
+            "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\n" + NewScreens(1) + "wait unlocked\nwait screen1\n" +
+            "wait spam\nwait spammed\nwait contact\nwait popup:New Message Recieved\n" +
+            // The spam mail below the offer takes no reply.
+            "10 LeftStickDown\n20\n10 B\n20\nwait no-reply\n10 LeftStickUp\n20\n10 B\n20\nwait reply\n10 A\nwait popup:Mission accepted\n" +
+            "wait expire\nwait popup:MISSION OVERDUE\nwait target\nwait popup:Mission enemy destroyed\n30",
+            (g, name) =>
+            {
+                localPlayer p = Player(g);
+                if (name == "menu" || name == "space") return false;
+                switch (name)
+                {
+                    case "spam":
+                        inbox = p.Inbox.Count;
+                        GameRun.Set(g, "Rnd", spam);
+                        return true;
+                    case "spammed":
+                        return spam.Drawn && p.Inbox.Count == inbox + 1 && p.Inbox[0].Class == 1 && !p.Inbox[0].CanReply && p.Inbox[0].Recieved > DateTime.Now;
+                    case "contact":
+                        contact = new Contact();
+                        contact.Initialize(p.CurrentSolarSystem, 1, false);
+                        contact.IsActivated = true;
+                        p.Contacts.Add(contact);
+                        // A hit job from the station's board, as if accepted there.
+                        hit = Game1.Sector.SelectMany(s => s.Missions).First(m => m.Type == MissionType.Hit && m.Reward > 0);
+                        p.EnrolledMissions.Add(hit);
+                        return true;
+                    case "no-reply":
+                        return p.SelectedMessage == 1 && p.MessageScreenMode == 0;
+                    case "reply":
+                        offer = p.Inbox[0].OfferedMission;
+                        Assert.Equal(contact.Name, p.Inbox[0].From);
+                        return p.SelectedMessage == 0 && p.MessageScreenMode == 1;
+                    case "expire":
+                        Assert.False(contact.IsActivated);
+                        offer.TimeMissionActive = offer.MissionDuration + TimeSpan.FromSeconds(1);
+                        return true;
+                    case "target":
+                        // The hit target is spawned near the player; a player's shot brings it down.
+                        aiPlayer t = GameRun.Get<List<aiPlayer>>(g, "Enemies").FirstOrDefault(e => e.Name == hit.MainTargetName);
+                        if (t == null) return false;
+                        cash = p.Cash;
+                        t.Docked = false;
+                        t.LastHitBy = -1;
+                        t.TakeLaserHit(t.Shields + 1);
+                        return true;
+                }
+                return Common(g, name);
+            }, 600);
+
+        localPlayer player = Player(game);
+        Assert.Empty(player.EnrolledMissions);
+        Assert.DoesNotContain(contact, player.Contacts);
+        // The contact's parting mail carries one of the failure subjects.
+        string[] failed = { "You lousy kvardvar!", "Gee, thanks for nothin!", "Bad move", "complaint", "You kuzzed up buddy!" };
+        Assert.Contains(player.Inbox, m => m.From == contact.Name && !m.CanReply && failed.Contains(m.Title));
+        Assert.Equal(cash + hit.Reward, player.Cash, 2);
+        Assert.Equal(1, player.CompletedMissions);
+    }
 }
