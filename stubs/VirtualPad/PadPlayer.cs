@@ -42,6 +42,9 @@ namespace VirtualPad
         public Func<string, bool> Wait;
         string waitingFor;
 
+        /// <summary>The step being played, for a test's report.</summary>
+        public string Step { get { return next > 0 ? lines[next - 1].Trim() : ""; } }
+
         readonly string[] lines;
         int next;                   // index of the next script line
         int framesLeft;             // frames left in the current step

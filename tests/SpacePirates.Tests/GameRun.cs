@@ -53,7 +53,7 @@ static class GameRun
         game.Components.Add(new Watchdog(game, deadline));
         game.Run();
         File.Delete(file);
-        Assert.True(DateTime.Now < deadline, "the script did not finish in time");
+        Assert.True(DateTime.Now < deadline, "the script did not finish in time, at step: " + pad.Step);
         return game;
     }
 
