@@ -417,6 +417,7 @@ namespace SpacePirates
                     PopUps.RemoveAt(0);
                 }
             }
+            UpdateNavTarget();
         }
 
         /// <summary>

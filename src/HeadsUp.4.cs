@@ -35,6 +35,7 @@ namespace SpacePirates
         /// the drawing thread, since Initialize runs on the HUD loading thread.
         /// </summary>
         Texture2D Pixel;
+        SystemStub NavClosest;  // the system nearest the nav map reticle, chosen in UpdateNavTarget
 
         Color TextColour = Color.LightGreen;
         Color DimTextColour = new Color(90, 130, 90);
@@ -60,14 +61,12 @@ namespace SpacePirates
 
             // The walkthrough slide for the current screen is up until its time runs out, unless
             // it has been seen; while it is up the computer's controls are locked (Game1 copies
-            // this flag to LocalPlayer.HUDTutorialInProgress).
+            // this flag to LocalPlayer.HUDTutorialInProgress). It is set here, a frame after a
+            // screen change, so the computer's input takes the new screen as seen before locking.
             TutorialMessageActive = LocalPlayer.OnBoardInUse && TutorialStage == 1
                                     && ShowTutorialScreenUntil > DateTime.Now
                                     && CurrentTutorialSlide < SkipOnboardTutorialScreen.Length
                                     && !SkipOnboardTutorialScreen[CurrentTutorialSlide];
-            // Only the navigation map may set the hyperspace target.
-            OKToSetHyperSpaceTarget = LocalPlayer.OnBoardInUse && LocalPlayer.OnBoardCurrentScreen == 3
-                                      && (LocalPlayer.NavScreenMode == 0 || LocalPlayer.NavScreenMode == 2);
 
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
@@ -92,6 +91,51 @@ namespace SpacePirates
             device.BlendState = BlendState.Opaque;
             device.DepthStencilState = DepthStencilState.Default;
             device.RasterizerState = RasterizerState.CullCounterClockwise;
+        }
+
+        /// <summary>
+        /// The end of Update: the nav map's choice, which Game1 reads in the same frame whether or
+        /// not a frame is drawn in between.
+        /// </summary>
+        void UpdateNavTarget()
+        {
+            // Only the navigation map may set the hyperspace target.
+            OKToSetHyperSpaceTarget = LocalPlayer.OnBoardInUse && LocalPlayer.OnBoardCurrentScreen == 3
+                                      && (LocalPlayer.NavScreenMode == 0 || LocalPlayer.NavScreenMode == 2);
+
+            // The system nearest the map reticle becomes the target if it is within jump range.
+            NavClosest = null;
+            if (!OKToSetHyperSpaceTarget || LocalPlayer.CurrentSolarSystem < 0 || LocalPlayer.CurrentSolarSystem >= Sector.Count) return;
+            Rectangle map = LocalPlayer.NavScreenMode == 2 ? FullScreenRect : MapDisplayRectangle;
+            float closestDist = float.MaxValue;
+            foreach (SystemStub s in LocalSector)
+            {
+                float d = Vector2.Distance(NavMapPoint(s, map), LocalPlayer.NavMapRetPosition);
+                if (d < closestDist)
+                {
+                    closestDist = d;
+                    NavClosest = s;
+                }
+            }
+            if (NavClosest != null)
+            {
+                ClosestSystemIndex = NavClosest.SectorIndex;
+                TargetSolarSystem = NavJump(NavClosest) <= LocalPlayer.Fuel * 4 ? NavClosest.SectorIndex : LocalPlayer.CurrentSolarSystem;
+            }
+        }
+
+        /// <summary>Where a system lies on the nav map, centred on the current system.</summary>
+        Vector2 NavMapPoint(SystemStub s, Rectangle map)
+        {
+            SystemStub here = Sector[LocalPlayer.CurrentSolarSystem];
+            return new Vector2(map.Center.X, map.Center.Y) + new Vector2(s.Position.X - here.Position.X, s.Position.Z - here.Position.Z) * LocalPlayer.NavMapZoom;
+        }
+
+        /// <summary>The jump distance from the current system, on the map's plane.</summary>
+        float NavJump(SystemStub s)
+        {
+            SystemStub here = Sector[LocalPlayer.CurrentSolarSystem];
+            return Vector2.Distance(new Vector2(s.Position.X, s.Position.Z), new Vector2(here.Position.X, here.Position.Z));
         }
 
         #region Helpers
@@ -318,9 +362,11 @@ namespace SpacePirates
                 if (!body.OnScreen) continue;
                 if (body.Class == 0 || body.Class == 5)
                 {
-                    DrawRect(new Rectangle((int)body.ScreenPosition.X - 2, (int)body.ScreenPosition.Y - 2, 4, 4), BodyColour(body.Class));
+                    // Option 7 shows planet markers green or blue (planets are not listed when off).
+                    Color c = body.Class == 5 ? BodyColour(5) : LocalPlayer.GameOptions[7].currentSetting == 2 ? Color.DodgerBlue : Color.LimeGreen;
+                    DrawRect(new Rectangle((int)body.ScreenPosition.X - 2, (int)body.ScreenPosition.Y - 2, 4, 4), c);
                     string label = (body.Name ?? "") + "  " + (body.Range / 1000).ToString("F0") + "k";
-                    DrawCentredText(SmallFont, label, body.ScreenPosition - new Vector2(0, 14), BodyColour(body.Class));
+                    DrawCentredText(SmallFont, label, body.ScreenPosition - new Vector2(0, 14), c);
                 }
                 if ((body.Class == 1 || body.Class == 4 || body.Class == 6) && body.InRange)
                 {
@@ -865,44 +911,23 @@ namespace SpacePirates
             spriteBatch.Draw(NavScreenBackDrop, map, Color.White);
             if (Sector.Count == 0 || LocalPlayer.CurrentSolarSystem < 0 || LocalPlayer.CurrentSolarSystem >= Sector.Count) return;
 
-            SystemStub here = Sector[LocalPlayer.CurrentSolarSystem];
-            Vector2 origin = new Vector2(here.Position.X, here.Position.Z);
             Vector2 centre = new Vector2(map.Center.X, map.Center.Y);
             float zoom = LocalPlayer.NavMapZoom;
             // Fuel costs a quarter of the distance, so the jump range is four times the fuel.
             float jumpRange = LocalPlayer.Fuel * 4;
             DrawCircle(centre, jumpRange * zoom, Color.Yellow, map);
-
-            // The system nearest the map reticle becomes the target if it is within jump range.
-            SystemStub closest = null;
-            float closestDist = float.MaxValue;
-            foreach (SystemStub s in LocalSector)
-            {
-                Vector2 p = centre + (new Vector2(s.Position.X, s.Position.Z) - origin) * zoom;
-                float d = Vector2.Distance(p, LocalPlayer.NavMapRetPosition);
-                if (d < closestDist)
-                {
-                    closestDist = d;
-                    closest = s;
-                }
-            }
-            if (closest != null)
-            {
-                ClosestSystemIndex = closest.SectorIndex;
-                float jump = Vector2.Distance(new Vector2(closest.Position.X, closest.Position.Z), origin);
-                TargetSolarSystem = jump <= jumpRange ? closest.SectorIndex : LocalPlayer.CurrentSolarSystem;
-            }
+            SystemStub closest = NavClosest;
 
             if (LocalPlayer.TargetSolarSystem != LocalPlayer.CurrentSolarSystem && LocalPlayer.TargetSolarSystem >= 0 && LocalPlayer.TargetSolarSystem < Sector.Count)
             {
                 SystemStub t = Sector[LocalPlayer.TargetSolarSystem];
-                Vector2 tp = centre + (new Vector2(t.Position.X, t.Position.Z) - origin) * zoom;
+                Vector2 tp = NavMapPoint(t, map);
                 if (map.Contains((int)tp.X, (int)tp.Y)) DrawLine(centre, tp, Color.Red, 2);
             }
 
             foreach (SystemStub s in LocalSector)
             {
-                Vector2 p = centre + (new Vector2(s.Position.X, s.Position.Z) - origin) * zoom;
+                Vector2 p = NavMapPoint(s, map);
                 if (!map.Contains((int)p.X, (int)p.Y)) continue;
                 Color c = s.Visited ? Color.LightBlue : Color.Gray;
                 if (s.SectorIndex == LocalPlayer.TargetSolarSystem) c = Color.Red;
@@ -922,7 +947,7 @@ namespace SpacePirates
             if (mode == 2 || closest == null) return;
             DrawTextPane(NavText);
             Rectangle area = Inset(NavText, 10);
-            float dist = Vector2.Distance(new Vector2(closest.Position.X, closest.Position.Z), origin);
+            float dist = NavJump(closest);
             string gov = GovTypes[(int)MathHelper.Clamp(closest.GovType, 0, GovTypes.Length - 1)];
             spriteBatch.DrawString(MediumFont, closest.Name + (closest.Visited ? "  (visited)" : ""), new Vector2(area.X, area.Y), HeadingColour);
             spriteBatch.DrawString(SmallFont, "Distance: " + dist.ToString("F1") + (dist <= jumpRange ? "  (in range)" : "  (out of range)") +

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using SpacePirates;
 using Xunit;
@@ -38,16 +39,20 @@ public class FlightTests
             // Scheme 0 (yaw on bumpers): stick X rolls about the nose; option 5 off: stick up dives.
             "60\nwait r0\n30 LeftStickLeft\n90\nwait r1\n" +
             "20 LeftStickUp\n90\nwait p1\n" +
-            // On-board computer, options page (screen 7, X): option 6 to 1 (roll on bumpers),
-            // option 5 to 0 (Y-axis invert on), option 0 to 1 (external camera).
+            // On-board computer, options page (screen 7, X): option 7 to 0 (planet markers off),
+            // option 6 to 1 (roll on bumpers), option 5 to 0 (Y-axis invert on), option 0 to 1
+            // (external camera).
             "10 RightStick\n30\n10 LeftTrigger\n30\n10 X\n20\n" +
-            "5 LeftStickUp\n10\n5 LeftStickUp\n10\n5 LeftStickRight\n10\n" +
+            "5 LeftStickUp\n10\n5 LeftStickLeft\n10\n5 LeftStickUp\n10\n5 LeftStickRight\n10\n" +
             "5 LeftStickUp\n10\n5 LeftStickLeft\n10\n" +
             "5 LeftStickUp\n10\n5 LeftStickUp\n10\n5 LeftStickUp\n10\n5 LeftStickUp\n10\n5 LeftStickUp\n10\n5 LeftStickRight\n10\n" +
             "10 X\n20\n10 RightStick\n60\n" +
             // Scheme 1: stick X yaws about the up axis; option 5 on: stick up climbs.
             "wait y0\n30 LeftStickLeft\n90\nwait y1\n" +
             "20 LeftStickUp\n90\nwait p2\n" +
+            // Option 6 to 3: the right stick's X axis rolls.
+            "10 RightStick\n30\n10 LeftTrigger\n30\n10 X\n20\n5 LeftStickUp\n10\n5 LeftStickUp\n10\n5 LeftStickRight\n10\n5 LeftStickRight\n10\n10 X\n20\n10 RightStick\n60\n" +
+            "wait s0\n30 RightStickLeft\n90\nwait s1\n" +
             "10 Back\n60\n" +
             // HUD aids off; then Y far from the station (trial start: 50000 or more away).
             "10 DPadUp\n10 DPadDown\n30\n120 LeftTrigger\n10 Y\n30\n",
@@ -64,7 +69,10 @@ public class FlightTests
         // Stick up dives: the nose moves away from the up vector.
         Assert.True(Vector3.Dot(snaps["p1"].Direction, snaps["r1"].Up) < -0.2f);
 
-        Assert.Equal(1, player.GameOptions[6].currentSetting);
+        Assert.Equal(3, player.GameOptions[6].currentSetting);
+        // Planet markers off: the scanner lists no planets or asteroids, only the sun.
+        Assert.Equal(0, player.GameOptions[7].currentSetting);
+        Assert.Equal(new[] { "--SUN--" }, Game1.PlayerHUD.PlayerScanner.Bodies.Where(b => b.Class == 0 || b.Class == 7).Select(b => b.Name));
         Assert.Equal(0, player.GameOptions[5].currentSetting);
         Assert.Equal(1, player.GameOptions[0].currentSetting);
         // Yaw: the up vector holds, the nose turns.
@@ -72,6 +80,9 @@ public class FlightTests
         Assert.True(Vector3.Dot(snaps["y0"].Direction, snaps["y1"].Direction) < 0.9f);
         // Inverted: stick up climbs.
         Assert.True(Vector3.Dot(snaps["p2"].Direction, snaps["y1"].Up) > 0.2f);
+        // Scheme 3, right stick: the nose holds, the up vector turns.
+        Assert.True(Vector3.Dot(snaps["s0"].Direction, snaps["s1"].Direction) > 0.99f);
+        Assert.True(Vector3.Dot(snaps["s0"].Up, snaps["s1"].Up) < 0.9f);
 
         // Back: the rear view of the external camera set.
         Assert.Equal(1, player.CameraNumber);

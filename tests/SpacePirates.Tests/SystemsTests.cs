@@ -18,7 +18,7 @@ public class SystemsTests
 
     static List<FlashMessage> PopUps() => GameRun.Get<List<FlashMessage>>(Game1.PlayerHUD, "PopUps");
 
-    /// <summary>Conditions shared by both tests: "popup:TEXT", "screenN", "unlocked".</summary>
+    /// <summary>Conditions shared by the tests: "popup:TEXT", "screenN", "unlocked".</summary>
     static bool Common(Game1 game, string name)
     {
         if (name.StartsWith("popup:"))
@@ -45,6 +45,21 @@ public class SystemsTests
     }
 
     /// <summary>Puts the nav map reticle on a system, as the left stick would.</summary>
+    static void Aim(Game1 game, int system)
+    {
+        localPlayer p = Player(game);
+        Vector3 here = Game1.Sector[p.CurrentSolarSystem].Position;
+        Vector3 there = Game1.Sector[system].Position;
+        Point c = Game1.PlayerHUD.MapDisplayRectangle.Center;
+        p.NavMapRetPosition = new Vector2(c.X, c.Y) + new Vector2(there.X - here.X, there.Z - here.Z) * p.NavMapZoom;
+    }
+
+    static float Distance(int a, int b)
+    {
+        Vector3 pa = Game1.Sector[a].Position, pb = Game1.Sector[b].Position;
+        return Vector2.Distance(new Vector2(pa.X, pa.Z), new Vector2(pb.X, pb.Z));
+    }
+
     [Fact]
     public void TrialRefusesJumpsMissionsAndSavingAndEndsInTheMenu()
     {
@@ -56,11 +71,20 @@ public class SystemsTests
             "wait menu\n10 A\nwait space\n60\n" +
             "10 RightStick\n30\nwait unlocked\n" +
             Screens("RightTrigger", 3) + "wait screen3\n10 A\nwait popup:hyperspace jumps in trial mode\n" +
-            Screens("RightTrigger", 2) + "wait screen5\n10 A\nwait popup:this mission in trial mode\n" +
+            Screens("RightTrigger", 2) + "wait screen5\nwait offered\n10 A\nwait popup:this mission in trial mode\n" +
             Screens("RightTrigger", 2) + "wait screen7\n10 B\nwait popup:DISABLED in trial mode\n" +
             "wait endtrial\nwait menu\n30",
             (g, name) =>
             {
+                if (name == "offered")
+                {
+                    // The offer at ranking 0 is drawn at random and may be empty: one of the
+                    // station's missions is offered as if it had been drawn.
+                    List<Mission> offered = Game1.AvailableMissions;
+                    if (offered.Count == 0)
+                        offered.Add(Game1.Sector[Player(g).CurrentSolarSystem].Missions.First(m => m.MissionDescription != null));
+                    return true;
+                }
                 if (name == "endtrial")
                 {
                     noDevice = GameRun.Get<PlayerSaveDevice>(g, "playerDevice") == null;
@@ -76,6 +100,210 @@ public class SystemsTests
         Assert.True(noDevice);
         Assert.Equal(current, target);
         Assert.False(GameRun.Get<bool>(game, "MainGameRunning"));
+    }
+
+    /// <summary>
+    /// Two games on one save folder, each in its own process: the first saves to slot 1, loads the
+    /// empty slot 4 (nothing happens) and slot 1 back; the second continues from the menu's "Last
+    /// Saved Game".
+    /// </summary>
+    [Fact]
+    public void SaveLoadAndLastSavedGame()
+    {
+        if (Environment.GetEnvironmentVariable("GAMERUN_CHILD") != "1")
+        {
+            Environment.SetEnvironmentVariable("SPACEPIRATES_DATA", Directory.CreateTempSubdirectory().FullName);
+            Environment.SetEnvironmentVariable("SYSTEMS_PHASE", "save");
+            GameRun.InOwnProcess(GetType());
+            Environment.SetEnvironmentVariable("SYSTEMS_PHASE", "continue");
+            GameRun.InOwnProcess(GetType());
+            return;
+        }
+        Guide.IsTrialMode = false;
+        string folder = Path.Combine(Environment.GetEnvironmentVariable("SPACEPIRATES_DATA"), "SpacePirates", "One");
+        if (Environment.GetEnvironmentVariable("SYSTEMS_PHASE") == "save")
+            SaveAndLoad(folder);
+        else
+            Continue();
+    }
+
+    static void SaveAndLoad(string folder)
+    {
+        int cashSaved = 0;
+        Game1 game = GameRun.Play(
+            // New game: docked at the station with the computer open.
+            // Licences as if earned: no walkthrough, and no flight tutorial, which refuses loading.
+            "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\nwait earn\n" + Screens("LeftTrigger", 1) + "wait unlocked\nwait screen7\n" +
+            // Save to slot 1 (file N0) with B.
+            "10 B\nwait popup:Game Save Complete\n" +
+            // Loading the empty slot 4 does nothing; slot 1 brings the game back.
+            "wait spoil\n" + Screens("LeftStickDown", 3) + "10 A\n30\nwait empty-load\n" + Screens("LeftStickUp", 3) +
+            "10 A\nwait reloading\nwait space\n30",
+            (g, name) =>
+            {
+                localPlayer p = Player(g);
+                if (name == "menu" || name == "space") return false;
+                switch (name)
+                {
+                    case "earn":
+                        p.HasStationLicence = true;
+                        p.HasHyperSpaceLicence = true;
+                        p.Cash = 4321;
+                        return true;
+                    case "spoil":
+                        // A change after the save, undone by the load.
+                        cashSaved = (int)p.Cash;
+                        p.Cash += 5000;
+                        return true;
+                    case "empty-load":
+                        Assert.Equal(3, p.SelectedSaveSlot);
+                        Assert.Equal(cashSaved + 5000, (int)p.Cash);
+                        return true;
+                    case "reloading":
+                        return GameRun.Get<bool>(g, "CreatingSolarSystem");
+                }
+                return Common(g, name);
+            }, 600);
+
+        Assert.Equal(4321, cashSaved);
+        Assert.Equal(cashSaved, (int)Player(game).Cash);
+        Assert.True(File.Exists(Path.Combine(folder, "N0")));
+        Assert.Equal(cashSaved, (int)Game1.SaveGames[0].Cash);
+    }
+
+    static void Continue()
+    {
+        bool lastSavedEnabled = false;
+        Game1 game = GameRun.Play(
+            "wait menu\n10 LeftStickLeft\n30\n10 LeftStickRight\n10\nwait tile\n10 A\nwait space\n30",
+            (g, name) =>
+            {
+                if (name == "tile")
+                {
+                    Menu menu = GameRun.Get<Menu>(g, "MainMenu");
+                    lastSavedEnabled = menu.Tiles[1].Enabled;
+                    return menu.CurrentItem == 1;
+                }
+                return false;
+            }, 600);
+        Assert.True(lastSavedEnabled);
+        // The newest save is slot 1's.
+        Assert.Equal(4321, (int)Player(game).Cash);
+        Assert.Equal(Game1.SaveGames[0].InSystem, Player(game).CurrentSolarSystem);
+    }
+
+    /// <summary>
+    /// Missions and a jump: nothing is accepted without the hyperspace licence; with it a passenger
+    /// boards, a second does not fit, a cargo run is loaded; a target beyond the jump range is not
+    /// taken, the passenger's destination is; the jump arrives there and autosaves, the cargo run
+    /// fails on its clock and the passenger is delivered at the station.
+    /// </summary>
+    [Fact]
+    public void MissionsAndHyperspaceJump()
+    {
+        if (!GameRun.InOwnProcess(GetType())) return;
+        Environment.SetEnvironmentVariable("SPACEPIRATES_DATA", Directory.CreateTempSubdirectory().FullName);
+        Guide.IsTrialMode = false;
+        Mission taxi = null, courier = null;
+        int start = -1, cargo = 0;
+        float rankBefore = 0, cashAtDock = 0;
+        var seen = new List<string>();
+        Game1 game = GameRun.Play(
+            "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\n" +
+            NewScreens(5) + "wait unlocked\nwait screen5\n10 A\nwait popup:until you have your hyperspace licence\n" +
+            "wait pick-taxi\n10 A\nwait popup:Passenger boarded\n" +
+            // A second passenger does not fit: one berth.
+            "wait pick-taxi-2\n10 A\nwait popup:enough room on board\n" +
+            "wait pick-courier\n10 A\nwait popup:Mission cargo loaded\n" +
+            // Nav map: a system beyond the jump range is not taken; the taxi's destination is.
+            "10 LeftTrigger\n20\n10 A\n40\n10 LeftTrigger\n20\n10 A\n40\nwait unlocked\nwait screen3\nwait aim-far\n10 A\n20\nwait not-targeted\nwait aim-end\n10 A\n20\nwait targeted\n" +
+            // Close the computer, pick the nav panel icon and jump.
+            "10 RightStick\n30\n" + Screens("RightStickRight", 3) + "10 RightStick\n120\nwait arrived\n60\n" +
+            // The cargo run's clock runs out; then dock at the destination with the passenger.
+            "wait expire\n10\nwait popup:MISSION OVERDUE\nwait near-station\n10 Y\nwait popup:Mission Completed\n30",
+            (g, name) =>
+            {
+                localPlayer p = Player(g);
+                if (name == "menu" || name == "space") return false;
+                foreach (FlashMessage f in PopUps())
+                    if (!seen.Contains(f.Message)) seen.Add(f.Message);
+                switch (name)
+                {
+                    case "pick-taxi":
+                    case "pick-taxi-2":
+                    case "pick-courier":
+                        // Licences as if earned, autosave to slot 2 (file N1); choose the
+                        // nearest delivery of the type.
+                        p.HasHyperSpaceLicence = true;
+                        p.HasStationLicence = true;
+                        p.GameOptions[3].currentSetting = 2;
+                        start = p.CurrentSolarSystem;
+                        List<Mission> offered = Game1.AvailableMissions;
+                        MissionType type = name == "pick-courier" ? MissionType.Courier : MissionType.Taxi;
+                        // The offer at ranking 0 is a few missions drawn at random: the nearest
+                        // of the type in the station's list is offered as if it were one of them.
+                        Mission pick = Game1.Sector[start].Missions.Where(m => m.Type == type && m.MissionDescription != null).OrderBy(m => Distance(start, m.EndSystem)).First();
+                        // The passenger goes to a system within the jump range (fuel 6.8 at the
+                        // start); where the draw has none, to the nearest other system.
+                        if (type == MissionType.Taxi && Distance(start, pick.EndSystem) > p.Fuel * 4)
+                            pick.EndSystem = Enumerable.Range(0, Game1.Sector.Count).Where(i => Distance(start, i) > 1).OrderBy(i => Distance(start, i)).First();
+                        if (!offered.Contains(pick))
+                        {
+                            pick.MinRanking = 0;
+                            offered.Add(pick);
+                            p.AvailableMissionCount = offered.Count;
+                        }
+                        if (name == "pick-taxi") taxi = pick;
+                        if (name == "pick-courier") courier = pick;
+                        p.SelectedMission = offered.IndexOf(pick);
+                        return true;
+                    case "aim-far":
+                        int far = Enumerable.Range(0, Game1.Sector.Count).OrderBy(i => Math.Abs(Distance(start, i) - p.Fuel * 4 * 1.5f)).First();
+                        Assert.True(Distance(start, far) > p.Fuel * 4);
+                        Aim(g, far);
+                        return true;
+                    case "not-targeted":
+                        return p.TargetSolarSystem == start;
+                    case "aim-end":
+                        Assert.True(Distance(start, taxi.EndSystem) <= p.Fuel * 4, "the taxi's destination is out of jump range");
+                        Aim(g, taxi.EndSystem);
+                        return true;
+                    case "targeted":
+                        return p.TargetSolarSystem == taxi.EndSystem;
+                    case "arrived":
+                        return p.CurrentSolarSystem == taxi.EndSystem && GameRun.Get<bool>(g, "MainGameRunning") && !GameRun.Get<bool>(g, "CreatingSolarSystem");
+                    case "expire":
+                        // The new system's offer leaves out the missions above the ranking.
+                        Assert.DoesNotContain(Game1.AvailableMissions, m => m.MinRanking > p.Ranking);
+                        rankBefore = p.Ranking;
+                        cargo = courier.MissionCargo;
+                        courier.TimeMissionActive = courier.MissionDuration + TimeSpan.FromSeconds(1);
+                        return true;
+                    case "near-station":
+                        solarSystem sys = GameRun.Get<solarSystem>(g, "CurrentSolarSystem");
+                        p.Position = sys.Station.Position + new Vector3(2000, 0, 0);
+                        p.Velocity = Vector3.Zero;
+                        cashAtDock = p.Cash;
+                        return true;
+                }
+                return Common(g, name);
+            }, 900);
+
+        localPlayer player = Player(game);
+        Assert.True(Game1.Sector[taxi.EndSystem].Visited);
+        // The arrival autosaved.
+        Assert.True(File.Exists(Path.Combine(Environment.GetEnvironmentVariable("SPACEPIRATES_DATA"), "SpacePirates", "One", "N1")));
+        Assert.Equal(taxi.EndSystem, Game1.SaveGames[1].InSystem);
+        // The cargo run failed on its clock, the passenger was delivered and paid.
+        Assert.Empty(player.EnrolledMissions);
+        Assert.Equal(0, player.Passengers);
+        Assert.Contains(seen, m => m.StartsWith("Mission Completed!"));
+        Assert.Equal(cashAtDock + taxi.Reward, player.Cash, 2);
+        Assert.Equal(rankBefore - courier.Reward / 20000 + taxi.Reward / 60000, player.Ranking, 4);
+        Assert.Equal(1, player.CompletedMissions);
+        // The late cargo stays in the hold as ordinary goods.
+        Assert.Equal(cargo, player.Hold.Count);
+        Assert.DoesNotContain(player.Hold, c => c.CargoType == 14);
     }
 
     /// <summary>Draws the one-in-52000 spam roll once; everything else is left to chance.</summary>
