@@ -196,7 +196,7 @@ public class SystemsTests
     /// Missions and a jump: nothing is accepted without the hyperspace licence; with it a passenger
     /// boards, a second does not fit, a cargo run is loaded; a target beyond the jump range is not
     /// taken, the passenger's destination is; the jump arrives there and autosaves, the cargo run
-    /// fails on its clock and the passenger is delivered at the station.
+    /// fails on its clock, the passenger is delivered at the station and a pickup's goods load.
     /// </summary>
     [Fact]
     public void MissionsAndHyperspaceJump()
@@ -204,7 +204,7 @@ public class SystemsTests
         if (!GameRun.InOwnProcess(GetType())) return;
         Environment.SetEnvironmentVariable("SPACEPIRATES_DATA", Directory.CreateTempSubdirectory().FullName);
         Guide.IsTrialMode = false;
-        Mission taxi = null, courier = null;
+        Mission taxi = null, courier = null, pickup = null;
         int start = -1, cargo = 0;
         float rankBefore = 0, cashAtDock = 0;
         var seen = new List<string>();
@@ -254,7 +254,14 @@ public class SystemsTests
                             p.AvailableMissionCount = offered.Count;
                         }
                         if (name == "pick-taxi") taxi = pick;
-                        if (name == "pick-courier") courier = pick;
+                        if (name == "pick-courier")
+                        {
+                            courier = pick;
+                            // A contact's pickup, as if accepted from its offer: the goods wait
+                            // at the passenger's destination, for the contact's home here.
+                            pickup = new Mission { Type = MissionType.Pickup, StartSystem = start, EndSystem = start, ActionSystem = taxi.EndSystem, MissionCargo = 3, MissionDuration = TimeSpan.FromHours(1) };
+                            p.EnrolledMissions.Add(pickup);
+                        }
                         p.SelectedMission = offered.IndexOf(pick);
                         return true;
                     case "aim-far":
@@ -294,16 +301,88 @@ public class SystemsTests
         // The arrival autosaved.
         Assert.True(File.Exists(Path.Combine(Environment.GetEnvironmentVariable("SPACEPIRATES_DATA"), "SpacePirates", "One", "N1")));
         Assert.Equal(taxi.EndSystem, Game1.SaveGames[1].InSystem);
-        // The cargo run failed on its clock, the passenger was delivered and paid.
-        Assert.Empty(player.EnrolledMissions);
+        // The cargo run failed on its clock, the passenger was delivered and paid; the pickup's
+        // goods were loaded on docking, to be delivered at home.
+        Assert.Equal(new[] { pickup }, player.EnrolledMissions);
+        Assert.True(pickup.FinishedPart1);
         Assert.Equal(0, player.Passengers);
         Assert.Contains(seen, m => m.StartsWith("Mission Completed!"));
         Assert.Equal(cashAtDock + taxi.Reward, player.Cash, 2);
         Assert.Equal(rankBefore - courier.Reward / 20000 + taxi.Reward / 60000, player.Ranking, 4);
         Assert.Equal(1, player.CompletedMissions);
-        // The late cargo stays in the hold as ordinary goods.
-        Assert.Equal(cargo, player.Hold.Count);
+        // The late cargo stays in the hold as ordinary goods, beside the pickup's crates.
+        Assert.Equal(cargo + 3, player.Hold.Count);
+        Assert.Equal(3, player.Hold.Count(c => c.CargoType == 14));
+    }
+
+    /// <summary>
+    /// A heist: its target ship appears in the action system; with it locked, the teleport's
+    /// cargo mode takes the goods only when all of them fit in the hold, and docking at the
+    /// contact's station delivers them for the reward.
+    /// </summary>
+    [Fact]
+    public void HeistGoodsTeleportedFromTheTargetAndDelivered()
+    {
+        if (!GameRun.InOwnProcess(GetType())) return;
+        Environment.SetEnvironmentVariable("SPACEPIRATES_DATA", Directory.CreateTempSubdirectory().FullName);
+        Guide.IsTrialMode = false;
+        Mission heist = null;
+        float cash = 0;
+        string teleport = "10 RightStick\n5\nwait selecting\n10 A\n5\n";
+        Game1 game = GameRun.Play(
+            "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\nwait heist\n10 RightStick\n60\nwait far\n" +
+            // Lock the target; panel 2, the teleport; cargo mode (A).
+            "wait ahead\n5\nwait ahead\n10 X\n5\nwait ahead\n10 RightStickRight\n5\n10 RightStickRight\n5\n10 RightStickDown\n5\n" +
+            teleport + "wait popup:enough space for your mission cargo\nwait fits\nwait ahead\n" + teleport + "wait popup:has been captured\n" +
+            "wait near-station\n10 Y\nwait popup:Mission Completed\n30",
+            (g, name) =>
+            {
+                localPlayer p = Player(g);
+                if (name == "menu" || name == "space") return false;
+                aiPlayer target = heist == null ? null : GameRun.Get<List<aiPlayer>>(g, "Enemies").FirstOrDefault(e => e.Name == heist.MainTargetName);
+                switch (name)
+                {
+                    case "heist":
+                        // Licences as if earned, a teleport bought, and a heist as if accepted
+                        // from a contact whose station is here.
+                        p.HasStationLicence = true;
+                        p.HasHyperSpaceLicence = true;
+                        p.HasTeleport = true;
+                        heist = new Mission { Type = MissionType.Heist, StartSystem = p.CurrentSolarSystem, ActionSystem = p.CurrentSolarSystem, EndSystem = p.CurrentSolarSystem, MainTargetName = "HEIST12", MissionCargo = p.HoldCapacity + 1, Reward = 5000, MissionDuration = TimeSpan.FromHours(1) };
+                        p.EnrolledMissions.Add(heist);
+                        return true;
+                    case "far":
+                        solarSystem here = GameRun.Get<solarSystem>(g, "CurrentSolarSystem");
+                        p.Position = here.Station.Position + new Vector3(0, 0, 120000);
+                        p.Velocity = Vector3.Zero;
+                        return true;
+                    case "ahead":
+                        if (target == null) return false;
+                        target.Position = p.Position + p.Direction * 3000;
+                        target.Velocity = Vector3.Zero;
+                        return true;
+                    case "selecting":
+                        return p.SelectingTeleportMode;
+                    case "fits":
+                        Assert.False(heist.FinishedPart1);
+                        heist.MissionCargo = 2;
+                        return true;
+                    case "near-station":
+                        Assert.True(heist.FinishedPart1);
+                        Assert.Equal(2, p.Hold.Count(c => c.CargoType == 14));
+                        solarSystem sys = GameRun.Get<solarSystem>(g, "CurrentSolarSystem");
+                        p.Position = sys.Station.Position + new Vector3(2000, 0, 0);
+                        p.Velocity = Vector3.Zero;
+                        cash = p.Cash;
+                        return true;
+                }
+                return Common(g, name);
+            }, 600);
+
+        localPlayer player = Player(game);
+        Assert.Empty(player.EnrolledMissions);
         Assert.DoesNotContain(player.Hold, c => c.CargoType == 14);
+        Assert.Equal(cash + 5000, player.Cash, 2);
     }
 
     /// <summary>Draws the one-in-52000 spam roll once; everything else is left to chance.</summary>
