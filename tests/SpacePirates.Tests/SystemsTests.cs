@@ -194,9 +194,11 @@ public class SystemsTests
 
     /// <summary>
     /// Missions and a jump: nothing is accepted without the hyperspace licence; with it a passenger
-    /// boards, a second does not fit, a cargo run is loaded; a target beyond the jump range is not
-    /// taken, the passenger's destination is; the jump arrives there and autosaves, the cargo run
-    /// fails on its clock, the passenger is delivered at the station and a pickup's goods load.
+    /// boards, a second does not fit, a cargo run is loaded, a contact's hunting trip is accepted
+    /// from the inbox; a target beyond the jump range is not taken, the passenger's destination is;
+    /// the jump arrives there and autosaves, the hunted ship's escorts and then the ship are shot
+    /// down, the cargo run fails on its clock, the passenger is delivered at the station and a
+    /// pickup's goods load.
     /// </summary>
     [Fact]
     public void MissionsAndHyperspaceJump()
@@ -204,9 +206,9 @@ public class SystemsTests
         if (!GameRun.InOwnProcess(GetType())) return;
         Environment.SetEnvironmentVariable("SPACEPIRATES_DATA", Directory.CreateTempSubdirectory().FullName);
         Guide.IsTrialMode = false;
-        Mission taxi = null, courier = null, pickup = null;
+        Mission taxi = null, courier = null, pickup = null, hunt = null;
         int start = -1, cargo = 0;
-        float rankBefore = 0, cashAtDock = 0;
+        float rankBefore = 0, cashAtDock = 0, cashBeforeHunt = 0;
         var seen = new List<string>();
         Game1 game = GameRun.Play(
             "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\n" +
@@ -215,10 +217,14 @@ public class SystemsTests
             // A second passenger does not fit: one berth.
             "wait pick-taxi-2\n10 A\nwait popup:enough room on board\n" +
             "wait pick-courier\n10 A\nwait popup:Mission cargo loaded\n" +
+            // A contact's hunting trip, offered in the inbox and accepted with B then A.
+            Screens("LeftTrigger", 4) + "wait screen1\nwait offer\n10 B\n20\nwait reply\n10 A\nwait popup:Mission accepted\n" +
             // Nav map: a system beyond the jump range is not taken; the taxi's destination is.
-            "10 LeftTrigger\n20\n10 A\n40\n10 LeftTrigger\n20\n10 A\n40\nwait unlocked\nwait screen3\nwait aim-far\n10 A\n20\nwait not-targeted\nwait aim-end\n10 A\n20\nwait targeted\n" +
+            Screens("RightTrigger", 2) + "wait screen3\nwait aim-far\n10 A\n20\nwait not-targeted\nwait aim-end\n10 A\n20\nwait targeted\n" +
             // Close the computer, pick the nav panel icon and jump.
             "10 RightStick\n30\n" + Screens("RightStickRight", 3) + "10 RightStick\n120\nwait arrived\n60\n" +
+            // The hunted ship and its escorts are here: the escorts go first, then the target.
+            "wait escorts\nwait popup:no escorts left\nwait hunted\nwait popup:All targets destroyed\n" +
             // The cargo run's clock runs out; then dock at the destination with the passenger.
             "wait expire\n10\nwait popup:MISSION OVERDUE\nwait near-station\n10 Y\nwait popup:Mission Completed\n30",
             (g, name) =>
@@ -264,6 +270,28 @@ public class SystemsTests
                         }
                         p.SelectedMission = offered.IndexOf(pick);
                         return true;
+                    case "offer":
+                        Contact contact = new Contact();
+                        contact.Initialize(start, 1, false);
+                        hunt = new Mission { Type = MissionType.FindAndKill, StartSystem = start, EndSystem = start, ActionSystem = taxi.EndSystem, MainTargetName = "HUNTED1", Reward = 9000, MissionDuration = TimeSpan.FromHours(1), MissionContact = contact };
+                        p.Inbox.Insert(0, new PlayerMessage { From = contact.Name, Title = "Hunting trip", Body = "", Class = 3, CanReply = true, OfferedMission = hunt });
+                        p.SelectedMessage = 0;
+                        return true;
+                    case "reply":
+                        return p.SelectedMessage == 0 && p.MessageScreenMode == 1;
+                    case "escorts":
+                    case "hunted":
+                        // The player's shots bring them down.
+                        List<aiPlayer> ships = GameRun.Get<List<aiPlayer>>(g, "Enemies").Where(e => name == "escorts" ? e.IsEscort && e.Name.StartsWith("HUNTED1") : e.Name == "HUNTED1").ToList();
+                        if (ships.Count == 0) return false;
+                        cashBeforeHunt = p.Cash;
+                        foreach (aiPlayer e in ships)
+                        {
+                            e.Docked = false;
+                            e.LastHitBy = -1;
+                            e.TakeLaserHit(e.Shields + 1);
+                        }
+                        return true;
                     case "aim-far":
                         int far = Enumerable.Range(0, Game1.Sector.Count).OrderBy(i => Math.Abs(Distance(start, i) - p.Fuel * 4 * 1.5f)).First();
                         Assert.True(Distance(start, far) > p.Fuel * 4);
@@ -301,6 +329,10 @@ public class SystemsTests
         // The arrival autosaved.
         Assert.True(File.Exists(Path.Combine(Environment.GetEnvironmentVariable("SPACEPIRATES_DATA"), "SpacePirates", "One", "N1")));
         Assert.Equal(taxi.EndSystem, Game1.SaveGames[1].InSystem);
+        // The hunting trip paid in full, with the escorts down before the target.
+        Assert.True(hunt.FinishedPart1 && hunt.FinishedPart2);
+        Assert.Contains(seen, m => m.StartsWith("All targets destroyed!  Mission Complete!"));
+        Assert.Equal(cashBeforeHunt + 9000, cashAtDock, 2);
         // The cargo run failed on its clock, the passenger was delivered and paid; the pickup's
         // goods were loaded on docking, to be delivered at home.
         Assert.Equal(new[] { pickup }, player.EnrolledMissions);
@@ -309,7 +341,7 @@ public class SystemsTests
         Assert.Contains(seen, m => m.StartsWith("Mission Completed!"));
         Assert.Equal(cashAtDock + taxi.Reward, player.Cash, 2);
         Assert.Equal(rankBefore - courier.Reward / 20000 + taxi.Reward / 60000, player.Ranking, 4);
-        Assert.Equal(1, player.CompletedMissions);
+        Assert.Equal(2, player.CompletedMissions);
         // The late cargo stays in the hold as ordinary goods, beside the pickup's crates.
         Assert.Equal(cargo + 3, player.Hold.Count);
         Assert.Equal(3, player.Hold.Count(c => c.CargoType == 14));
@@ -383,6 +415,60 @@ public class SystemsTests
         Assert.Empty(player.EnrolledMissions);
         Assert.DoesNotContain(player.Hold, c => c.CargoType == 14);
         Assert.Equal(cash + 5000, player.Cash, 2);
+    }
+
+    /// <summary>
+    /// A battle royale (Harry): in its action system the ships come in until the quota is met,
+    /// then the order to kill them all; with every ship down the mission pays its reward and the
+    /// contact sends thanks.
+    /// </summary>
+    [Fact]
+    public void BattleRoyalePaysOnceEveryShipIsDown()
+    {
+        if (!GameRun.InOwnProcess(GetType())) return;
+        Environment.SetEnvironmentVariable("SPACEPIRATES_DATA", Directory.CreateTempSubdirectory().FullName);
+        Guide.IsTrialMode = false;
+        Contact contact = null;
+        float cash = 0;
+        Game1 game = GameRun.Play(
+            "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\nwait harry\n10 RightStick\n60\n" +
+            "wait popup:Kill everyone in the system\nwait clear\nwait popup:All targets destroyed\n30",
+            (g, name) =>
+            {
+                localPlayer p = Player(g);
+                if (name == "menu" || name == "space") return false;
+                List<aiPlayer> enemies = GameRun.Get<List<aiPlayer>>(g, "Enemies");
+                switch (name)
+                {
+                    case "harry":
+                        // Licences as if earned, and the contact's job as if accepted.
+                        p.HasStationLicence = true;
+                        p.HasHyperSpaceLicence = true;
+                        contact = new Contact();
+                        contact.Initialize(p.CurrentSolarSystem, 1, false);
+                        p.Contacts.Add(contact);
+                        cash = p.Cash;
+                        p.EnrolledMissions.Add(new Mission { Type = MissionType.Harry, StartSystem = p.CurrentSolarSystem, ActionSystem = p.CurrentSolarSystem, EndSystem = p.CurrentSolarSystem, Reward = 8000, MissionDuration = TimeSpan.FromHours(1), MissionContact = contact });
+                        return true;
+                    case "clear":
+                        // Every ship in the system is shot down by the player (bounties aside).
+                        foreach (aiPlayer e in enemies.Where(e => e.Shields >= 0))
+                        {
+                            e.Bounty = 0;
+                            e.Docked = false;
+                            e.LastHitBy = -1;
+                            e.TakeLaserHit(e.Shields + 1);
+                        }
+                        return enemies.Count == 0;
+                }
+                return Common(g, name);
+            }, 600);
+
+        localPlayer player = Player(game);
+        Assert.Empty(player.EnrolledMissions);
+        Assert.Equal(cash + 8000, player.Cash, 2);
+        Assert.Contains(player.Inbox, m => m.From == contact.Name && m.Title == "Nice job!");
+        Assert.Equal(1, player.CompletedMissions);
     }
 
     /// <summary>Draws the one-in-52000 spam roll once; everything else is left to chance.</summary>
