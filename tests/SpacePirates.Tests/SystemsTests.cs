@@ -30,6 +30,25 @@ public class SystemsTests
         return false;
     }
 
+    /// <summary>A new full game: docked at the station, the computer open past its first slides.</summary>
+    const string FullGameDocked = "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\n";
+
+    /// <summary>A player's shot brings the ship down.</summary>
+    static void ShootDown(aiPlayer ship)
+    {
+        ship.Docked = false;
+        ship.LastHitBy = -1;
+        ship.TakeLaserHit(ship.Shields + 1);
+    }
+
+    /// <summary>Puts the player at rest 2000 units from the station, where Y docks.</summary>
+    static void ToStation(Game1 game)
+    {
+        localPlayer p = Player(game);
+        p.Position = GameRun.Get<solarSystem>(game, "CurrentSolarSystem").Station.Position + new Vector3(2000, 0, 0);
+        p.Velocity = Vector3.Zero;
+    }
+
     static string Screens(string trigger, int count)
     {
         return string.Concat(Enumerable.Repeat("10 " + trigger + "\n20\n", count));
@@ -133,7 +152,7 @@ public class SystemsTests
         Game1 game = GameRun.Play(
             // New game: docked at the station with the computer open.
             // Licences as if earned: no walkthrough, and no flight tutorial, which refuses loading.
-            "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\nwait earn\n" + Screens("LeftTrigger", 1) + "wait unlocked\nwait screen7\n" +
+            FullGameDocked + "wait earn\n" + Screens("LeftTrigger", 1) + "wait unlocked\nwait screen7\n" +
             // Save to slot 1 (file N0) with B.
             "10 B\nwait popup:Game Save Complete\n" +
             // Loading the empty slot 4 does nothing; slot 1 brings the game back.
@@ -211,7 +230,7 @@ public class SystemsTests
         float rankBefore = 0, cashAtDock = 0, cashBeforeHunt = 0;
         var seen = new List<string>();
         Game1 game = GameRun.Play(
-            "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\n" +
+            FullGameDocked +
             NewScreens(5) + "wait unlocked\nwait screen5\n10 A\nwait popup:until you have your hyperspace licence\n" +
             "wait pick-taxi\n10 A\nwait popup:Passenger boarded\n" +
             // A second passenger does not fit: one berth.
@@ -281,16 +300,10 @@ public class SystemsTests
                         return p.SelectedMessage == 0 && p.MessageScreenMode == 1;
                     case "escorts":
                     case "hunted":
-                        // The player's shots bring them down.
                         List<aiPlayer> ships = GameRun.Get<List<aiPlayer>>(g, "Enemies").Where(e => name == "escorts" ? e.IsEscort && e.Name.StartsWith("HUNTED1") : e.Name == "HUNTED1").ToList();
                         if (ships.Count == 0) return false;
                         cashBeforeHunt = p.Cash;
-                        foreach (aiPlayer e in ships)
-                        {
-                            e.Docked = false;
-                            e.LastHitBy = -1;
-                            e.TakeLaserHit(e.Shields + 1);
-                        }
+                        ships.ForEach(ShootDown);
                         return true;
                     case "aim-far":
                         int far = Enumerable.Range(0, Game1.Sector.Count).OrderBy(i => Math.Abs(Distance(start, i) - p.Fuel * 4 * 1.5f)).First();
@@ -315,9 +328,7 @@ public class SystemsTests
                         courier.TimeMissionActive = courier.MissionDuration + TimeSpan.FromSeconds(1);
                         return true;
                     case "near-station":
-                        solarSystem sys = GameRun.Get<solarSystem>(g, "CurrentSolarSystem");
-                        p.Position = sys.Station.Position + new Vector3(2000, 0, 0);
-                        p.Velocity = Vector3.Zero;
+                        ToStation(g);
                         cashAtDock = p.Cash;
                         return true;
                 }
@@ -362,7 +373,7 @@ public class SystemsTests
         float cash = 0;
         string teleport = "10 RightStick\n5\nwait selecting\n10 A\n5\n";
         Game1 game = GameRun.Play(
-            "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\nwait heist\n10 RightStick\n60\nwait far\n" +
+            FullGameDocked + "wait heist\n10 RightStick\n60\nwait far\n" +
             // Lock the target; panel 2, the teleport; cargo mode (A).
             "wait ahead\n5\nwait ahead\n10 X\n5\nwait ahead\n10 RightStickRight\n5\n10 RightStickRight\n5\n10 RightStickDown\n5\n" +
             teleport + "wait popup:enough space for your mission cargo\nwait fits\nwait ahead\n" + teleport + "wait popup:has been captured\n" +
@@ -402,9 +413,7 @@ public class SystemsTests
                     case "near-station":
                         Assert.True(heist.FinishedPart1);
                         Assert.Equal(2, p.Hold.Count(c => c.CargoType == 14));
-                        solarSystem sys = GameRun.Get<solarSystem>(g, "CurrentSolarSystem");
-                        p.Position = sys.Station.Position + new Vector3(2000, 0, 0);
-                        p.Velocity = Vector3.Zero;
+                        ToStation(g);
                         cash = p.Cash;
                         return true;
                 }
@@ -431,7 +440,7 @@ public class SystemsTests
         Contact contact = null;
         float cash = 0;
         Game1 game = GameRun.Play(
-            "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\nwait harry\n10 RightStick\n60\n" +
+            FullGameDocked + "wait harry\n10 RightStick\n60\n" +
             "wait popup:Kill everyone in the system\nwait clear\nwait popup:All targets destroyed\n30",
             (g, name) =>
             {
@@ -455,9 +464,7 @@ public class SystemsTests
                         foreach (aiPlayer e in enemies.Where(e => e.Shields >= 0))
                         {
                             e.Bounty = 0;
-                            e.Docked = false;
-                            e.LastHitBy = -1;
-                            e.TakeLaserHit(e.Shields + 1);
+                            ShootDown(e);
                         }
                         return enemies.Count == 0;
                 }
@@ -499,7 +506,7 @@ public class SystemsTests
         int inbox = 0;
         float cash = 0;
         Game1 game = GameRun.Play(
-            "wait menu\n10 A\nwait space\n60\n10 A\n40\n10 A\n40\nwait unlocked\n" + NewScreens(1) + "wait unlocked\nwait screen1\n" +
+            FullGameDocked + NewScreens(1) + "wait unlocked\nwait screen1\n" +
             "wait spam\nwait spammed\nwait contact\nwait popup:New Message Recieved\n" +
             // The spam mail below the offer takes no reply.
             "10 LeftStickDown\n20\n10 B\n20\nwait no-reply\n10 LeftStickUp\n20\n10 B\n20\nwait reply\n10 A\nwait popup:Mission accepted\n" +
@@ -536,13 +543,11 @@ public class SystemsTests
                         offer.TimeMissionActive = offer.MissionDuration + TimeSpan.FromSeconds(1);
                         return true;
                     case "target":
-                        // The hit target is spawned near the player; a player's shot brings it down.
+                        // The hit target is spawned near the player.
                         aiPlayer t = GameRun.Get<List<aiPlayer>>(g, "Enemies").FirstOrDefault(e => e.Name == hit.MainTargetName);
                         if (t == null) return false;
                         cash = p.Cash;
-                        t.Docked = false;
-                        t.LastHitBy = -1;
-                        t.TakeLaserHit(t.Shields + 1);
+                        ShootDown(t);
                         return true;
                 }
                 return Common(g, name);
