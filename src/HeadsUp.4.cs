@@ -120,7 +120,7 @@ namespace SpacePirates
             if (NavClosest != null)
             {
                 ClosestSystemIndex = NavClosest.SectorIndex;
-                TargetSolarSystem = NavJump(NavClosest) <= LocalPlayer.Fuel * 4 ? NavClosest.SectorIndex : LocalPlayer.CurrentSolarSystem;
+                TargetSolarSystem = NavClosest.DistFromCurrentSystem <= LocalPlayer.Fuel * 4 ? NavClosest.SectorIndex : LocalPlayer.CurrentSolarSystem;
             }
         }
 
@@ -129,13 +129,6 @@ namespace SpacePirates
         {
             SystemStub here = Sector[LocalPlayer.CurrentSolarSystem];
             return new Vector2(map.Center.X, map.Center.Y) + new Vector2(s.Position.X - here.Position.X, s.Position.Z - here.Position.Z) * LocalPlayer.NavMapZoom;
-        }
-
-        /// <summary>The jump distance from the current system, on the map's plane.</summary>
-        float NavJump(SystemStub s)
-        {
-            SystemStub here = Sector[LocalPlayer.CurrentSolarSystem];
-            return Vector2.Distance(new Vector2(s.Position.X, s.Position.Z), new Vector2(here.Position.X, here.Position.Z));
         }
 
         #region Helpers
@@ -947,7 +940,7 @@ namespace SpacePirates
             if (mode == 2 || closest == null) return;
             DrawTextPane(NavText);
             Rectangle area = Inset(NavText, 10);
-            float dist = NavJump(closest);
+            float dist = closest.DistFromCurrentSystem;
             string gov = GovTypes[(int)MathHelper.Clamp(closest.GovType, 0, GovTypes.Length - 1)];
             spriteBatch.DrawString(MediumFont, closest.Name + (closest.Visited ? "  (visited)" : ""), new Vector2(area.X, area.Y), HeadingColour);
             spriteBatch.DrawString(SmallFont, "Distance: " + dist.ToString("F1") + (dist <= jumpRange ? "  (in range)" : "  (out of range)") +
