@@ -13,7 +13,7 @@ public class ComputerTests
         public float Cash, Price, Fuel, FuelCapacity, YardPrice, ShieldRecharge;
         public int Hold, Stock, Row, YardRow, Screen, Inbox, Option0;
         public bool Read0;
-        public string Title0;
+        public List<string> Titles;
     }
 
     // Full game: the player starts docked with the computer open, in the walk-through, whose slide
@@ -63,18 +63,20 @@ public class ComputerTests
             snaps[name] = new Snap
             {
                 Cash = p.Cash, Hold = p.Hold.Count, Row = p.SelectedMarketRow, Price = row.Price, Stock = row.Stock,
-                Inbox = p.Inbox.Count, Read0 = p.Inbox.Count > 0 && p.Inbox[0].Read, Title0 = p.Inbox.Count > 0 ? p.Inbox[0].Title : null,
+                Inbox = p.Inbox.Count, Read0 = p.Inbox.Count > 0 && p.Inbox[0].Read, Titles = p.Inbox.ConvertAll(m => m.Title),
                 YardRow = p.SelectedShipyardRow, Screen = p.OnBoardCurrentScreen, Fuel = p.Fuel, FuelCapacity = p.FuelCapacity, YardPrice = hud.CurrentShipYard[p.SelectedShipyardRow].Price,
                 ShieldRecharge = p.ShieldRechargeRate, Option0 = p.GameOptions[0].currentSetting
             };
             return true;
         }, 600);
 
-        // Messages: A marks the selected message read, X deletes it and the next one moves up.
+        // Messages: A marks the selected message read, X deletes it and the rest move up in order
+        // (below any spam that the game's 1-in-52000-a-frame draw may have put on top meanwhile).
         Assert.False(snaps["m0"].Read0);
         Assert.True(snaps["m1"].Read0);
-        Assert.Equal(snaps["m0"].Inbox - 1, snaps["m2"].Inbox);
-        Assert.NotEqual(snaps["m0"].Title0, snaps["m2"].Title0);
+        List<string> before = snaps["m0"].Titles, after = snaps["m2"].Titles;
+        Assert.DoesNotContain(before[0], after);
+        Assert.Equal(before.GetRange(1, before.Count - 1), after.GetRange(after.Count - before.Count + 1, before.Count - 1));
 
         // Market, row 0.
         Snap t0 = snaps["t0"], t1 = snaps["t1"], t2 = snaps["t2"];
