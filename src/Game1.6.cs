@@ -1602,6 +1602,7 @@ namespace SpacePirates
                                 if (LocalPlayer.FiringLaser)
                                 {
                                     LaserFire(LocalPlayer);
+                                    LocalPlayer.ShotsFired++;
 
                                     LocalPlayer.FiringLaser = false;
                                 }

@@ -41,7 +41,7 @@ public class CombatTests
     public void LasersHitAShipAndAMissileNeedsALockOutsideTheSafeZone()
     {
         if (!GameRun.InOwnProcess(GetType())) return;
-        int launchedWithoutLock = -1, lasersFromPlayer = 0, hits = 0, launchedInSafeZone = -1, launchedOutside = 0;
+        int launchedWithoutLock = -1, lasersFromPlayer = 0, hits = 0, shots = 0, launchedInSafeZone = -1, launchedOutside = 0;
         bool warned = false, locked = false;
         float heatBefore = 0, heatAfter = 1;
         Game1 game = GameRun.Play(
@@ -64,6 +64,7 @@ public class CombatTests
                         foreach (laser l in GameRun.Get<List<laser>>(g, "Lasers"))
                             if (l.FiredBy == -1) lasersFromPlayer++;
                         hits = lp.Hits;
+                        shots = lp.ShotsFired;
                         return true;
                     case "near":
                         MoveFromStation(g, 20000);
@@ -87,6 +88,7 @@ public class CombatTests
         Assert.Equal(0, launchedWithoutLock);
         Assert.True(lasersFromPlayer > 0);
         Assert.True(hits > 0);
+        Assert.True(shots > 0, "the status screen's shots fired were not counted");
         Assert.True(locked);
         Assert.Equal(0, launchedInSafeZone);
         Assert.True(warned);
