@@ -6,7 +6,8 @@
 //   shot FILE           save the last drawn frame as a PNG
 //   detach              unplug the controller          attach   plug it in again
 //   quit                exit the game
-//   wait NAME           hold everything released until Wait(NAME) is true (set by a test)
+//   wait NAME           hold everything released until Wait(NAME) is true: the launcher knows
+//                       "menu" and "space" (Program.Condition); a test may add its own
 // INPUT: a button (A B X Y Back Guide Start LeftStick RightStick LeftShoulder RightShoulder
 // DPadUp DPadDown DPadLeft DPadRight), a full stick push (LeftStickUp/Down/Left/Right,
 // RightStickUp/Down/Left/Right), a full trigger (LeftTrigger, RightTrigger), or an analog value as
@@ -38,7 +39,7 @@ namespace VirtualPad
         delegate* unmanaged<IntPtr, int, byte, int> setVirtualButton;
         delegate* unmanaged<void> joystickUpdate;
 
-        /// <summary>A test's named conditions for the wait step.</summary>
+        /// <summary>The named conditions for the wait step, set by the launcher or a test.</summary>
         public Func<string, bool> Wait;
         string waitingFor;
 

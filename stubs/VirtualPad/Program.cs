@@ -3,10 +3,11 @@
 // (PadPlayer.cs). A player with a real controller starts src/ directly.
 // Usage: VirtualPad SCRIPT.pad
 using System;
+using System.Reflection;
 
 namespace VirtualPad
 {
-    static class Program
+    public static class Program
     {
         static int Main(string[] args)
         {
@@ -19,10 +20,32 @@ namespace VirtualPad
             {
                 // The Game base constructor has initialised SDL: the pad is attached now, before
                 // the first Update.
-                game.Components.Add(new PadPlayer(game, args[0]));
+                PadPlayer pad = new PadPlayer(game, args[0]);
+                pad.Wait = name => Condition(game, name);
+                game.Components.Add(pad);
                 game.Run();
             }
             return 0;
+        }
+
+        /// <summary>The conditions a script may wait for, read from the running game: "menu" (the
+        /// main menu takes input) and "space" (the player is in space, the generation done).</summary>
+        public static bool Condition(SpacePirates.Game1 game, string name)
+        {
+            switch (name)
+            {
+                case "menu":
+                    SpacePirates.Menu menu = Get<SpacePirates.Menu>(game, "MainMenu");
+                    return Get<bool>(game, "DoneSplashScreen") && menu.Running && menu.Open && !menu.Closing;
+                case "space":
+                    return Get<bool>(game, "MainGameRunning") && !Get<bool>(game, "GeneratingGame") && !Get<bool>(game, "CreatingSolarSystem");
+            }
+            return false;
+        }
+
+        static T Get<T>(object obj, string name)
+        {
+            return (T)obj.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj);
         }
     }
 }

@@ -47,7 +47,7 @@ static class GameRun
         File.WriteAllText(file, script + "\nquit\n");
         Game1 game = new Game1();
         PadPlayer pad = new PadPlayer(game, file);
-        pad.Wait = name => Condition(game, name) || (wait != null && wait(game, name));
+        pad.Wait = name => VirtualPad.Program.Condition(game, name) || (wait != null && wait(game, name));
         game.Components.Add(pad);
         DateTime deadline = DateTime.Now.AddSeconds(seconds);
         game.Components.Add(new Watchdog(game, deadline));
@@ -55,20 +55,6 @@ static class GameRun
         File.Delete(file);
         Assert.True(DateTime.Now < deadline, "the script did not finish in time, at step: " + pad.Step);
         return game;
-    }
-
-    /// <summary>The conditions every test may wait for.</summary>
-    static bool Condition(Game1 game, string name)
-    {
-        switch (name)
-        {
-            case "menu":
-                Menu menu = Get<Menu>(game, "MainMenu");
-                return Get<bool>(game, "DoneSplashScreen") && menu.Running && menu.Open && !menu.Closing;
-            case "space":
-                return Get<bool>(game, "MainGameRunning") && !Get<bool>(game, "GeneratingGame") && !Get<bool>(game, "CreatingSolarSystem");
-        }
-        return false;
     }
 
     public static T Get<T>(object obj, string name)
