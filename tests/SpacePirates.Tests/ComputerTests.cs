@@ -11,7 +11,7 @@ public class ComputerTests
     class Snap
     {
         public float Cash, Price, Fuel, FuelCapacity, YardPrice, ShieldRecharge;
-        public int Hold, Stock, Row, YardRow, Screen, Inbox, Option0;
+        public int Hold, Stock, Row, YardRow, Screen, Option0;
         public bool Read0;
         public List<string> Titles;
     }
@@ -63,7 +63,7 @@ public class ComputerTests
             snaps[name] = new Snap
             {
                 Cash = p.Cash, Hold = p.Hold.Count, Row = p.SelectedMarketRow, Price = row.Price, Stock = row.Stock,
-                Inbox = p.Inbox.Count, Read0 = p.Inbox.Count > 0 && p.Inbox[0].Read, Titles = p.Inbox.ConvertAll(m => m.Title),
+                Read0 = p.Inbox.Count > 0 && p.Inbox[0].Read, Titles = p.Inbox.ConvertAll(m => m.Title),
                 YardRow = p.SelectedShipyardRow, Screen = p.OnBoardCurrentScreen, Fuel = p.Fuel, FuelCapacity = p.FuelCapacity, YardPrice = hud.CurrentShipYard[p.SelectedShipyardRow].Price,
                 ShieldRecharge = p.ShieldRechargeRate, Option0 = p.GameOptions[0].currentSetting
             };
