@@ -302,7 +302,7 @@ public class CombatTests
         Game1 game = GameRun.Play(
             "wait menu\n10 A\nwait space\n30\n" +
             "wait near\n5\n10 RightStickRight\n5\n10 RightStickRight\n5\nwait droid\n10 RightStick\n5\n" + // panel 2, deploy
-            "wait mining\nwait crate\n200\nwait grab\n20\nwait held",
+            "wait mining\nwait crate\nwait grab\nwait held",
             (g, name) =>
             {
                 localPlayer lp = Player(g);
@@ -310,12 +310,14 @@ public class CombatTests
                 switch (name)
                 {
                     case "near":
-                        // 6000 units off the nearest asteroid, with four droids in stock
+                        // 6000 units off the nearest asteroid, with four droids in stock and no
+                        // ships left to shoot the player or take the crate
                         foreach (asteroid a in GameRun.Get<solarSystem>(g, "CurrentSolarSystem").Asteroids)
                             if (near == null || Vector3.Distance(a.Position, lp.Position) < Vector3.Distance(near.Position, lp.Position)) near = a;
                         lp.Position = near.Position + new Vector3(0, 0, 6000);
                         lp.Velocity = Vector3.Zero;
                         lp.MiningDroidCount = 4;
+                        Enemies(g).Clear();
                         return true;
                     case "droid":
                         lp.CurrentDeployable = 0;
@@ -331,9 +333,10 @@ public class CombatTests
                         oreLeft = near.Ore + near.HeavyElems;
                         return ore != null;
                     case "grab":
+                        // beside the crate on every frame until it is taken
                         lp.Position = ore.Position + new Vector3(300, 0, 0);
                         lp.Velocity = Vector3.Zero;
-                        return true;
+                        return ore.Status != 0;
                     case "held":
                         held = lp.Hold.Contains(ore) && !floating.Contains(ore) ? 1 : 0;
                         return true;
