@@ -306,12 +306,13 @@ public class CombatTests
             (g, name) =>
             {
                 localPlayer lp = Player(g);
+                lp.Shields = 10; // ships come back in after the clear; the player must live until the crate is taken
                 List<Crate> floating = GameRun.Get<List<Crate>>(g, "FloatingCargo");
                 switch (name)
                 {
                     case "near":
-                        // 6000 units off the nearest asteroid, with four droids in stock and no
-                        // ships left to shoot the player or take the crate
+                        // 6000 units off the nearest asteroid, with four droids in stock and the
+                        // system's ships cleared
                         foreach (asteroid a in GameRun.Get<solarSystem>(g, "CurrentSolarSystem").Asteroids)
                             if (near == null || Vector3.Distance(a.Position, lp.Position) < Vector3.Distance(near.Position, lp.Position)) near = a;
                         lp.Position = near.Position + new Vector3(0, 0, 6000);
