@@ -108,7 +108,7 @@ namespace SpacePirates
 			{
 				MediaPlayer.Play(GameSongLib[0]);
 				MediaPlayer.IsRepeating = false;
-				NewSong = true;
+				NewSong = false;
 				SongTimer = DateTime.Now + new TimeSpan(0, 0, 15);
 				SongTitle = " ";
 				SongArtist = " ";

@@ -23,14 +23,14 @@ namespace SpacePirates
 
 		/// <summary>
 		/// Turns the seed product into an integer string and reads its first three digit pairs,
-		/// each choosing one dash-separated syllable. Needs at least six digits. Pair "01" gives
-		/// "fy".
+		/// each choosing one dash-separated syllable; a shorter string is padded with leading zeros
+		/// to six digits. Pair "00" gives "odi" and pair "01" "fy".
 		/// </summary>
 		public string CreateName(float Seed1, float Seed2, float Seed3)
 		{
 			string Output = "";
 			double Test1 = Seed1 * Seed2 * Seed3 * 3.1415927f * 25894.67;
-			string Test2 = Test1.ToString("F0");
+			string Test2 = Test1.ToString("F0").PadLeft(6, '0');
 			string Template = "";
 			Template = "odi-fy-oba-che-ip-op-lae-zz-we-fth-ai-pph-zaf-zaph-sno-mo-swe-sve-dji-ahm-du-feo-besh-qe-qu-pen-jun-plo-pho-thu-unc-hoe-jov-vul-ishi-twa-gah-pi-spo-swi-wro-kun-xel-ean-ian-iai-pad-char-eme-ups-leo-ard-bar-tag-ewi-etha-tilo-ash-uta-tat-ine-bok-maas-sle-gun-ril-dum-fre-ach-odo-cri-das-les-bra-ill-dri-ven-chi-obe-raec-tis-hob-lar-tep-com-yhi-yho-pro-iun-umi-ille-evi-soan-ban-ger-san-dma-shi-smy-fav-";
 			int SplitLen = 2;
@@ -39,7 +39,7 @@ namespace SpacePirates
 				string TempSection = Test2.Substring(cnt * 2, 2);
 				// Two digits give a syllable position of 0 to 99.
 				int Pos = Convert.ToInt16(TempSection);
-				int counter = 0;
+				int counter = -1;
 				for (int i = 0; i < Pos; i++)
 				{
 					counter = Template.IndexOf("-", counter + 1);

@@ -322,7 +322,8 @@ namespace SpacePirates
 
 
                             // Any exception while drawing the result to the back buffer is
-                            // swallowed. That frame then simply lacks the loading image.
+                            // swallowed and the batch ended. That frame then simply lacks the
+                            // loading image.
                             try
                             {
                                 GraphicsDevice.Clear(Color.Black);
@@ -337,7 +338,7 @@ namespace SpacePirates
                                 spriteBatch.End();
                             }
                             catch
-                            { }
+                            { spriteBatch.End(); }
 
 
                            

@@ -455,9 +455,7 @@ namespace SpacePirates
                             if (Math.Abs(t) > 0.1f && Math.Abs(t) < 100000)
                             {
                                 Vector3 vec = Vector3.Normalize(Ship.Position - P.Position);
-                                // t is squared here, so the 100000 cap on |t| still allows a push
-                                // of up to 1e10 before the frame-time scale.
-                                vec *= t * t;
+                                vec *= t;
                                 finalForceVector -= vec;// subtract from final vector, so we are moved away from the other ship
                             }
                         }

@@ -301,7 +301,7 @@ namespace SpacePirates
             // about 488,103,000, so Codes starts "4881" and the pairs are 48 and 81. The seed
             // product up to the PI factor is float arithmetic.
             double NumberStr = (Seed1 * Seed2 * Seed3 * (float)System.Math.PI * 25894.67);
-            string Codes = NumberStr.ToString("F0");
+            string Codes = NumberStr.ToString("F0").PadLeft(4, '0');
 
             string Infixes = "odi-fy-oba-che-ip-op-lae-zz-we-fth-ai-pph-zaf-zaph-sno-mo-swe-sve-dji-ahm-du-feo-besh-qe-qu-pen-jun-plo-pho-thu-unc-hoe-jov-vul-ishi-twa-gah-pi-spo-swi-wro-kun-xel-ean-ian-iai-pad-char-eme-ups-leo-ard-bar-tag-ewi-etha-tilo-ash-uta-tat-ine-bok-maas-sle-gun-ril-dum-fre-ach-odo-cri-das-les-bra-ill-dri-ven-chi-obe-raec-tis-hob-lar-tep-com-yhi-yho-pro-iun-umi-ille-evi-soan-ban-ger-san-dma-shi-smy-fav-";
 
@@ -310,17 +310,17 @@ namespace SpacePirates
             for (int z = 1, x = 0; x < z + 1; x++)
             {
                 // The loop runs for x = 0 and 1 and reads the first four digits of Codes as two
-                // pairs. Codes therefore needs at least four digits; a zero seed makes it "0" and
-                // Substring throws.
+                // pairs; a shorter Codes is padded with leading zeros.
                 string Pair = Codes.Substring(x * 2, 2);
 
                 int Offset = Convert.ToInt16(Pair);
 
-                int startIndex = 0;
+                int startIndex = -1;
 
                 int n;
 
-                // After Offset steps, startIndex sits on the Offset-th dash. Infixes holds 100
+                // After Offset steps, startIndex sits on the Offset-th dash (-1 before the first
+                // entry). Infixes holds 100
                 // dash-terminated entries, one for each pair value 00 to 99, so entries added past
                 // the hundredth can never be picked.
                 for (n = 0; n < Offset; n++)
@@ -351,7 +351,7 @@ namespace SpacePirates
             string ReturnedName = "";
 
             double NumberStr = (Seed1 * Seed2 * Seed3 * (float)System.Math.PI * 25894.67);
-            string Codes = NumberStr.ToString("F0");
+            string Codes = NumberStr.ToString("F0").PadLeft(2, '0');
 
             string Template = from;
 
@@ -365,7 +365,7 @@ namespace SpacePirates
                 // Pair 48 with count 10 gives Offset 8, which picks "love these" from OffertStr.
                 int Offset = Convert.ToInt16(Pair) % count;
 
-                int startIndex = 0;
+                int startIndex = -1;
 
                 int n;
                 for (n = 0; n < Offset; n++)
@@ -390,13 +390,14 @@ namespace SpacePirates
 
         private void LoadSector()
         {
-            FileStream reader = OpenTitleFile("Sector.xml", FileMode.Open, FileAccess.Read);
+            using (FileStream reader = OpenTitleFile("Sector.xml", FileMode.Open, FileAccess.Read))
+            {
+                //the object serializer is of type List<SystemStub>....
 
-            //the object serializer is of type List<SystemStub>....
+                XmlSerializer serializer = new XmlSerializer(typeof(List<SystemStub>));
 
-            XmlSerializer serializer = new XmlSerializer(typeof(List<SystemStub>));
-
-            Sector = serializer.Deserialize(reader) as List<SystemStub>;
+                Sector = serializer.Deserialize(reader) as List<SystemStub>;
+            }
 
             foreach (SystemStub S in Sector)
             {

@@ -330,7 +330,7 @@ namespace SpacePirates
             InterSysSlides[4] = Content.Load<Texture2D>("InterSysSlides\\InterSlide005");
             InterSysSlides[5] = Content.Load<Texture2D>("InterSysSlides\\InterSlide006");
             InterSysSlides[6] = Content.Load<Texture2D>("InterSysSlides\\InterSlide007");
-            InterSysSlides[7] = Content.Load<Texture2D>("InterSysSlides\\InterSlide003");
+            InterSysSlides[7] = Content.Load<Texture2D>("InterSysSlides\\InterSlide008");
             InterSysSlides[8] = Content.Load<Texture2D>("InterSysSlides\\InterSlide009");
 
             // All thread flags start false so no generation stage counts as started or done.

@@ -898,7 +898,7 @@ namespace SpacePirates
                                 if (horror == 4)
                                 {
                                     int orb = Rnd.Next(LocalPlayer.Hold.Count / 3);
-                                    for (int i = orb; i > -1; i--)
+                                    for (int i = orb; i > 0; i--)
                                     {
                                         if (LocalPlayer.Hold.Count > 0 && LocalPlayer.Hold[0].CargoType != 14)
                                         {
@@ -942,7 +942,7 @@ namespace SpacePirates
                                 LocalPlayer.ShieldStatus = 0f;
                                 LocalPlayer.Damage = 0;
                                 Camera.LookAtOffset = CameraLootAtOffsets[0];
-                                Camera.DesiredPositionOffset = CameraPositionOffsets[gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
+                                Camera.DesiredPositionOffset = CameraPositionOffsets[2 * gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
                                 
                                 DeathTimer = DateTime.Now + new TimeSpan(0, 0, 6);
                                 foreach (Crate crate in LocalPlayer.Hold)
@@ -1055,7 +1055,7 @@ namespace SpacePirates
                                 if (LocalPlayer.EnrolledMissions[overduemissions[i]].MissionContact != null)
                                 {
                                     int indexf = -1;
-                                    foreach (Contact c in LocalPlayer.Contacts)
+                                    if (LocalPlayer.Contacts.Count > 0)
                                     {
                                         indexf = LocalPlayer.Contacts.IndexOf(LocalPlayer.EnrolledMissions[overduemissions[i]].MissionContact);
                                         PlayerMessage replymessage = new PlayerMessage();
@@ -1316,7 +1316,8 @@ namespace SpacePirates
                                                         LocalPlayer.Ranking -= miss.Reward / 40000.00f;
                                                         // A late delivery also strips mission crates. Escort
                                                         // crates are the type 14 crates with no owner name;
-                                                        // pickup crates are those owned by the contact.
+                                                        // pickup and heist crates are those owned by the
+                                                        // contact.
                                                         int numcargo = miss.MissionCargo;
                                                         while (numcargo > 0) //empties the plunder bay and kasino.
                                                         {
@@ -1325,14 +1326,14 @@ namespace SpacePirates
                                                             bool OK = false;
                                                             for (ctr = 0; ctr < LocalPlayer.Hold.Count && OK == false; ctr++)
                                                             {
-                                                                if (miss.Type == MissionType.Escort && LocalPlayer.Hold[ctr].CargoType == 14 && LocalPlayer.Hold[ctr].BelongsTo == "")
+                                                                if (miss.Type == MissionType.Escort && LocalPlayer.Hold[ctr].CargoType == 14 && string.IsNullOrEmpty(LocalPlayer.Hold[ctr].BelongsTo))
                                                                 {
                                                                     LocalPlayer.Hold.RemoveAt(ctr);
                                                                     OK = true;
                                                                     numcargo -= 1;
                                                                 }
 
-                                                                if (miss.Type == MissionType.Pickup && LocalPlayer.Hold[ctr].BelongsTo == miss.MissionContact.Name)
+                                                                if ((miss.Type == MissionType.Pickup || miss.Type == MissionType.Heist) && LocalPlayer.Hold[ctr].BelongsTo == miss.MissionContact.Name)
                                                                 {
                                                                     LocalPlayer.Hold.RemoveAt(ctr);
                                                                     OK = true;
@@ -1353,8 +1354,9 @@ namespace SpacePirates
                                                         LocalPlayer.Passengers -= 1;
                                                     }
 
-                                                    // Escort crates are matched by type 14 alone.
-                                                    if (miss.Type == MissionType.Escort)
+                                                    // On time, escort crates are matched by type 14 alone;
+                                                    // a late delivery has removed them above.
+                                                    if (miss.Type == MissionType.Escort && miss.MissionDuration - miss.TimeMissionActive > TimeSpan.Zero)
                                                     {
                                                         int numcargo = miss.MissionCargo;
                                                         while (numcargo > 0) //empties the plunder bay.
@@ -1954,9 +1956,9 @@ namespace SpacePirates
                                         }
 
                                         // The Harry mission finishes when no enemies are left
-                                        // after HarryEnemiesDone. Under ten minutes of mission
-                                        // time sets FinishedPart2, which the payout code further
-                                        // down uses to pay and remove the mission.
+                                        // after HarryEnemiesDone, which sets FinishedPart1. Under
+                                        // ten minutes of mission time also sets FinishedPart2, which
+                                        // the payout code further down pays the reward for.
                                         if (HarryInProgress && Enemies.Count == 0  && EndMissionIndex != -1 && HarryEnemiesDone )
                                         {
 
@@ -2491,7 +2493,7 @@ namespace SpacePirates
 
                                                 if (Gorilla == "4x Tracking Limpet" && LocalPlayer.TrackingLimpetCount == 0)
                                                 {
-                                                    LocalPlayer.TrackingLimpetCount = 6;
+                                                    LocalPlayer.TrackingLimpetCount = 4;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
                                                     Cue buyact = WeaponsSoundBank.GetCue("Droid Chatter-14");
                                                     buyact.Play();
@@ -2930,9 +2932,10 @@ namespace SpacePirates
 
                                             }
 
-                                            // Harry missions pay once the ten-minute bonus check
-                                            // has set FinishedPart2.
-                                            if (missie.Type == MissionType.Harry && missie.FinishedPart2 == true)
+                                            // Harry missions pay once every ship is down and
+                                            // FinishedPart1 is set; without the ten-minute bonus
+                                            // (FinishedPart2) the reward is nothing.
+                                            if (missie.Type == MissionType.Harry && missie.FinishedPart1 == true)
                                             {
                                                 mm = missie;
 
@@ -3132,6 +3135,7 @@ namespace SpacePirates
                                                     HL.BaseColour = Color.Yellow.ToVector3();
                                                     HL.Fade = 1.00f;
                                                     HL.Text = "Bounty of " + Racers[i].Bounty.ToString("F2")+" awarded!";
+                                                    PlayerHUD.HUDLines.Add(HL);
                                                     LocalPlayer.Cash += Racers[i].Bounty;
                                                     LocalPlayer.Ranking += 0.06f;
                                                     LocalPlayer.LegalKills++;
@@ -3156,7 +3160,7 @@ namespace SpacePirates
                                             if (CurrentSolarSystem.Race.NextCheckPoint <= CurrentSolarSystem.Race.CheckPoints.Count - 1)
                                             {
                                                 CurrentSolarSystem.Race.CheckPoints[CurrentSolarSystem.Race.NextCheckPoint].Alpha = 1;
-                                                for (int i = CurrentSolarSystem.Race.NextCheckPoint; i < CurrentSolarSystem.Race.CheckPoints.Count - 1; i++)
+                                                for (int i = CurrentSolarSystem.Race.NextCheckPoint + 1; i < CurrentSolarSystem.Race.CheckPoints.Count - 1; i++)
                                                 {
                                                     // Alpha is 1 / (2n), where n counts from the next
                                                     // checkpoint: n = 2 gives 0.25 and n = 3 about 0.17.

@@ -124,7 +124,7 @@ namespace SpacePirates
 						}
 						if(i == 1 && BehaviourChosen == false)
 						{
-							int IndexOfChosenPlanet = RndGen.Next(CurrentSolarSystem.Planets.Count - 1);
+							int IndexOfChosenPlanet = RndGen.Next(CurrentSolarSystem.Planets.Count);
 							Enemy.TargetClass = TargetType.Planet;
 							Enemy.TargetIndex = IndexOfChosenPlanet;
 							Enemy.ShipBehaviour = ShipMode.ToPlanet;
@@ -189,7 +189,7 @@ namespace SpacePirates
 						}
 						if(i == 1 && BehaviourChosen == false)
 						{
-							int IndexOfChosenPlanet = RndGen.Next(CurrentSolarSystem.Planets.Count - 1);
+							int IndexOfChosenPlanet = RndGen.Next(CurrentSolarSystem.Planets.Count);
 							Enemy.TargetClass = TargetType.Planet;
 							Enemy.TargetIndex = IndexOfChosenPlanet;
 							Enemy.ShipBehaviour = ShipMode.ToPlanet;

@@ -14,9 +14,9 @@ namespace SpacePirates
         /// </summary>
         private void UpdateEverythingElse(Microsoft.Xna.Framework.GameTime gameTime)
         {
-            // ElapsedGameTime.Milliseconds is the 0 to 999 millisecond component, not
-            // TotalMilliseconds. A 16.7 ms frame adds 16, and a 1.2 s frame adds 200.
-            Elapsed += (float)gameTime.ElapsedGameTime.Milliseconds;
+            // The whole frame time in milliseconds: a 16.7 ms frame adds 16.7, and a 1.2 s
+            // frame adds 1200.
+            Elapsed += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
             CurrentSolarSystem.Update(gameTime, Elapsed);
             // Seeded from the current millisecond, so this generator has only 1000 possible seeds
             // and is rebuilt every frame. Spawning draws from both it and the shared Rnd.
@@ -903,7 +903,7 @@ namespace SpacePirates
                                 if (!ENEMY.LockAcquired)
                                 {
                                     ENEMY.LockTargetClass = TargetType.AI;
-                                    ENEMY.LockTargetIndex = Enemies.IndexOf(ENEMY);
+                                    ENEMY.LockTargetIndex = ENEMY.TargetIndex;
                                     ENEMY.LockAcquired = true;
                                 }
                             }
@@ -1377,17 +1377,17 @@ namespace SpacePirates
                         foreach (aiPlayer testEnemy in Enemies)
                         {
                             if (Microsoft.Xna.Framework.Vector3.Distance(testEnemy.Position, ENEMY.Missiles[missileSearch].Position) < 600
-                                && ENEMY.Missiles[missileSearch].FiredBy != Enemies.IndexOf(ENEMY))
+                                && ENEMY.Missiles[missileSearch].FiredBy != Enemies.IndexOf(testEnemy))
                             {
                                 ENEMY.Missiles[missileSearch].Born = new System.DateTime(2000, 1, 1);
-                                ENEMY.TakeLaserHit(ENEMY.Missiles[missileSearch].Damage);
-                                explosionParticles.AddParticle(ENEMY.Position, ENEMY.Velocity);
-                                explosionSmokeParticles.AddParticle(ENEMY.Position, ENEMY.Velocity);
+                                testEnemy.TakeLaserHit(ENEMY.Missiles[missileSearch].Damage);
+                                explosionParticles.AddParticle(testEnemy.Position, testEnemy.Velocity);
+                                explosionSmokeParticles.AddParticle(testEnemy.Position, testEnemy.Velocity);
                                 for (int addFX = 0; addFX < 20; addFX++)
                                 {
                                     projectileTrailParticles.AddParticle(ENEMY.Missiles[missileSearch].Position, ENEMY.Missiles[missileSearch].Velocity / 2);
                                     explosionSmokeParticles.AddParticle(ENEMY.Missiles[missileSearch].Position, ENEMY.Missiles[missileSearch].Velocity);
-                                    ENEMY.LastHitBy = ENEMY.Missiles[missileSearch].FiredBy;
+                                    testEnemy.LastHitBy = ENEMY.Missiles[missileSearch].FiredBy;
                                 }
                             }
                         }
@@ -1456,9 +1456,10 @@ namespace SpacePirates
                     if (Enemies[NumShips].Damage == -1 && Enemies[NumShips].Shields < 1)
                     {
                         // Destroyed ships are collected by name and removed only after every one
-                        // of them has been reported. Until then NumShips, LastHitBy and
-                        // TargetIndex all still refer to the unshifted list. Removal matches on
-                        // name, so ship names need to be unique.
+                        // of them has been reported. Until then NumShips and LastHitBy still
+                        // refer to the unshifted list, while TargetIndex values are lowered as each
+                        // victim is reported. Removal matches on name, so ship names need to be
+                        // unique.
                         RemoveEnemies.Add(Enemies[NumShips].Name);
                         HLine NOT = new HLine();
                         NOT.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
@@ -1497,8 +1498,10 @@ namespace SpacePirates
                                 {
                                     if (Enemies[NumShips].IsEscort)
                                     {
+                                        // The guarded ship may have left or be gone already.
                                         int SubjectIndex = EnemyNamed(LocalPlayer.EnrolledMissions[CurrentEnemyMission].MainTargetName);
-                                        Enemies[SubjectIndex].Escorts--;
+                                        if (SubjectIndex != -1)
+                                            Enemies[SubjectIndex].Escorts--;
                                         // Add police to the action
                                         for (int spawnPolice = 0; spawnPolice < 1 + CurrentSolarSystem.LawStrength / 10; spawnPolice++)
                                         {
@@ -1512,7 +1515,7 @@ namespace SpacePirates
                                                 Police.Add(newPolice);
                                         }
 
-                                        if (Enemies[SubjectIndex].Escorts > 0)
+                                        if (SubjectIndex != -1 && Enemies[SubjectIndex].Escorts > 0)
                                         {
                                             PlayerHUD.AddPopUp("The target still has " + Enemies[SubjectIndex].Escorts.ToString() + "\nescorts left", PopUpIcon, PopUpBar);
                                             Microsoft.Xna.Framework.Audio.Cue aC = WeaponsSoundBank.GetCue("Droid Chatter-01");
@@ -1765,8 +1768,9 @@ namespace SpacePirates
                             }
                         }
 
-                        // Report the kill when destroyed by another enemy
-                        if (Enemies[NumShips].LastHitBy > -1)
+                        // Report the kill when destroyed by another enemy. LastHitBy is bounded by
+                        // Enemies.Count, since a shot's FiredBy may be stale after removals.
+                        if (Enemies[NumShips].LastHitBy > -1 && Enemies[NumShips].LastHitBy < Enemies.Count)
                         {
                             NOT.Text = "Ship " + Enemies[NumShips].Name + " destroyed by "
                                        + Enemies[Enemies[NumShips].LastHitBy].Name;
@@ -1819,15 +1823,17 @@ namespace SpacePirates
                             }
                         }
 
-                        // Update all enemy indexes
+                        // Update all enemy indexes. TargetIndex values were already lowered for
+                        // the ships destroyed earlier in this loop, so they are compared with the
+                        // victim's place once those are removed.
+                        int Victim = NumShips - (RemoveEnemies.Count - 1);
                         foreach (aiPlayer ENEMY in Enemies)
                         {
-                            if (ENEMY.TargetIndex == NumShips && ENEMY.ShipBehaviour == ShipMode.AttackOtherAI)
+                            if (ENEMY.TargetIndex == Victim && ENEMY.ShipBehaviour == ShipMode.AttackOtherAI)
                             {
                                 if (!ENEMY.IsEscort)
                                 {
                                     ChooseNewAITarget(ENEMY, ENEMY.RndGen);
-                                    break;
                                 }
                                 else
                                 {
@@ -1852,7 +1858,7 @@ namespace SpacePirates
                             }
 
                             // Ships in NONE mode whose target died head for the station.
-                            if (ENEMY.TargetIndex == NumShips && ENEMY.ShipBehaviour == ShipMode.NONE)
+                            if (ENEMY.TargetIndex == Victim && ENEMY.ShipBehaviour == ShipMode.NONE)
                             {
                                 ENEMY.ShipBehaviour = ShipMode.ToStation;
                                 ENEMY.TargetClass = TargetType.Station;
@@ -1863,13 +1869,12 @@ namespace SpacePirates
                             // place. Example: the victim is at 4 and a ship targets 6; that ship's
                             // TargetIndex becomes 5, which is where its target will sit after the
                             // removal.
-                            if (ENEMY.TargetIndex > NumShips)
+                            if (ENEMY.TargetIndex > Victim)
                             {
                                 ENEMY.TargetIndex--;
                                 if (ENEMY.TargetIndex > Enemies.Count || ENEMY.TargetIndex == -1)
                                 {
                                     ChooseNewAITarget(ENEMY, ENEMY.RndGen);
-                                    break;
                                 }
                             }
                         }
@@ -1972,6 +1977,7 @@ namespace SpacePirates
                         if (Enemies[i].RemoveFromSystem && Enemies[i].IsEscort)
                         {
                             Enemies.RemoveAt(i);
+                            ShipLeft(i);
                             i = 0;
                         }
                         if (i < Enemies.Count && Enemies[i].RemoveFromSystem && !Enemies[i].IsEscort)
@@ -1984,6 +1990,7 @@ namespace SpacePirates
                                 NOT.Text = "Ship " + Enemies[i].Name + " entered Hyperspace.";
                                 PlayerHUD.HUDLines.Add(NOT);
                                 Enemies.RemoveAt(i);
+                                ShipLeft(i);
                             }
                             else if (i < Enemies.Count)
                             {
@@ -2037,6 +2044,7 @@ namespace SpacePirates
                                     }
 
                                     Enemies.RemoveAt(i);
+                                    ShipLeft(i);
                                 }
                             }
                             i = 0;
@@ -2134,7 +2142,7 @@ namespace SpacePirates
                             // Police chase their quarry by name. When it is gone they give up and
                             // head for a planet.
                             int SubjectIndex = EnemyNamed(POLICEman.TargetName);
-                            if (SubjectIndex != -1 && SubjectIndex < Enemies.Count - 1)
+                            if (SubjectIndex != -1 && SubjectIndex < Enemies.Count)
                             {
                                 POLICEman.ChasePosition = Enemies[SubjectIndex].Position;
                             }
@@ -2367,7 +2375,7 @@ namespace SpacePirates
 
                     // Dump old cargo
                     while (FloatingCargo.Count > 150)
-                        FloatingCargo.RemoveAt(FloatingCargo.Count - 1);
+                        FloatingCargo.RemoveAt(0);
 
                     // Only one expired crate, the last one found, is removed per frame. The
                     // removal waits until after the foreach, which cannot survive the list
@@ -2399,6 +2407,46 @@ namespace SpacePirates
                             explosionParticles.AddParticle(item.Position, item.Velocity);
                         }
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Keeps the index references to ships in step once Enemies[Removed] has left the system:
+        /// targets, locks, missile targets and last hits on later ships move down one place with
+        /// them. Those on the ship that left are dropped: a ship chasing it chooses a new target,
+        /// a lock or missile on it is released, and a ship it hit last counts as not hit (-2).
+        /// </summary>
+        private void ShipLeft(int Removed)
+        {
+            foreach (aiPlayer ENEMY in Enemies)
+            {
+                bool ChasesShip = ENEMY.TargetClass == TargetType.AI || ENEMY.TargetClass == TargetType.AIEscort;
+                if (ChasesShip && ENEMY.TargetIndex == Removed)
+                    ChooseNewAITarget(ENEMY, ENEMY.RndGen);
+                else if (ChasesShip && ENEMY.TargetIndex > Removed)
+                    ENEMY.TargetIndex--;
+                if (ENEMY.LastHitBy == Removed)
+                    ENEMY.LastHitBy = -2;
+                else if (ENEMY.LastHitBy > Removed)
+                    ENEMY.LastHitBy--;
+            }
+            foreach (Ship S in Enemies.Concat<Ship>(new Ship[] { LocalPlayer }))
+            {
+                if (S.LockTargetClass == TargetType.AI && S.LockTargetIndex == Removed)
+                {
+                    S.LockAcquired = false;
+                    S.LockTargetClass = TargetType.NONE;
+                    S.LockTargetIndex = -1;
+                }
+                else if (S.LockTargetClass == TargetType.AI && S.LockTargetIndex > Removed)
+                    S.LockTargetIndex--;
+                foreach (missile M in S.Missiles)
+                {
+                    if (M != null && M.TargetClass == TargetType.AI && M.TargetIndex == Removed)
+                        M.LockOff();
+                    else if (M != null && M.TargetClass == TargetType.AI && M.TargetIndex > Removed)
+                        M.TargetIndex--;
                 }
             }
         }

@@ -116,8 +116,6 @@ namespace SpacePirates
                     Matrix.CreateRotationY(Ry1) *
                     Matrix.CreateTranslation(TutorialCheckPoint.Position);
 
-                Matrix WorldViewProjection = WorldMatrix * Camera.View * Camera.Projection;
-
                 DrawEffect.CurrentTechnique = DrawEffect.Techniques["DiffuseShader"];
 
 
@@ -134,11 +132,11 @@ namespace SpacePirates
                         {
 
                             Matrix XWORLD = transforms[mesh.ParentBone.Index] * WorldMatrix;
-                            Matrix XWORLD_INVERTED = Matrix.Invert(WorldMatrix);
+                            Matrix XWORLD_INVERTED = Matrix.Invert(XWORLD);
 
                             Vector4 LightDir = new Vector4(1, 1, 1, 1);
 
-                            DrawEffect.Parameters["matWorldViewProj"].SetValue(WorldViewProjection);
+                            DrawEffect.Parameters["matWorldViewProj"].SetValue(XWORLD * Camera.View * Camera.Projection);
                             DrawEffect.Parameters["matInverseWorld"].SetValue(XWORLD_INVERTED);
                             DrawEffect.Parameters["vLightDirection"].SetValue(LightDir);
                             DrawEffect.Parameters["ColorMap"].SetValue(BaseTexture);
@@ -169,8 +167,6 @@ namespace SpacePirates
                     Matrix.CreateRotationY(Ry2) *
                     Matrix.CreateTranslation(TutorialCheckPoint.Position);
 
-                WorldViewProjection = WorldMatrix * Camera.View * Camera.Projection;
-
                 DrawEffect.CurrentTechnique = DrawEffect.Techniques["DiffuseShader"];
 
 
@@ -187,11 +183,11 @@ namespace SpacePirates
                         {
 
                             Matrix XWORLD = transforms[mesh.ParentBone.Index] * WorldMatrix;
-                            Matrix XWORLD_INVERTED = Matrix.Invert(WorldMatrix);
+                            Matrix XWORLD_INVERTED = Matrix.Invert(XWORLD);
 
                             Vector4 LightDir = new Vector4(1, 1, 1, 1);
 
-                            DrawEffect.Parameters["matWorldViewProj"].SetValue(WorldViewProjection);
+                            DrawEffect.Parameters["matWorldViewProj"].SetValue(XWORLD * Camera.View * Camera.Projection);
                             DrawEffect.Parameters["matInverseWorld"].SetValue(XWORLD_INVERTED);
                             DrawEffect.Parameters["vLightDirection"].SetValue(LightDir);
                             DrawEffect.Parameters["ColorMap"].SetValue(BaseTexture);

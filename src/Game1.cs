@@ -324,10 +324,9 @@ namespace SpacePirates
                     // The 6 is a flat base added to the distance. For example, a Journey of 100
                     // pays 75.5 * 106 = 8003.00.
                     m.Reward = 75.5f * (6 + Journey);
-                    // The journey is cut to whole steps of 20 units before scaling, so any journey
-                    // under 20 units gives a zero time limit. For example, a Journey of 100 gives
-                    // 5 * 190 = 950 seconds, which is 00:15:50.
-                    m.MissionDuration = TimeSpan.FromSeconds((int)(Journey / 20) * 190);
+                    // Each 20 units of journey allow 190 seconds, cut to whole seconds. For
+                    // example, a Journey of 100 gives 5 * 190 = 950 seconds, which is 00:15:50.
+                    m.MissionDuration = TimeSpan.FromSeconds((int)(Journey / 20 * 190));
 
                     // Hours is only the hours part of the TimeSpan, from 0 to 23. A limit of a day
                     // or more loses its days here, though MissionDuration keeps them.
@@ -434,7 +433,7 @@ namespace SpacePirates
                     // For example, a Journey of 100 pays 87.3 * 106 = 9253.80 and allows 5 * 195 =
                     // 975 seconds, which is 00:16:15.
                     m1.Reward = 87.3f * (6 + Journey1);
-                    m1.MissionDuration = TimeSpan.FromSeconds((int)(Journey1 / 20) * 195);
+                    m1.MissionDuration = TimeSpan.FromSeconds((int)(Journey1 / 20 * 195));
                     m1.DurH = m1.MissionDuration.Hours;
                     m1.DurM = m1.MissionDuration.Minutes;
                     m1.DurS = m1.MissionDuration.Seconds;
@@ -521,7 +520,7 @@ namespace SpacePirates
                     // For example, a Journey of 100 pays 89.1 * 106 = 9444.60 and allows 5 * 200 =
                     // 1000 seconds, which is 00:16:40.
                     m2.Reward = 89.1f * (6 + Journey2);
-                    m2.MissionDuration = TimeSpan.FromSeconds((int)(Journey2 / 20) * 200);
+                    m2.MissionDuration = TimeSpan.FromSeconds((int)(Journey2 / 20 * 200));
                     m2.DurH = m2.MissionDuration.Hours;
                     m2.DurM = m2.MissionDuration.Minutes;
                     m2.DurS = m2.MissionDuration.Seconds;
@@ -611,7 +610,7 @@ namespace SpacePirates
                     float Journey3 = directionIn3.Length() + directionOut3.Length();
 
                     m3.Reward = 89.1f * (6 + Journey3);
-                    m3.MissionDuration = TimeSpan.FromSeconds((int)(Journey3 / 20) * 200);
+                    m3.MissionDuration = TimeSpan.FromSeconds((int)(Journey3 / 20 * 200));
 
                     m3.DurH = m3.MissionDuration.Hours;
                     m3.DurM = m3.MissionDuration.Minutes;

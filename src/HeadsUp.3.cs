@@ -438,9 +438,9 @@ namespace SpacePirates
                 CurrentShipYard = DefaultMarket.ToList();
                 for (int ThisOne = 0; ThisOne < CurrentShipYard.Count; ThisOne++)
                 {
-                    // An item whose minimum tech level is equal to or above the system's level is
-                    // not offered. Neither is an item the player cannot afford.
-                    if ((CurrentShipYard[ThisOne].MinimumTechLevel >= SystemTechLevel) || (player.Cash < CurrentShipYard[ThisOne].Price))
+                    // An item whose minimum tech level is above the system's level is not
+                    // offered. Neither is an item the player cannot afford.
+                    if ((CurrentShipYard[ThisOne].MinimumTechLevel > SystemTechLevel) || (player.Cash < CurrentShipYard[ThisOne].Price))
                     {
                         CurrentShipYard[ThisOne].IsAvailable = player.UpgradeAvailable[ThisOne] = false;
                     }

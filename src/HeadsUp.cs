@@ -422,10 +422,9 @@ namespace SpacePirates {
                     word = Body.Substring(wordStart, 1 + space - wordStart);
                     cChar += word.Length;
 
-                    // Breaks before this word when the line would exceed Width. If growingStrCount
-                    // is still 0, as at the very start, a word longer than Width still gets a
-                    // leading "\n".
-                    if (growingStrCount + word.Length > dim) {
+                    // Breaks before this word when the line would exceed Width. A word that starts
+                    // a line (growingStrCount 0) gets no break, even when longer than Width.
+                    if (growingStrCount > 0 && growingStrCount + word.Length > dim) {
                         result += "\n";
                         growingStrCount = 0;               
                     }
@@ -442,7 +441,7 @@ namespace SpacePirates {
                     word = Body.Substring(wordStart);
                     // The length check stops a trailing empty word from adding a stray line break.
                     // The final word has no trailing space, so it is measured without one.
-                    if (word.Length > 0 && growingStrCount + word.Length > dim) {
+                    if (word.Length > 0 && growingStrCount > 0 && growingStrCount + word.Length > dim) {
                         result += "\n";
                     }
                     result += word;

@@ -46,7 +46,7 @@ namespace SpacePirates
 
 		public void GenBasicMission(Random RndGen, int Seed1, int Seed2, float Seed3, int startSystem, List<SystemStub> Sector)
 		{
-			int TempIndex = RndGen.Next(4);
+			int TempIndex = RndGen.Next(3) + 1;
 			// Ranking is 0 to 9 while the sum is non-negative. Example: seeds 2, 3 and 1.5 give
 			// 2*3*4 = 24, plus 0 to 59, modulo 10.
 			int TempRanking = (Seed1 * Seed2 * (int)(Seed3 * 3.1412) + RndGen.Next(60)) % 10;
@@ -76,8 +76,7 @@ namespace SpacePirates
 			}
 			var TargetLegal = new Vector2();
 
-			// Next(4) also yields 0, which matches no case; then only MinRanking and the contact
-			// roll apply.
+			// TempIndex is 1 to 3, one case each.
 			switch (TempIndex)
 			{
 				//courier mission
@@ -114,6 +113,9 @@ namespace SpacePirates
 					// Passengers get 146 seconds per unit and 83 per reward step, against 168 and
 					// 77 for cargo.
 					MissionDuration = new TimeSpan(0, 0, (int)(TargetLegal.Length() * 146));
+					DurH = MissionDuration.Hours;
+					DurM = MissionDuration.Minutes;
+					DurS = MissionDuration.Seconds;
 					Reward = 83 * (6 + TargetLegal.Length() * 5);
 					MissionTitle = "PASSAGE REQUIRED";
 					MissionDescription = "Transport of a passenger to the " + Sector[EndSystem].Name + " space station is requested.  ";

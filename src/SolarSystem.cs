@@ -265,7 +265,7 @@ namespace SpacePirates
             {
                 string tmpDigit = SmallHash.Substring((i * 2), 2);
                 Int16 Digit = Convert.ToInt16(tmpDigit);
-                int spos = 0;
+                int spos = -1;
                 // Each step moves to the next dash, so Digit 0 picks the first syllable and Digit
                 // 5 the sixth; with about 100 syllables, every pair 00..99 lands on an entry
                 // before the trailing dash.
@@ -274,8 +274,9 @@ namespace SpacePirates
                     spos = Syllables.IndexOf("-", spos + 1);
 
                 }
-                // len includes the leading dash, which is why the Substring below starts one past
-                // spos and takes len - 1 characters.
+                // spos is the dash before the syllable (-1 before the first), and len includes
+                // it, which is why the Substring below starts one past spos and takes len - 1
+                // characters.
                 int len = Syllables.IndexOf("-", spos + 1) - spos;
                 string retval = Syllables.Substring(spos + 1, len - 1);
                 tname = tname + retval;
@@ -332,9 +333,9 @@ namespace SpacePirates
             // Log of 1..49 is at most about 3.9, so the % 19 has no effect and LawStrength stays
             // between 1 and about 4.9.
             LawStrength = 1 + (float)(Math.Log(Key1)) % 19;
-            // Pow grows very fast with BaseSeed; once it reaches infinity the % gives NaN and
-            // GovType becomes NaN.
-            GovType = 1 + (float)(Math.Pow(Key1, BaseSeed)) % 19;
+            // Pow grows very fast with BaseSeed, past the float range, so the % is taken in
+            // double before the cast.
+            GovType = 1 + (float)(Math.Pow(Key1, BaseSeed) % 19);
 
             NameSeed1 = 1 + (float)(Math.Sqrt(Key1*BaseSeed*SecondSeed)) % 19;
             NameSeed2 = 1 + (float)(Math.Sqrt((BaseSeed*Key1)+SecondSeed)) % 19;
@@ -376,7 +377,7 @@ namespace SpacePirates
 
 
             // create asteroids going round the sun
-            Random PosGen = new Random();
+            Random PosGen = new Random(Key1 + (int)(Seed1 * Seed2));
             for (int a = 0; a < AsteroidDensity; a++)
             {
                 asteroid newasteroid = new asteroid();
@@ -411,8 +412,7 @@ namespace SpacePirates
             diffprices[9, 0] = 9;
             diffprices[10, 0] = 5;
 
-            // The loop stops at 10, so the eleventh row, slot 5, is never adjusted.
-            for (int c = 0; c < 10; c++)
+            for (int c = 0; c < 11; c++)
             {
                 float diff = ((diffprices[c, 0] - avgTech) * (diffprices[c, 0] - avgTech)) * (ShippingLevel / 5);
                 diffprices[c, 1] = (int)diff;

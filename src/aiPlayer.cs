@@ -254,10 +254,10 @@ namespace SpacePirates
             }
 
             // Update PowerUps
+            PowerUpsAvailable = false;
+            PowerUps.Clear();
             if (Hold.Count > 0)
             {
-                PowerUpsAvailable = false;
-                PowerUps.Clear();
                 foreach (Crate cargo in Hold)
                 {
                     if (cargo.CargoType == 13)

@@ -1147,7 +1147,7 @@ namespace SpacePirates
                                 lastGamePadState = currentGamePadState;
                                 currentGamePadState = GamePad.GetState(ActiveController);
                             }
-                            if (currentGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) && lastGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft))
+                            if (currentGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) && lastGamePadState.IsButtonUp(Buttons.LeftThumbstickLeft))
                             {
                                 CurrentHandbookPage--;
                                 if (CurrentHandbookPage < 0) CurrentHandbookPage = HandbookPages;
@@ -1558,7 +1558,7 @@ namespace SpacePirates
                             while (SelectedMission < MissionWindow)
                             {
                                 MissionWindow--;
-                                while (MessageWindow < 0)
+                                while (MissionWindow < 0)
                                 {
                                     MissionWindow++;
                                 }
@@ -1964,7 +1964,7 @@ namespace SpacePirates
                                             if (RearLaser > 0 && RearLaserTemp < 20.0f)
                                                 if ((System.DateTime.Now > RearLaserTimer))
                                                 {
-                                                    RearLaserTemp += FrontLaser;
+                                                    RearLaserTemp += RearLaser;
                                                     FiringLaser = true;
                                                     RearLaserTimer = System.DateTime.Now + new TimeSpan(0, 0, 0, 0, 90);
                                                 }

@@ -138,12 +138,13 @@ namespace SpacePirates
 
 
                 // This uses wall-clock time from Fire, so pausing the game still ages the missile.
-                // After 30 seconds the velocity and damage are zeroed on every frame, but thrust
-                // is still applied first on each of those frames.
+                // After 30 seconds the velocity, damage and thrust are zeroed, so the missile
+                // stops.
                 if (DateTime.Now - Born > new TimeSpan(0, 0, 30))
                 {
                     Velocity = Vector3.Zero;
                     Damage = 0;
+                    ThrustForce = 0;
                 }
             }
         }

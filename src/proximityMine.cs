@@ -25,20 +25,18 @@ namespace SpacePirates
                
             World = Matrix.Identity;
             // The scale follows sin(Pulse), so it swings between -1 and 1 with a period of about
-            // 6.28 seconds. The axis assignments below then overwrite the scaled rotation rows.
-            World *= Matrix.CreateScale((float)Math.Sin((double)Pulse));
+            // 6.28 seconds. It scales the axis rows, before the translation is set.
             World.Forward = Direction;
             World.Up = Up;
             World.Right = Right;
+            World *= Matrix.CreateScale((float)Math.Sin((double)Pulse));
             World.Translation = Position;
         }
 
-        /// <summary>
-        /// InitialDirection is not stored, so Direction keeps whatever value it already had.
-        /// </summary>
         public void Fire(Vector3 StartPoint, Vector3 InitialDirection, int DamageRating, Vector3 up, Vector3 right)
         {
             this.Position = StartPoint;
+            this.Direction = InitialDirection;
             this.Born = DateTime.Now;
             this.Damage = DamageRating;
             this.Up = up;

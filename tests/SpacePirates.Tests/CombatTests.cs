@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using SpacePirates;
@@ -103,6 +104,7 @@ public class CombatTests
         int deployable = -2, minesInSafeZone = -1, minesAfter = -1, minesLaid = 0, cycled = -1, wrapped = -1, laserMode = 0, hold = -1;
         int teleportMode = 0, launched = -1;
         bool selecting = false, stillLocked = false;
+        float mineFacing = 0;
         Game1 game = GameRun.Play(
             "wait menu\n10 A\nwait space\n30\n" +
             "wait near\n10 RightStickRight\n5\n10 RightStickRight\n5\n10 RightStickDown\n5\nwait selected\n" + // panel 2: the mines, no droids in stock
@@ -131,6 +133,7 @@ public class CombatTests
                     case "laid":
                         minesAfter = lp.ProxMineCount;
                         minesLaid = GameRun.Get<List<proximityMine>>(g, "ProxMines").Count;
+                        mineFacing = Vector3.Dot(GameRun.Get<List<proximityMine>>(g, "ProxMines")[0].Direction, lp.Direction);
                         return true;
                     case "powerups":
                         // a laser boost (type 1) and a missile restock (type 0) in the hold
@@ -171,6 +174,7 @@ public class CombatTests
         Assert.Equal(8, minesInSafeZone);
         Assert.Equal(7, minesAfter);
         Assert.Equal(1, minesLaid);
+        Assert.True(mineFacing > 0.99f, "the mine does not face the way it was laid");
         Assert.Equal(1, cycled);
         Assert.Equal(0, wrapped);
         Assert.Equal(2, laserMode);
@@ -351,4 +355,94 @@ public class CombatTests
     }
 
     static HeadsUp Game1Hud() => (HeadsUp)typeof(Game1).GetField("PlayerHUD", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+
+    /// <summary>An idle ship placed relative to the player.</summary>
+    static aiPlayer Idle(Game1 game, string name, Vector3 offset)
+    {
+        aiPlayer ship = new aiPlayer();
+        ship.Initialize(new GameTime(), TargetType.NONE, -1, ShipMode.NONE, 12, Vector3.Zero, 1);
+        ship.Name = name;
+        ship.Position = Player(game).Position + offset;
+        return ship;
+    }
+
+    /// <summary>
+    /// Ships refer to each other by index into Enemies. A ship destroyed: a ship chasing it chooses
+    /// another target, the later ships' targets follow the shift, and a killer's index past the
+    /// list is not read. A ship leaving by hyperspace: targets and last hits follow the shift. An
+    /// AI missile that reaches another ship damages that ship.
+    /// </summary>
+    [Fact]
+    public void ShipsKeepTheirTargetsWhenOthersAreDestroyedOrLeave()
+    {
+        if (!GameRun.InOwnProcess(GetType())) return;
+        var seen = new List<string>();
+        GameRun.Play(
+            "wait menu\n10 A\nwait space\n30\n" +
+            "wait down\nwait look\nwait leave\nwait look\nwait missile\nwait look\n5",
+            (g, name) =>
+            {
+                List<aiPlayer> en = Enemies(g);
+                switch (name)
+                {
+                    case "down":
+                        en.Clear();
+                        aiPlayer a = Idle(g, "VICTIMA", new Vector3(0, 30000, 0)), b = Idle(g, "CHASERB", new Vector3(5000, 30000, 0));
+                        aiPlayer d = Idle(g, "WATCHRD", new Vector3(10000, 30000, 0)), f = Idle(g, "WATCHRF", new Vector3(15000, 30000, 0));
+                        en.AddRange(new[] { a, b, d, f });
+                        b.ShipBehaviour = ShipMode.AttackOtherAI;
+                        b.TargetClass = TargetType.AI;
+                        b.TargetName = a.Name;
+                        b.TargetIndex = 0;
+                        d.TargetIndex = 3;
+                        f.TargetIndex = 2;
+                        a.TakeLaserHit(a.Shields + 1);
+                        // Hit last by a ship whose index is past the end of the list.
+                        a.LastHitBy = 99;
+                        return true;
+                    case "look":
+                        // Ships the game spawned meanwhile are left out.
+                        List<aiPlayer> placed = en.Where(s => new[] { "VICTIM", "CHASER", "WATCHR", "TARGET", "SHOOTR" }.Contains(s.Name.Substring(0, 6))).ToList();
+                        seen.Add(string.Join(" ", placed.Select(s => s.Name.Substring(6))));
+                        foreach (aiPlayer s in placed)
+                            seen.Add(s.Name.Substring(6) + ": " + s.ShipBehaviour + " " + (s.TargetIndex >= 0 && s.TargetIndex < en.Count && s.TargetClass != TargetType.Station ? en[s.TargetIndex].Name.Substring(6) : "-") + " " + s.LastHitBy);
+                        return true;
+                    case "leave":
+                        en.Clear();
+                        aiPlayer leaver = Idle(g, "LEAVERG", new Vector3(0, 30000, 0));
+                        aiPlayer h = Idle(g, "WATCHRH", new Vector3(5000, 30000, 0)), k = Idle(g, "TARGETK", new Vector3(10000, 30000, 0));
+                        en.AddRange(new[] { leaver, h, k });
+                        h.ShipBehaviour = ShipMode.AttackOtherAI;
+                        h.TargetClass = TargetType.AI;
+                        h.TargetName = k.Name;
+                        h.TargetIndex = 2;
+                        h.LastHitBy = 2;
+                        k.LastHitBy = 0;
+                        leaver.RemoveFromSystem = true;
+                        return true;
+                    case "missile":
+                        en.Clear();
+                        aiPlayer x = Idle(g, "SHOOTRX", new Vector3(0, 30000, 0)), y = Idle(g, "TARGETY", new Vector3(5000, 30000, 0));
+                        en.AddRange(new[] { x, y });
+                        missile m = new missile();
+                        m.Fire(y.Position, Vector3.Forward, 5, Vector3.Up, Vector3.Right, Vector3.Forward * 10);
+                        m.FiredBy = 0;
+                        x.Missiles[0] = m;
+                        return true;
+                }
+                return false;
+            });
+        // One destroyed, by an unknown killer: the chaser chose again; D still chases F and F D.
+        Assert.Equal("B D F", seen[0]);
+        Assert.Equal("D: NONE F -2", seen[2]);
+        Assert.Equal("F: NONE D -2", seen[3]);
+        // One left: H still chases K and was hit by K; K's hit by the ship that left is forgotten.
+        Assert.Equal("H K", seen[4]);
+        Assert.Equal("H: AttackOtherAI K 1", seen[5]);
+        Assert.Equal("K: NONE - -2", seen[6]);
+        // The missile hit Y, from X, and not X.
+        Assert.Equal("X Y", seen[7]);
+        Assert.Equal("X: NONE - -2", seen[8]);
+        Assert.Equal("Y: NONE - 0", seen[9]);
+    }
 }

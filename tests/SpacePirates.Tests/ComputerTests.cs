@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework.GamerServices;
 using SpacePirates;
 using Xunit;
@@ -120,5 +121,22 @@ public class ComputerTests
         Assert.Equal(0, snaps["o0"].Option0);
         Assert.Equal(1, snaps["o1"].Option0);
         Assert.Equal(0, snaps["o2"].Option0);
+    }
+
+    [Fact]
+    public void TheShipyardOffersAnUpgradeFromItsMinimumTechLevelOn()
+    {
+        // Constructing HeadsUp needs a graphics device; UpdateShipyard only reads its lists.
+        HeadsUp hud = (HeadsUp)RuntimeHelpers.GetUninitializedObject(typeof(HeadsUp));
+        hud.CurrentShipYard = new List<shipYardUpgrades>();
+        localPlayer player = new localPlayer { Cash = 1000, UpgradeAvailable = new bool[15] };
+        var yard = new shipYardUpgrades[15];
+        for (int i = 0; i < yard.Length; i++)
+            yard[i] = new shipYardUpgrades { Name = "U" + i, Price = 100, MinimumTechLevel = 3 };
+
+        hud.UpdateShipyard(yard, 3, player);
+        Assert.True(player.UpgradeAvailable[2]);
+        hud.UpdateShipyard(yard, 2, player);
+        Assert.False(player.UpgradeAvailable[2]);
     }
 }

@@ -33,9 +33,9 @@ public class MarketTests
         Assert.Equal(100.8f, market[0].Price, 3);
         // Slot 12: (12 - 1)^2 * 2 = 242, clamped to 150, so +60%.
         Assert.Equal(160f, market[12].Price, 3);
-        // Slot 1 sits on half the tech level: no change; slot 5 is never adjusted.
+        // Slot 1 sits on half the tech level: no change; slot 5, the last row: (5 - 1)^2 * 2 = 32.
         Assert.Equal(100f, market[1].Price, 3);
-        Assert.Equal(100f, market[5].Price, 3);
+        Assert.Equal(112.8f, market[5].Price, 3);
         // Slots 10 and 11 rise by LawStrength/200.
         Assert.Equal(102f, market[10].Price, 3);
         Assert.Equal(102f, market[11].Price, 3);

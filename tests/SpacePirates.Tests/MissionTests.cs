@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework;
 using SpacePirates;
 using Xunit;
@@ -31,5 +33,33 @@ public class MissionTests
             return;
         }
         Assert.Fail("no courier mission drawn");
+    }
+
+    [Fact]
+    public void EveryDrawnStationMissionHasATypeAndADescription()
+    {
+        var sector = Line(0, 0.5f, 40);
+        for (int seed = 0; seed < 100; seed++)
+        {
+            var m = new Mission();
+            m.GenBasicMission(new Random(seed), 1, 1, 1, 0, sector);
+            Assert.NotEqual(MissionType.None, m.Type);
+            Assert.NotNull(m.MissionDescription);
+        }
+    }
+
+    [Fact]
+    public void AContactsJobBetweenNearbySystemsGetsTimeForItsJourney()
+    {
+        // Constructing Game1 needs a window; BuildNewMission reads only the player and the sector.
+        Game1 game = (Game1)RuntimeHelpers.GetUninitializedObject(typeof(Game1));
+        GC.SuppressFinalize(game);
+        GameRun.Set(game, "LocalPlayer", new localPlayer());
+        // Two systems 5 units apart: the job is there and back, a journey of 10 units.
+        Game1.Sector = Line(0, 5);
+        MethodInfo build = typeof(Game1).GetMethod("BuildNewMission", BindingFlags.Instance | BindingFlags.NonPublic);
+        Mission m = ((PlayerMessage)build.Invoke(game, new object[] { new Contact() })).OfferedMission;
+        // A pickup allows 190 seconds per 20 units, a hunting trip 200.
+        Assert.Contains(m.MissionDuration.TotalSeconds, new double[] { 95, 100 });
     }
 }

@@ -337,6 +337,8 @@ public class SystemsTests
 
         localPlayer player = Player(game);
         Assert.True(Game1.Sector[taxi.EndSystem].Visited);
+        // The jump's slides are nine different pictures.
+        Assert.Equal(9, GameRun.Get<Microsoft.Xna.Framework.Graphics.Texture2D[]>(game, "InterSysSlides").Take(9).Distinct().Count());
         // The arrival autosaved.
         Assert.True(File.Exists(Path.Combine(Environment.GetEnvironmentVariable("SPACEPIRATES_DATA"), "SpacePirates", "One", "N1")));
         Assert.Equal(taxi.EndSystem, Game1.SaveGames[1].InSystem);
@@ -361,7 +363,9 @@ public class SystemsTests
     /// <summary>
     /// A heist: its target ship appears in the action system; with it locked, the teleport's
     /// cargo mode takes the goods only when all of them fit in the hold, and docking at the
-    /// contact's station delivers them for the reward.
+    /// contact's station delivers them for the reward. Shooting a hunting trip's escort whose
+    /// guarded ship is gone counts it as the last. A courier run and a second heist due on the
+    /// frame of docking are delivered late: their goods are taken and nothing is paid.
     /// </summary>
     [Fact]
     public void HeistGoodsTeleportedFromTheTargetAndDelivered()
@@ -369,7 +373,7 @@ public class SystemsTests
         if (!GameRun.InOwnProcess(GetType())) return;
         Environment.SetEnvironmentVariable("SPACEPIRATES_DATA", Directory.CreateTempSubdirectory().FullName);
         Guide.IsTrialMode = false;
-        Mission heist = null;
+        Mission heist = null, hunt = null;
         float cash = 0;
         string teleport = "10 RightStick\n5\nwait selecting\n10 A\n5\n";
         Game1 game = GameRun.Play(
@@ -377,7 +381,8 @@ public class SystemsTests
             // Lock the target; panel 2, the teleport; cargo mode (A).
             "wait ahead\n5\nwait ahead\n10 X\n5\nwait ahead\n10 RightStickRight\n5\n10 RightStickRight\n5\n10 RightStickDown\n5\n" +
             teleport + "wait popup:enough space for your mission cargo\nwait fits\nwait ahead\n" + teleport + "wait popup:has been captured\n" +
-            "wait near-station\n10 Y\nwait popup:Mission Completed\n30",
+            "wait lone-escort\nwait popup:no escorts left\n" +
+            "wait near-station\n10 Y\nwait popup:Mission Completed\nwait popup:in time\n30",
             (g, name) =>
             {
                 localPlayer p = Player(g);
@@ -410,11 +415,36 @@ public class SystemsTests
                         Assert.False(heist.FinishedPart1);
                         heist.MissionCargo = 2;
                         return true;
+                    case "lone-escort":
+                        hunt = new Mission { Type = MissionType.FindAndKill, StartSystem = p.CurrentSolarSystem, ActionSystem = p.CurrentSolarSystem, EndSystem = p.CurrentSolarSystem, MainTargetName = "HUNTED9", Reward = 9000, MissionDuration = TimeSpan.FromHours(1) };
+                        p.EnrolledMissions.Add(hunt);
+                        aiPlayer escort = new aiPlayer();
+                        escort.Initialize(new GameTime(), TargetType.NONE, -1, ShipMode.NONE, 12, p.Position, 1);
+                        escort.Name = "HUNTED9-0";
+                        escort.IsEscort = escort.IsMissionEnemy = true;
+                        escort.Bounty = 0;
+                        GameRun.Get<List<aiPlayer>>(g, "Enemies").Add(escort);
+                        ShootDown(escort);
+                        return true;
                     case "near-station":
                         Assert.True(heist.FinishedPart1);
+                        Assert.True(hunt.FinishedPart1);
+                        p.EnrolledMissions.Remove(hunt);
                         Assert.Equal(2, p.Hold.Count(c => c.CargoType == 14));
                         ToStation(g);
                         cash = p.Cash;
+                        // Due after the next frame's clock: docking on the next frame delivers
+                        // them on the frame after, late.
+                        TimeSpan due = TimeSpan.FromMinutes(10), active = due - g.TargetElapsedTime * 1.5;
+                        p.EnrolledMissions.Add(new Mission { Type = MissionType.Escort, StartSystem = p.CurrentSolarSystem, EndSystem = p.CurrentSolarSystem, MissionCargo = 2, Reward = 700, MissionDuration = due, TimeMissionActive = active });
+                        p.EnrolledMissions.Add(new Mission { Type = MissionType.Heist, StartSystem = p.CurrentSolarSystem, ActionSystem = p.CurrentSolarSystem, EndSystem = p.CurrentSolarSystem, MissionCargo = 1, Reward = 900, MissionDuration = due, TimeMissionActive = active, FinishedPart1 = true, MissionContact = new Contact { Name = "LATE" } });
+                        // Courier crates have no owner; the heist's belong to its contact.
+                        foreach (string owner in new[] { null, null, "LATE" })
+                        {
+                            Crate crate = new Crate { CargoType = 14, BelongsTo = owner };
+                            crate.Capture();
+                            p.Hold.Add(crate);
+                        }
                         return true;
                 }
                 return Common(g, name);
@@ -429,7 +459,7 @@ public class SystemsTests
     /// <summary>
     /// A battle royale (Harry): in its action system the ships come in until the quota is met,
     /// then the order to kill them all; with every ship down the mission pays its reward and the
-    /// contact sends thanks.
+    /// contact sends thanks. A second one, finished after its ten minutes, ends unpaid.
     /// </summary>
     [Fact]
     public void BattleRoyalePaysOnceEveryShipIsDown()
@@ -441,7 +471,8 @@ public class SystemsTests
         float cash = 0;
         Game1 game = GameRun.Play(
             FullGameDocked + "wait harry\n10 RightStick\n60\n" +
-            "wait popup:Kill everyone in the system\nwait clear\nwait popup:All targets destroyed\n30",
+            "wait popup:Kill everyone in the system\nwait clear\nwait popup:All targets destroyed\n30\n" +
+            "wait paid\nwait late\nwait clear\nwait popup:No bonus\n30",
             (g, name) =>
             {
                 localPlayer p = Player(g);
@@ -467,15 +498,21 @@ public class SystemsTests
                             ShootDown(e);
                         }
                         return enemies.Count == 0;
+                    case "paid":
+                        return p.EnrolledMissions.Count == 0;
+                    case "late":
+                        cash = p.Cash;
+                        p.EnrolledMissions.Add(new Mission { Type = MissionType.Harry, StartSystem = p.CurrentSolarSystem, ActionSystem = p.CurrentSolarSystem, EndSystem = p.CurrentSolarSystem, Reward = 8000, MissionDuration = TimeSpan.FromHours(1), MissionContact = contact, TimeMissionActive = TimeSpan.FromMinutes(11) });
+                        return true;
                 }
                 return Common(g, name);
             }, 600);
 
         localPlayer player = Player(game);
         Assert.Empty(player.EnrolledMissions);
-        Assert.Equal(cash + 8000, player.Cash, 2);
+        Assert.Equal(cash, player.Cash, 2);
         Assert.Contains(player.Inbox, m => m.From == contact.Name && m.Title == "Nice job!");
-        Assert.Equal(1, player.CompletedMissions);
+        Assert.Equal(2, player.CompletedMissions);
     }
 
     /// <summary>Draws the one-in-52000 spam roll once; everything else is left to chance.</summary>
@@ -528,6 +565,10 @@ public class SystemsTests
                         contact.Initialize(p.CurrentSolarSystem, 1, false);
                         contact.IsActivated = true;
                         p.Contacts.Add(contact);
+                        // A second contact, who sends nothing.
+                        Contact other = new Contact();
+                        other.Initialize(p.CurrentSolarSystem, 1, false);
+                        p.Contacts.Add(other);
                         // A hit job from the station's board, as if accepted there.
                         hit = Game1.Sector.SelectMany(s => s.Missions).First(m => m.Type == MissionType.Hit && m.Reward > 0);
                         p.EnrolledMissions.Add(hit);
@@ -558,7 +599,7 @@ public class SystemsTests
         Assert.DoesNotContain(contact, player.Contacts);
         // The contact's parting mail carries one of the failure subjects.
         string[] failed = { "You lousy kvardvar!", "Gee, thanks for nothin!", "Bad move", "complaint", "You kuzzed up buddy!" };
-        Assert.Contains(player.Inbox, m => m.From == contact.Name && !m.CanReply && failed.Contains(m.Title));
+        Assert.Single(player.Inbox, m => m.From == contact.Name && !m.CanReply && failed.Contains(m.Title));
         Assert.Equal(cash + hit.Reward, player.Cash, 2);
         Assert.Equal(1, player.CompletedMissions);
     }

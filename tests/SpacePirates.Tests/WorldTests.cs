@@ -37,6 +37,8 @@ public class WorldTests
             sys.SeedSolarSystem(new Vector3(s * 13, s * 7, s * 3), s, s + 5, s * 0.37f, s % 11);
             Assert.InRange(sys.NumberOfPlanets, 4, 9);
             Assert.False(sys.PlanetsGenerated);
+            // Key1 to the power of a large base seed passes the float range.
+            Assert.True(float.IsFinite(sys.GovType), "GovType " + sys.GovType + " for seed " + s);
         }
     }
 
@@ -60,7 +62,9 @@ public class WorldTests
         Assert.Equal((int)Math.Ceiling(sys.AsteroidDensity), sys.Asteroids.Count);
         foreach (asteroid a in sys.Asteroids)
         {
-            Assert.Equal(a.OrbitalDistance, a.Position.Length(), 1);
+            // Within 0.05, not rounded to one decimal: a float's last bit at 80000 can straddle
+            // a rounding boundary.
+            Assert.Equal(a.OrbitalDistance, a.Position.Length(), 0.05);
             Assert.Equal(1, a.Scale);                 // mining droids only go for Scale 1
             Assert.True(a.Ore + a.HeavyElems > 0);
         }
