@@ -366,6 +366,15 @@ public class CombatTests
         return ship;
     }
 
+    /// <summary>Sets a ship on another, known to it by name and by its index.</summary>
+    static void Chase(aiPlayer chaser, aiPlayer target, int index)
+    {
+        chaser.ShipBehaviour = ShipMode.AttackOtherAI;
+        chaser.TargetClass = TargetType.AI;
+        chaser.TargetName = target.Name;
+        chaser.TargetIndex = index;
+    }
+
     /// <summary>
     /// Ships refer to each other by index into Enemies. A ship destroyed: a ship chasing it chooses
     /// another target, the later ships' targets follow the shift, and a killer's index past the
@@ -390,10 +399,7 @@ public class CombatTests
                         aiPlayer a = Idle(g, "VICTIMA", new Vector3(0, 30000, 0)), b = Idle(g, "CHASERB", new Vector3(5000, 30000, 0));
                         aiPlayer d = Idle(g, "WATCHRD", new Vector3(10000, 30000, 0)), f = Idle(g, "WATCHRF", new Vector3(15000, 30000, 0));
                         en.AddRange(new[] { a, b, d, f });
-                        b.ShipBehaviour = ShipMode.AttackOtherAI;
-                        b.TargetClass = TargetType.AI;
-                        b.TargetName = a.Name;
-                        b.TargetIndex = 0;
+                        Chase(b, a, 0);
                         d.TargetIndex = 3;
                         f.TargetIndex = 2;
                         a.TakeLaserHit(a.Shields + 1);
@@ -412,10 +418,7 @@ public class CombatTests
                         aiPlayer leaver = Idle(g, "LEAVERG", new Vector3(0, 30000, 0));
                         aiPlayer h = Idle(g, "WATCHRH", new Vector3(5000, 30000, 0)), k = Idle(g, "TARGETK", new Vector3(10000, 30000, 0));
                         en.AddRange(new[] { leaver, h, k });
-                        h.ShipBehaviour = ShipMode.AttackOtherAI;
-                        h.TargetClass = TargetType.AI;
-                        h.TargetName = k.Name;
-                        h.TargetIndex = 2;
+                        Chase(h, k, 2);
                         h.LastHitBy = 2;
                         k.LastHitBy = 0;
                         leaver.RemoveFromSystem = true;
