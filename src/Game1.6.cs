@@ -2207,6 +2207,9 @@ namespace SpacePirates
                                             {
                                                 Crate crate = new Crate();
                                                 crate.CargoType = buyrow;
+                                                // 1, not the current system: for a bonus item
+                                                // (row 13, in stock once one is sold here) this is
+                                                // its power-up type, and 1 is the laser boost.
                                                 crate.PurchasedInSystem = 1;
                                                 crate.PurchasedValue = itemprice;
                                                 crate.Model = 2;
@@ -2242,6 +2245,7 @@ namespace SpacePirates
                                                 {
                                                     Crate crate = new Crate();
                                                     crate.CargoType = buyrow;
+                                                    // 1 is a bonus item's power-up type, as in code 1.
                                                     crate.PurchasedInSystem = 1;
                                                     crate.PurchasedValue = itemprice;
                                                     crate.Model = 2;
