@@ -28,10 +28,10 @@ namespace SpacePirates
 
             if (!DoneSplashScreen )
             {
-                float it;
-                float rt;
-                float gt;
-                float at;
+                float red;
+                float green;
+                float blue;
+                float alpha;
                 spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
                 
 
@@ -60,12 +60,12 @@ namespace SpacePirates
                     // Each channel moves one fortieth of the remaining gap, with integer division
                     // truncating toward zero. Example: a channel at 0 heading for 200 steps to 5,
                     // then to 9 (5 + 195/40).
-                    it = Nova2.R + ((Nova1.R - Nova2.R) / 40);
-                    rt = Nova2.G + ((Nova1.G - Nova2.G) / 40);
-                    gt = Nova2.B + ((Nova1.B - Nova2.B) / 40);
-                    at = Nova2.A + ((Nova1.A - Nova2.A) / 40);
+                    red = Nova2.R + ((Nova1.R - Nova2.R) / 40);
+                    green = Nova2.G + ((Nova1.G - Nova2.G) / 40);
+                    blue = Nova2.B + ((Nova1.B - Nova2.B) / 40);
+                    alpha = Nova2.A + ((Nova1.A - Nova2.A) / 40);
 
-                    Nova2 = new Color((byte)it, (byte)rt, (byte)gt, (byte)at);
+                    Nova2 = new Color((byte)red, (byte)green, (byte)blue, (byte)alpha);
 
                    
                    
@@ -110,11 +110,11 @@ namespace SpacePirates
                 textPos.Y = textPos.Y + commodoreFont.MeasureString("TEST").Y;
                 textPos.X = textPos.X - commodoreFont.MeasureString("64K SYSTEM   60671 BYTES FREE").X / 2;
                 spriteBatch.DrawString(commodoreFont, "64K SYSTEM   60671 BYTES FREE", textPos, CBMBorder);
-                Vector2 tizZ = new Vector2(destR.X, destR.Y + 160);
-                spriteBatch.DrawString(commodoreFont, "READY.", tizZ, CBMBorder);
-                tizZ.Y = tizZ.Y + commodoreFont.MeasureString("TEST").Y;
+                Vector2 promptPos = new Vector2(destR.X, destR.Y + 160);
+                spriteBatch.DrawString(commodoreFont, "READY.", promptPos, CBMBorder);
+                promptPos.Y = promptPos.Y + commodoreFont.MeasureString("TEST").Y;
                 if (SplashText != "")
-                    spriteBatch.DrawString(commodoreFont, SplashText, tizZ, CBMBorder);
+                    spriteBatch.DrawString(commodoreFont, SplashText, promptPos, CBMBorder);
 
                 // The cursor follows the wall clock. It shows during even seconds and hides during
                 // odd ones, a one-second blink.
@@ -124,7 +124,7 @@ namespace SpacePirates
                     Rectangle rCur = new Rectangle(0, 0, 30, 30);
                     // The cursor sits at the left edge, one text block below the READY line,
                     // pushed down by the measured height of SplashText.
-                    rCur.Offset((int)tizZ.X, (int)(tizZ.Y + commodoreFont.MeasureString(SplashText).Y));
+                    rCur.Offset((int)promptPos.X, (int)(promptPos.Y + commodoreFont.MeasureString(SplashText).Y));
                     spriteBatch.Draw(Boxes, rCur, CBMBorder);
 
                    
@@ -140,11 +140,11 @@ namespace SpacePirates
                     SplashGFXRect.Height = SplashGFXRect.Height + 1;
 
 
-                    Rectangle lre = SplashGFXRect;
-                    lre.X = destR.X + (destR.Width / 2);
-                    lre.X = lre.X - (VelteRoLogo.Width / 2);
-                    lre.Y = destR.X;
-                    spriteBatch.Draw(VelteRoLogo, lre, SplashGFXRect, Color.White);
+                    Rectangle logoRect = SplashGFXRect;
+                    logoRect.X = destR.X + (destR.Width / 2);
+                    logoRect.X = logoRect.X - (VelteRoLogo.Width / 2);
+                    logoRect.Y = destR.X;
+                    spriteBatch.Draw(VelteRoLogo, logoRect, SplashGFXRect, Color.White);
 
                     // When the height passes the logo height, the reveal is marked done and the
                     // height is set back by one. This keeps the source rectangle inside the
@@ -206,22 +206,22 @@ namespace SpacePirates
                             // buffer.
                             graphics.GraphicsDevice.SetRenderTarget(HyperSpaceRenderTarget);
                             GraphicsDevice.Clear(Color.Black);
-                            Rectangle screenSeq;
-                            screenSeq = new Rectangle(0, 0,
+                            Rectangle zoomRect;
+                            zoomRect = new Rectangle(0, 0,
                            GraphicsDevice.PresentationParameters.BackBufferWidth,
                            GraphicsDevice.PresentationParameters.BackBufferHeight);
 
-                            // sk is the full back-buffer rectangle. It serves as the source
+                            // screenRect is the full back-buffer rectangle. It serves as the source
                             // rectangle and supplies the rotation centre.
-                            Rectangle sk = screenSeq;
+                            Rectangle screenRect = zoomRect;
                             // Growing by 160 x 100 while shifting by -80 x -50 keeps the rectangle
                             // centred. Example: a 1280 x 720 buffer becomes 1440 x 820 at (-80,
                             // -50).
-                            screenSeq.Width = screenSeq.Width + 160;
-                            screenSeq.Height = screenSeq.Height + 100;
+                            zoomRect.Width = zoomRect.Width + 160;
+                            zoomRect.Height = zoomRect.Height + 100;
 
-                            screenSeq.X = screenSeq.X - 80;
-                            screenSeq.Y = screenSeq.Y - 50;
+                            zoomRect.X = zoomRect.X - 80;
+                            zoomRect.Y = zoomRect.Y - 50;
 
                             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive);
                             // This is the feedback step: last frame's image is drawn back
@@ -229,16 +229,16 @@ namespace SpacePirates
                             // -0.005 radians about the centre. A third copy at 0.6 is drawn
                             // enlarged. The tints add up to 0.98, so old content fades a little
                             // each frame while it swirls and spreads outward.
-                            spriteBatch.Draw(HyperspaceBuffer, new Vector2(sk.Width / 2, sk.Height / 2), sk, new Color(0.19f, 0.19f, 0.19f), 0.005f, new Vector2(sk.Width / 2, sk.Height / 2), 1.0f, SpriteEffects.None, 1.0f);
+                            spriteBatch.Draw(HyperspaceBuffer, new Vector2(screenRect.Width / 2, screenRect.Height / 2), screenRect, new Color(0.19f, 0.19f, 0.19f), 0.005f, new Vector2(screenRect.Width / 2, screenRect.Height / 2), 1.0f, SpriteEffects.None, 1.0f);
                             // The rectangle grows a second time before it is used. Example: 1280 x
                             // 720 ends at 1600 x 920 placed at (-160, -100), a 1.25x zoom.
-                            screenSeq.Width = screenSeq.Width + 160;
-                            screenSeq.Height = screenSeq.Height + 100;
+                            zoomRect.Width = zoomRect.Width + 160;
+                            zoomRect.Height = zoomRect.Height + 100;
 
-                            screenSeq.X = screenSeq.X - 80;
-                            screenSeq.Y = screenSeq.Y - 50;
-                            spriteBatch.Draw(HyperspaceBuffer, new Vector2(sk.Width / 2, sk.Height / 2), sk, new Color(0.19f, 0.19f, 0.19f), -0.005f, new Vector2(sk.Width / 2, sk.Height / 2), 1.0f, SpriteEffects.None, 1.0f);
-                            spriteBatch.Draw(HyperspaceBuffer, screenSeq, sk, new Color(0.6f, 0.6f, 0.6f));
+                            zoomRect.X = zoomRect.X - 80;
+                            zoomRect.Y = zoomRect.Y - 50;
+                            spriteBatch.Draw(HyperspaceBuffer, new Vector2(screenRect.Width / 2, screenRect.Height / 2), screenRect, new Color(0.19f, 0.19f, 0.19f), -0.005f, new Vector2(screenRect.Width / 2, screenRect.Height / 2), 1.0f, SpriteEffects.None, 1.0f);
+                            spriteBatch.Draw(HyperspaceBuffer, zoomRect, screenRect, new Color(0.6f, 0.6f, 0.6f));
 
                             int ttx;
                             int tty;
@@ -248,64 +248,64 @@ namespace SpacePirates
                             // each axis and re-rolled every frame. The position is the sprite's
                             // top-left corner. The feedback pass smears these blobs into trails on
                             // later frames.
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkOrange);
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkCyan);
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkMagenta);
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkGreen);
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkBlue);
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkRed);
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkOrange);
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkCyan);
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkMagenta);
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkGreen);
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkBlue);
-                            ttx = sk.Width / 2;
+                            ttx = screenRect.Width / 2;
                             ttx = ttx + (Rnd.Next(100) - 50);
-                            tty = sk.Height / 2;
+                            tty = screenRect.Height / 2;
                             tty = tty + (Rnd.Next(100) - 50);
                             spriteBatch.Draw(HyperBlob, new Vector2(ttx, tty), Color.DarkRed);
 
@@ -332,7 +332,7 @@ namespace SpacePirates
                                 spriteBatch.Draw(HyperspaceBuffer, Vector2.Zero, Color.White);
                                 // LOADING is centred on the back buffer using its measured width
                                 // and height.
-                                spriteBatch.DrawString(spriteFont2, "LOADING", new Vector2(sk.Width / 2 - spriteFont2.MeasureString("LOADING").X / 2, sk.Height / 2 - spriteFont2.MeasureString("LOADING").Y / 2), Color.White);
+                                spriteBatch.DrawString(spriteFont2, "LOADING", new Vector2(screenRect.Width / 2 - spriteFont2.MeasureString("LOADING").X / 2, screenRect.Height / 2 - spriteFont2.MeasureString("LOADING").Y / 2), Color.White);
 
 
                                 spriteBatch.End();
@@ -445,7 +445,7 @@ namespace SpacePirates
                         GraphicsDevice.RasterizerState = RasterizerState.CullClockwise;
 
                         
-                        float minDist = 0.0f;
+                        float minDist;
                         foreach (Planet plan in CurrentSolarSystem.Planets)
                             plan.Draw(Camera.View, Camera.Projection);
 
@@ -559,7 +559,6 @@ namespace SpacePirates
                                 DrawStationShield(CurrentSolarSystem.Station.Position, gameTime);
                             }
 
-                            minDist = 0.0f;
                             foreach (policeShip pShip in Police)
                             {
                                 // Police ships are drawn out to 80000 units, closer than the
@@ -747,8 +746,8 @@ namespace SpacePirates
                            
                             foreach (aiRacer ar in Racers)
                             {
-                                Vector3 tab = ar.Position - LocalPlayer.Position;
-                                if (tab.Length() < 100000)
+                                Vector3 toRacer = ar.Position - LocalPlayer.Position;
+                                if (toRacer.Length() < 100000)
                                 {
                                     basicEffect.DirectionalLight0.Direction = Vector3.Normalize(-ar.Position);
                                     basicEffect.DirectionalLight0.DiffuseColor = Color.Gray.ToVector3();
@@ -809,21 +808,21 @@ namespace SpacePirates
                             }
 
 
-                            foreach (Crate cCharge in FloatingCargo)
+                            foreach (Crate crate in FloatingCargo)
                             {
-                                Vector3 cP = cCharge.Position - LocalPlayer.Position;
+                                Vector3 cP = crate.Position - LocalPlayer.Position;
                                 if (cP.Length() < 100000)
                                 {
                                     // Every cargo type except 13 gets one red light. Its angle is
                                     // this frame's elapsed seconds times 8 and is not accumulated.
                                     // Example: at 60 frames per second that is about 0.133 radians
                                     // from Direction.
-                                    if (cCharge.CargoType != 13)
+                                    if (crate.CargoType != 13)
                                     {
                                         Matrix rote = Matrix.CreateRotationX(
                                                               (float)gameTime.ElapsedGameTime.TotalSeconds * 8.0f);
                                         basicEffect.DirectionalLight0.Direction =
-                                            Vector3.Transform(cCharge.Direction,
+                                            Vector3.Transform(crate.Direction,
                                             rote);
                                         basicEffect.DirectionalLight0.DiffuseColor = Color.Red.ToVector3();
 
@@ -834,7 +833,7 @@ namespace SpacePirates
                                     // Cargo type 13 gets three lights, gold, papaya whip and hot
                                     // pink, each turned by elapsed seconds times 16 about a
                                     // different axis.
-                                    if (cCharge.CargoType == 13)
+                                    if (crate.CargoType == 13)
                                     {
 
                                         Matrix rote = Matrix.CreateRotationX(
@@ -844,25 +843,25 @@ namespace SpacePirates
                                         Matrix roteZ = Matrix.CreateRotationZ(
                                                               (float)gameTime.ElapsedGameTime.TotalSeconds * 16.0f);
                                         basicEffect.DirectionalLight0.Direction =
-                                            Vector3.Transform(cCharge.Direction,
+                                            Vector3.Transform(crate.Direction,
                                             rote);
                                         basicEffect.DirectionalLight0.DiffuseColor = Color.Gold.ToVector3();
                                         basicEffect.DirectionalLight0.Enabled = true;
 
                                         basicEffect.DirectionalLight1.Direction =
-                                            Vector3.Transform(cCharge.Right,
+                                            Vector3.Transform(crate.Right,
                                             roteZ);
                                         basicEffect.DirectionalLight1.DiffuseColor = Color.PapayaWhip.ToVector3();
                                         basicEffect.DirectionalLight1.Enabled = true;
 
                                         basicEffect.DirectionalLight2.Direction =
-                                           Vector3.Transform(cCharge.Up,
+                                           Vector3.Transform(crate.Up,
                                            roteY);
                                         basicEffect.DirectionalLight2.DiffuseColor = Color.HotPink.ToVector3();
                                         basicEffect.DirectionalLight2.Enabled = true;
                                     }
-                                    DrawBasicEffectModel(ModelZoo[cCharge.Model],
-                                        cCharge.World, Camera, true);
+                                    DrawBasicEffectModel(ModelZoo[crate.Model],
+                                        crate.World, Camera, true);
                                 }
                             }
 
@@ -1105,7 +1104,7 @@ namespace SpacePirates
 
                                 // Projection gives screen X and Y. Z is below 1 only when the
                                 // point lies in front of the camera within the depth range.
-                                Vector3 v3 = GraphicsDevice.Viewport.Project(new Vector3(dpos.X, dpos.Y, dpos.Z),
+                                Vector3 v3 = GraphicsDevice.Viewport.Project(dpos,
                                 Camera.Projection,
                                 Camera.View,
                                 Matrix.Identity);
@@ -1128,19 +1127,19 @@ namespace SpacePirates
                                 // direction of the projected target.
                                 v2 = scrnSpace + (v2 * 80.0f);
                                 Rectangle location = new Rectangle(0, 0, NavArrow.Width, NavArrow.Height);
-                                Color t = Color.LightGreen;
+                                Color tint = Color.LightGreen;
                                 // Fading applies only to targets in front of the camera. Otherwise
                                 // the arrow is drawn solid red.
                                 if (v3.Z < 1)
-                                    t.A = (byte)(distance * 255.0f);
+                                    tint.A = (byte)(distance * 255.0f);
 
                                 if (v3.Z >= 1)
-                                    t = Color.Red;
+                                    tint = Color.Red;
 
                                 // The origin is the centre of the texture, so the arrow rotates
                                 // about its middle.
                                 Vector2 v = new Vector2(NavArrow.Width, NavArrow.Height) / 2;
-                                spriteBatch.Draw(NavArrow, v2, location, t, Heading, v, 1.0f, SpriteEffects.None, 0.0f);
+                                spriteBatch.Draw(NavArrow, v2, location, tint, Heading, v, 1.0f, SpriteEffects.None, 0.0f);
 
                                 spriteBatch.End();
                             }
@@ -1151,10 +1150,8 @@ namespace SpacePirates
                         if (LocalPlayer.FlightTutorialInProgress && LocalPlayer.FlightTutorialStage > 0 && LocalPlayer.FlightTutorialStage < FlightTutorial.Count )
                             if (FlightTutorial[LocalPlayer.FlightTutorialStage].Action == TutStepMode.Slide)
                             {
-                                Vector2 V2 = FlightTutorial[LocalPlayer.FlightTutorialStage].SlideScreenPos;
-
                                 spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
-                                spriteBatch.Draw(FlightTutorial[LocalPlayer.FlightTutorialStage].Slide, V2, Color.White);
+                                spriteBatch.Draw(FlightTutorial[LocalPlayer.FlightTutorialStage].Slide, FlightTutorial[LocalPlayer.FlightTutorialStage].SlideScreenPos, Color.White);
 
                                 spriteBatch.End();
                             }

@@ -31,9 +31,8 @@ namespace SpacePirates
             BlendState PREV = GraphicsDevice.BlendState;
             GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
-            var worldMatrix = World_;
             Matrix worldViewProj2;
-            worldViewProj2 = worldMatrix * Camera.View * Camera.Projection;
+            worldViewProj2 = World_ * Camera.View * Camera.Projection;
             // Draw model
             ShieldsEffect.CurrentTechnique = ShieldsEffect.Techniques["DiffuseShader"];
 
@@ -81,9 +80,8 @@ namespace SpacePirates
             // origin, so it is assigned again here to keep the layer centred on the body.
             World_.Translation = body.Position;
             // here draw the effect
-            worldMatrix = World_;
 
-            worldViewProj2 = worldMatrix * Camera.View * Camera.Projection;
+            worldViewProj2 = World_ * Camera.View * Camera.Projection;
             // Draw model
             ShieldsEffect.CurrentTechnique = ShieldsEffect.Techniques["DiffuseShader"];
 
@@ -132,14 +130,13 @@ namespace SpacePirates
             Matrix[] transforms = new Matrix[sun.Bones.Count];
             sun.CopyAbsoluteBoneTransformsTo(transforms);
 
-            Matrix World__;
-            World__ = Matrix.Identity * Matrix.CreateScale(40.0f);
-            World__ *= Matrix.CreateRotationX(Rx1) * Matrix.CreateRotationY(Ry1);
-            World__.Translation = (body.Position);
+            Matrix World_;
+            World_ = Matrix.Identity * Matrix.CreateScale(40.0f);
+            World_ *= Matrix.CreateRotationX(Rx1) * Matrix.CreateRotationY(Ry1);
+            World_.Translation = (body.Position);
 
-            var worldMatrix__ = World__;
-            Matrix worldViewProj2__;
-            worldViewProj2__ = worldMatrix__ * Camera.View * Camera.Projection;
+            Matrix worldViewProj2;
+            worldViewProj2 = World_ * Camera.View * Camera.Projection;
             // Draw model
             ShieldsEffect.CurrentTechnique = ShieldsEffect.Techniques["DiffuseShader"];
 
@@ -151,11 +148,11 @@ namespace SpacePirates
                 {
                     foreach (ModelMeshPart meshPart in mesh.MeshParts)
                     {
-                        Matrix world = transforms[mesh.ParentBone.Index] * World__;
-                        Matrix worldInverseTranspose = Matrix.Invert(World__);
+                        Matrix world = transforms[mesh.ParentBone.Index] * World_;
+                        Matrix worldInverseTranspose = Matrix.Invert(World_);
                         Vector4 lightDirection = new Vector4(1, 1, 1, 1);
 
-                        ShieldsEffect.Parameters["matWorldViewProj"].SetValue(worldViewProj2__);
+                        ShieldsEffect.Parameters["matWorldViewProj"].SetValue(worldViewProj2);
                         ShieldsEffect.Parameters["matInverseWorld"].SetValue(worldInverseTranspose);
                         ShieldsEffect.Parameters["vLightDirection"].SetValue(lightDirection);
 
@@ -173,17 +170,16 @@ namespace SpacePirates
             }
 
 
-            World__ = Matrix.Identity * Matrix.CreateScale(43.0f);
-            World__.Translation = (body.Position);
-            World__ *= Matrix.CreateRotationX(Rx2) * Matrix.CreateRotationY(Ry2);
+            World_ = Matrix.Identity * Matrix.CreateScale(43.0f);
+            World_.Translation = (body.Position);
+            World_ *= Matrix.CreateRotationX(Rx2) * Matrix.CreateRotationY(Ry2);
 
             // Translation is reassigned because the rotation multiply above moved it away from the
             // body.
-            World__.Translation = body.Position;
+            World_.Translation = body.Position;
             // here draw the effect
-            worldMatrix__ = World__;
 
-            worldViewProj2__ = worldMatrix__ * Camera.View * Camera.Projection;
+            worldViewProj2 = World_ * Camera.View * Camera.Projection;
             // Draw model
             ShieldsEffect.CurrentTechnique = ShieldsEffect.Techniques["DiffuseShader"];
            
@@ -196,11 +192,11 @@ namespace SpacePirates
                 {
                     foreach (ModelMeshPart meshPart in mesh.MeshParts)
                     {
-                        Matrix world = transforms[mesh.ParentBone.Index] * World__;
-                        Matrix worldInverseTranspose = Matrix.Invert(World__);
+                        Matrix world = transforms[mesh.ParentBone.Index] * World_;
+                        Matrix worldInverseTranspose = Matrix.Invert(World_);
                         Vector4 lightDirection = new Vector4(1, 1, 1, 1);
 
-                        ShieldsEffect.Parameters["matWorldViewProj"].SetValue(worldViewProj2__);
+                        ShieldsEffect.Parameters["matWorldViewProj"].SetValue(worldViewProj2);
                         ShieldsEffect.Parameters["matInverseWorld"].SetValue(worldInverseTranspose);
                         ShieldsEffect.Parameters["vLightDirection"].SetValue(lightDirection);
 
@@ -231,9 +227,8 @@ namespace SpacePirates
             World_ *= Matrix.CreateRotationX(Rx1) * Matrix.CreateRotationY(Ry1);
             World_.Translation = body;
 
-            var worldMatrix = World_;
             Matrix worldViewProj2;
-            worldViewProj2 = worldMatrix * Camera.View * Camera.Projection;
+            worldViewProj2 = World_ * Camera.View * Camera.Projection;
             // Draw model
             ShieldsEffect.CurrentTechnique = ShieldsEffect.Techniques["DiffuseShader"];
 
@@ -278,9 +273,8 @@ namespace SpacePirates
             // body.
             World_.Translation = body;
             // here draw the effect
-            worldMatrix = World_;
 
-            worldViewProj2 = worldMatrix * Camera.View * Camera.Projection;
+            worldViewProj2 = World_ * Camera.View * Camera.Projection;
             // Draw model
             ShieldsEffect.CurrentTechnique = ShieldsEffect.Techniques["DiffuseShader"];
 
@@ -341,7 +335,7 @@ namespace SpacePirates
                             // Asteroids only ever give a negative t within 50000 units, which
                             // pushes the ship away. The push grows with the square of the
                             // asteroid's mass.
-                            t -= (float)(P.Mass * Ship.Mass * P.Mass * 12.0f) / d.LengthSquared();
+                            t -= (P.Mass * Ship.Mass * P.Mass * 12.0f) / d.LengthSquared();
                         }
 
                     }
@@ -359,12 +353,12 @@ namespace SpacePirates
                 Vector3 e = Ship.Position - P.Position;
                 if (P.Position != Vector3.Zero)
                 {
-                    float t = (float)(P.Mass * Ship.Mass * 0.667f) / e.LengthSquared();
+                    float t = (P.Mass * Ship.Mass * 0.667f) / e.LengthSquared();
                     // Inside ten planet radii, a repulsive inverse-fourth term is added to the
                     // inverse-square attraction.
                     if (e.Length() < P.Radius * 10)
                     {
-                        t -= (float)(P.Mass * Ship.Mass * P.Mass * 5f) / (e.LengthSquared() * e.LengthSquared());
+                        t -= (P.Mass * Ship.Mass * P.Mass * 5f) / (e.LengthSquared() * e.LengthSquared());
                     }
                     if (Math.Abs(t) > 0.1f)
                     {
@@ -377,7 +371,7 @@ namespace SpacePirates
             {
                 float BigStarMass = 5000000000.0f; //large star mass at the origin
                 {
-                    float t = (float)(BigStarMass * Ship.Mass * 0.667f) / Ship.Position.LengthSquared();
+                    float t = (BigStarMass * Ship.Mass * 0.667f) / Ship.Position.LengthSquared();
                     // The near term only applies within 1,200,000 units of the origin.
                     if (Ship.Position.Length() < 2000 * 600)
                     {
@@ -385,7 +379,7 @@ namespace SpacePirates
                         // terms carry Ship.Mass, and they cross where r^2 is about 2.5e19 /
                         // 3.335e9, so repulsion wins inside roughly 86,600 units. At 1,000,000
                         // units the terms are 3.3e-3 and 2.5e-5 per unit of ship mass.
-                        t -= (float)(BigStarMass * Ship.Mass * BigStarMass) / (Ship.Position.LengthSquared() * Ship.Position.LengthSquared());
+                        t -= (BigStarMass * Ship.Mass * BigStarMass) / (Ship.Position.LengthSquared() * Ship.Position.LengthSquared());
                     }
                     if (Math.Abs(t) > 0.1f)
                     {
@@ -401,14 +395,14 @@ namespace SpacePirates
                             // From here on BigStarMass holds the station mass, not the star's.
                             BigStarMass = 100000.0f; //space station
                             Vector3 g = Ship.Position - CurrentSolarSystem.Station.Position;
-                            t = (float)(BigStarMass * Ship.Mass * 0.667f) / g.LengthSquared();
+                            t = (BigStarMass * Ship.Mass * 0.667f) / g.LengthSquared();
                             if (g.Length() < 12000)
                             {
                                 // As in the other near terms, Ship.Mass appears once, so the
                                 // crossover does not depend on ship mass. Attraction
                                 // 66,700*m/g^2 equals 1e10*m/g^4 at g^2 of about 150,000, which is
                                 // about 387 units.
-                                t -= (float)(BigStarMass * Ship.Mass * BigStarMass) / (g.LengthSquared() * g.LengthSquared());
+                                t -= (BigStarMass * Ship.Mass * BigStarMass) / (g.LengthSquared() * g.LengthSquared());
                             }
                             if (Math.Abs(t) > 0.1f)
                             {
@@ -431,7 +425,7 @@ namespace SpacePirates
                             // cutoff.
                             if (d.Length() < 25000 && d.Length() > 100)
                             {
-                                t = t = (float)(P.Mass * Ship.Mass * 50f) / d.LengthSquared();
+                                t = (P.Mass * Ship.Mass * 50f) / d.LengthSquared();
                             }
                             if (Math.Abs(t) > 0.1f && Math.Abs(t) < 100000)
                             {
@@ -450,7 +444,7 @@ namespace SpacePirates
                             t = 0;
                             if (d.Length() < 2500 && d.Length() > 60)
                             {
-                                t = t = (float)(P.Mass * Ship.Mass * 100f) / d.LengthSquared();
+                                t = (P.Mass * Ship.Mass * 100f) / d.LengthSquared();
                             }
                             if (Math.Abs(t) > 0.1f && Math.Abs(t) < 100000)
                             {

@@ -300,8 +300,8 @@ namespace SpacePirates
             // NextDouble is never negative, so neither is the product. Seeds 10, 20 and 30 give
             // about 488,103,000, so Codes starts "4881" and the pairs are 48 and 81. The seed
             // product up to the PI factor is float arithmetic.
-            double NumberStr = (Seed1 * Seed2 * Seed3 * (float)System.Math.PI * 25894.67);
-            string Codes = NumberStr.ToString("F0").PadLeft(4, '0');
+            double Number = (Seed1 * Seed2 * Seed3 * (float)System.Math.PI * 25894.67);
+            string Codes = Number.ToString("F0").PadLeft(4, '0');
 
             string Infixes = "odi-fy-oba-che-ip-op-lae-zz-we-fth-ai-pph-zaf-zaph-sno-mo-swe-sve-dji-ahm-du-feo-besh-qe-qu-pen-jun-plo-pho-thu-unc-hoe-jov-vul-ishi-twa-gah-pi-spo-swi-wro-kun-xel-ean-ian-iai-pad-char-eme-ups-leo-ard-bar-tag-ewi-etha-tilo-ash-uta-tat-ine-bok-maas-sle-gun-ril-dum-fre-ach-odo-cri-das-les-bra-ill-dri-ven-chi-obe-raec-tis-hob-lar-tep-com-yhi-yho-pro-iun-umi-ille-evi-soan-ban-ger-san-dma-shi-smy-fav-";
 
@@ -346,14 +346,12 @@ namespace SpacePirates
         /// Picks one dash-separated entry from the template, chosen by the first two digits of a
         /// number made from the seeds.
         /// </summary>
-        private string ExtractTextEl(float Seed1, float Seed2, float Seed3, string from, int count)
+        private string ExtractTextEl(float Seed1, float Seed2, float Seed3, string template, int count)
         {
-            string ReturnedName = "";
+            string ReturnedText = "";
 
-            double NumberStr = (Seed1 * Seed2 * Seed3 * (float)System.Math.PI * 25894.67);
-            string Codes = NumberStr.ToString("F0").PadLeft(2, '0');
-
-            string Template = from;
+            double Number = (Seed1 * Seed2 * Seed3 * (float)System.Math.PI * 25894.67);
+            string Codes = Number.ToString("F0").PadLeft(2, '0');
 
             for (int x = 0; x < 1; x++)
             {
@@ -370,22 +368,22 @@ namespace SpacePirates
                 int n;
                 for (n = 0; n < Offset; n++)
                 {
-                    startIndex = Template.IndexOf("-", startIndex + 1);
+                    startIndex = template.IndexOf("-", startIndex + 1);
                 }
 
-                int endIndex = Template.IndexOf("-", startIndex + 1) - startIndex;
+                int endIndex = template.IndexOf("-", startIndex + 1) - startIndex;
 
                 // When no dash follows startIndex, IndexOf returns -1 and endIndex goes negative.
                 // The element is then skipped and the method returns an empty string.
                 if (endIndex > -1)
                 {
-                    string Selected = Template.Substring(startIndex + 1, endIndex - 1);
+                    string Selected = template.Substring(startIndex + 1, endIndex - 1);
                 
-                    ReturnedName = ReturnedName + Selected;
+                    ReturnedText = ReturnedText + Selected;
                 }
             }
 
-            return ReturnedName;
+            return ReturnedText;
         }
 
         private void LoadSector()
@@ -453,7 +451,7 @@ namespace SpacePirates
                 // defaults for entries 5 to 7. A file with fewer than five entries throws here.
                 if (gameOptions.Length < 8)
                 {
-                    _globalOption[] TempOption = new _globalOption[gameOptions.Length];
+                    _globalOption[] TempOption;
 
                     TempOption = gameOptions;
 
@@ -562,10 +560,10 @@ namespace SpacePirates
             // Default camera settings
             Camera.AspectRatio = 3 / 2f;
 
-            TimeSpan Dimensions = new TimeSpan(1023, 12, 35);
+            TimeSpan StartTime = new TimeSpan(1023, 12, 35);
 
             // Elapsed starts at 1023 h 12 min 35 s, which is 3,683,555 seconds.
-            Elapsed = (float)(Dimensions.TotalSeconds);
+            Elapsed = (float)(StartTime.TotalSeconds);
 
             LastSlideChange = new DateTime(2000, 1, 1);
 
@@ -691,7 +689,7 @@ namespace SpacePirates
 
         private int FirstFreeLaser()
         {
-            int ReturnedInt = -1;
+            int FreeIndex = -1;
 
             // A laser with zero velocity counts as free. The loop does not stop at the first
             // match, so it returns the highest free index, or -1 when none is free.
@@ -699,11 +697,11 @@ namespace SpacePirates
             {
                 if (Lasers[n].Velocity == Vector3.Zero)
                 {
-                    ReturnedInt = n;
+                    FreeIndex = n;
                 }
             }
 
-            return ReturnedInt;
+            return FreeIndex;
         }
 	}
 }

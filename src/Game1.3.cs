@@ -71,7 +71,7 @@ namespace SpacePirates
             T.ScreenPosition = Pos;
             T.FramesPerSec = 1f;
             T.FrameCount = 1;
-            T.TileMode = 2;
+            T.TileMode = MenuTile.ModeSelected;
             MainMenu.Tiles.Add(T);
             T = new MenuTile();
             T.ActiveTileFrames.Add(Content.Load<Texture2D>("MenuAssets\\BigGlow"));
@@ -87,7 +87,7 @@ namespace SpacePirates
             T.ScreenPosition = Pos + new Vector2(TilePitch, 0);
             T.FramesPerSec = 1f;
             T.FrameCount = 1;
-            T.TileMode = 1;
+            T.TileMode = MenuTile.ModeActive;
             T.DisabledColour = Color.DarkGray;
             T.Enabled = false;
             MainMenu.Tiles.Add(T);
@@ -105,7 +105,7 @@ namespace SpacePirates
             T.ScreenPosition = Pos + new Vector2(TilePitch * 2, 0);
             T.FramesPerSec = 1f;
             T.FrameCount = 1;
-            T.TileMode = 1;
+            T.TileMode = MenuTile.ModeActive;
             T.DisabledColour = Color.DarkGray;
             T.Enabled = true;
             MainMenu.Tiles.Add(T);
@@ -123,7 +123,7 @@ namespace SpacePirates
             T.ScreenPosition = Pos + new Vector2(TilePitch * 3, 0);
             T.FramesPerSec = 1f;
             T.FrameCount = 1;
-            T.TileMode = 1;
+            T.TileMode = MenuTile.ModeActive;
             T.DisabledColour = Color.DarkGray;
             T.Enabled = true;
             MainMenu.Tiles.Add(T);

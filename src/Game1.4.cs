@@ -343,7 +343,7 @@ namespace SpacePirates
                 LocalPlayer.AvailableMissionCount = AvailableMissions.Count();
 
                 //produce enemies from enemy collection outside system and add them
-                List<aiPlayer> KaffarEnemies = new List<aiPlayer>();
+                List<aiPlayer> arrivingEnemies = new List<aiPlayer>();
                 // Targets are gathered into a separate list first, because removing from
                 // ExternalEnemies while a foreach is walking it would throw
                 // InvalidOperationException.
@@ -351,11 +351,11 @@ namespace SpacePirates
                 {
                     if (x.CurrentSolarSystem == LocalPlayer.CurrentSolarSystem)
                     {
-                        KaffarEnemies.Add(x);
+                        arrivingEnemies.Add(x);
                     }
                 }
 
-                foreach (aiPlayer x in KaffarEnemies)
+                foreach (aiPlayer x in arrivingEnemies)
                 {
                     // warn player - enemy is out there
                     ExternalEnemies.Remove(x);
@@ -439,12 +439,12 @@ namespace SpacePirates
             LocalPlayer = new localPlayer();
             // Integer division happens before the Vector2 conversion, so odd sizes round down. For
             // example, 1366 by 768 gives (683, 384).
-            Vector2 intermediate = new Vector2(
+            Vector2 screenCentre = new Vector2(
                 GraphicsDevice.PresentationParameters.BackBufferWidth / 2,
                 GraphicsDevice.PresentationParameters.BackBufferHeight / 2);
 
             // construct player from screen values
-            LocalPlayer.Initialize(PlayerIndex.One, intermediate);
+            LocalPlayer.Initialize(PlayerIndex.One, screenCentre);
 
             // set game options in player struct from loaded settings
             LocalPlayer.GameOptions = gameOptions;

@@ -295,11 +295,11 @@ namespace SpacePirates
                     //create an empty stub
                     SystemStub newSystem = new SystemStub();
 
-                    bool reject = false;
+                    bool accepted = false;
                     // Retries until a candidate clears every placed system. Seeds and name are
                     // drawn even for rejected candidates, so rejections also advance the random
                     // sequence.
-                    while (reject == false)
+                    while (accepted == false)
                     {//create a stub with a random seed
                         newSystem = new SystemStub();
                         // X and Z fall in (-1500, 1500]. Y is an integer in 0..8999 that is stored
@@ -310,7 +310,7 @@ namespace SpacePirates
 
                         Vector2 pos = new Vector2(newSystem.Position.X, newSystem.Position.Z);
 
-                        reject = true;
+                        accepted = true;
                         //test it to see if it's in a valid position - if it is spew it into the stream.
                         foreach (SystemStub sys in Sector)
                         {
@@ -325,7 +325,7 @@ namespace SpacePirates
                             {
                                 //system is too close to another - try again!
                                 //the XYZ (Y-axis) co-ordinate is redundant in this current implementation (no hyperspace navigation)
-                                reject = false;
+                                accepted = false;
                                 // Counts close neighbours rather than candidates, so one candidate
                                 // near two systems adds 2.
                                 RejectedSolarSystems++;

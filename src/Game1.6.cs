@@ -35,10 +35,6 @@ namespace SpacePirates
                 BackToMenu(gameTime);
             }
 
-            DateTime FPStime = DateTime.Now;
-
-            double elapsedTime = (DateTime.Now - FPStime).TotalSeconds;
-
             SoundEngine.Update();
             // Captured before MainMenu.Update, so a change in Closed during this frame can be seen
             // as an edge further down.
@@ -894,11 +890,11 @@ namespace SpacePirates
                                 PlayerHUD.AddPopUp("LOW SHIELDS!", WarningIcon, WarningBar);
                                 LocalPlayer.PanelIcon = 0;
 
-                                int horror = Rnd.Next(5);
-                                if (horror == 4)
+                                int lossRoll = Rnd.Next(5);
+                                if (lossRoll == 4)
                                 {
-                                    int orb = Rnd.Next(LocalPlayer.Hold.Count / 3);
-                                    for (int i = orb; i > 0; i--)
+                                    int lostCrates = Rnd.Next(LocalPlayer.Hold.Count / 3);
+                                    for (int i = lostCrates; i > 0; i--)
                                     {
                                         if (LocalPlayer.Hold.Count > 0 && LocalPlayer.Hold[0].CargoType != 14)
                                         {
@@ -906,12 +902,12 @@ namespace SpacePirates
                                         }
                                         else
                                         {
-                                            orb -= 1;
+                                            lostCrates -= 1;
                                         }
                                     }
-                                    if (orb > 0)
+                                    if (lostCrates > 0)
                                     {
-                                        PlayerHUD.AddPopUp(orb.ToString() + " cargo crates\nwere lost!", WarningIcon, WarningBar);
+                                        PlayerHUD.AddPopUp(lostCrates.ToString() + " cargo crates\nwere lost!", WarningIcon, WarningBar);
                                     }
                                 }
                             }
@@ -1062,20 +1058,20 @@ namespace SpacePirates
                                         replymessage.From = LocalPlayer.EnrolledMissions[overduemissions[i]].MissionContact.Name;
                                         replymessage.Title = replymessage.CreateMissionSubject(false);
                                         replymessage.CanReply = false;
-                                        int wots = Rnd.Next(4);
-                                        if (wots == 0)
+                                        int variant = Rnd.Next(4);
+                                        if (variant == 0)
                                         {
                                             replymessage.Body = "Man you really let me down there.  I won't sending you any more work and you better stay out of my way, you fool! ";
                                         }
-                                        if (wots == 1)
+                                        if (variant == 1)
                                         {
                                             replymessage.Body = "Argh you JERK!  I got a lot of people to explain this to now, and they ain't gonna be happy with you!  Forget any more jobs from me, chump! ";
                                         }
-                                        if (wots == 2)
+                                        if (variant == 2)
                                         {
                                             replymessage.Body = "If I see you again I will kill you.  You screwing that job up is gonna cost me a lot of money my friend.  Steer clear of me if you know what's good for ya. ";
                                         }
-                                        if (wots == 3)
+                                        if (variant == 3)
                                         {
                                             replymessage.Body = "Sorry to see you're an ass.  No way am I trusting you with any more work, and you better watch your back. ";
                                         }
@@ -1274,7 +1270,7 @@ namespace SpacePirates
                                                                 while (numcargo > 0) //empties the plunder bay.
                                                                 {
 
-                                                                    int ctr = 0;
+                                                                    int ctr;
                                                                     bool OK = false;
                                                                     for (ctr = 0; ctr < LocalPlayer.Hold.Count && OK == false; ctr++)
                                                                     {
@@ -1322,7 +1318,7 @@ namespace SpacePirates
                                                         while (numcargo > 0) //empties the plunder bay and kasino.
                                                         {
 
-                                                            int ctr = 0;
+                                                            int ctr;
                                                             bool OK = false;
                                                             for (ctr = 0; ctr < LocalPlayer.Hold.Count && OK == false; ctr++)
                                                             {
@@ -1362,7 +1358,7 @@ namespace SpacePirates
                                                         while (numcargo > 0) //empties the plunder bay.
                                                         {
 
-                                                            int ctr = 0;
+                                                            int ctr;
                                                             bool OK = false;
                                                             for (ctr = 0; ctr < LocalPlayer.Hold.Count && OK == false; ctr++)
                                                             {
@@ -1387,30 +1383,30 @@ namespace SpacePirates
                                                             PlayerMessage pm = new PlayerMessage();
                                                             pm.From = miss.MissionContact.Name;
                                                             pm.CanReply = false;
-                                                            int wots = Rnd.Next(4);
+                                                            int variant = Rnd.Next(4);
                                                             pm.Title = "Nice job!";
                                                             pm.Body = "Good work.  The cash should be in your account now.  I'll be in touch with something else for you soon - busy busy busy! ";
-                                                            if (wots == 0)
+                                                            if (variant == 0)
                                                             {
                                                                 pm.Title = "Nice job!";
                                                                 pm.Body = "Good work.  The cash should be in your account now.  I'll be in touch with something else for you soon - busy busy busy! ";
                                                             }
-                                                            if (wots == 1)
+                                                            if (variant == 1)
                                                             {
                                                                 pm.Title = "Well done";
                                                                 pm.Body = "That's a nice bit of work chief, there's more coming if you want it.  Just wired the cash over to you.  Laters! ";
                                                             }
-                                                            if (wots == 2)
+                                                            if (variant == 2)
                                                             {
                                                                 pm.Title = "Good work.";
                                                                 pm.Body = "Job done eh? Very nice, I'm likeing your style.  Don't wander too far if you want more work.  I've sent the cash to you already. ";
                                                             }
-                                                            if (wots == 3)
+                                                            if (variant == 3)
                                                             {
                                                                 pm.Title = "Good shot!";
                                                                 pm.Body = "YOu got that done nice and sharp, well done.  The cash is with you now, and I'll be in touch with more work soon.  Don't forget to upgrade your ship systems for higher-paid work. ";
                                                             }
-                                                            if (wots == 4)
+                                                            if (variant == 4)
                                                             {
                                                                 pm.Title = "Nice";
                                                                 pm.Body = "Excellent job, I'm happy to pay you for your efforts.  I'll be throwing you some more jobs shortly, make sure you're upgraing your ship if you want some more lucrative work. ";
@@ -1544,8 +1540,8 @@ namespace SpacePirates
                                             LocalPlayer.Missiles[LocalPlayer.LoadedMissile].FiredBy = -10;
                                             LocalPlayer.Missiles[LocalPlayer.LoadedMissile].ChasePosition = Enemies[EnemyNamed(LocalPlayer.TargetName)].Position;
                                             LocalPlayer.Missiles[LocalPlayer.LoadedMissile].Update(gameTime);
-                                            Cue missiledead = WeaponsSoundBank.GetCue("MissileLaunched");
-                                            missiledead.Play();
+                                            Cue missileLaunch = WeaponsSoundBank.GetCue("MissileLaunched");
+                                            missileLaunch.Play();
                                             LocalPlayer.FiringMissile = false;
                                             LocalPlayer.LockAcquired = false;
                                             // The lock and target are released as soon as the
@@ -1667,7 +1663,7 @@ namespace SpacePirates
                                         // with radii doubled to widen the hit area. A hit counts
                                         // when it lies more than 100 units along the ray and the
                                         // sphere's centre is within 700000.
-                                        Ray LensFlare = new Ray(LocalPlayer.Position, LocalPlayer.Direction);
+                                        Ray LockRay = new Ray(LocalPlayer.Position, LocalPlayer.Direction);
                                         LocalPlayer.LockAvailable = false;
                                         foreach (aiPlayer Aijet in Enemies)
                                         {
@@ -1678,7 +1674,7 @@ namespace SpacePirates
                                                     BoundingSphere modelSphere = mesh.BoundingSphere;
                                                     modelSphere.Center = modelSphere.Center + Aijet.Position;
                                                     modelSphere.Radius = modelSphere.Radius * 2.0f;
-                                                    float? result = LensFlare.Intersects(modelSphere);
+                                                    float? result = LockRay.Intersects(modelSphere);
                                                     if (result > 100 && result.HasValue && Vector3.Distance(modelSphere.Center, LocalPlayer.Position)<700000)
                                                     {
                                                         LocalPlayer.LockAvailable = true;
@@ -1724,7 +1720,7 @@ namespace SpacePirates
                                         // announces them and removes them from FloatingCargo. The
                                         // split is needed because FloatingCargo cannot change
                                         // inside the foreach.
-                                        int StuffCounter = 0;
+                                        int CapturedCount = 0;
 
                                         foreach (Crate crate in FloatingCargo)
                                         {
@@ -1742,7 +1738,7 @@ namespace SpacePirates
                                                     LocalPlayer.Hold.Add(crate);
                                                     LocalPlayer.ShowLastCargo = 1.00f;
                                                     LocalPlayer.LastCargo = crate.CargoType;
-                                                    StuffCounter += 1;
+                                                    CapturedCount += 1;
                                                     LocalPlayer.Presence = GamerPresenceMode.Paused;
                                                 }
                                             }
@@ -1760,9 +1756,9 @@ namespace SpacePirates
 
                                         // RemoveAt shifts later crates down one place, so the
                                         // crate right after a removed one is skipped in that pass.
-                                        // The while loop repeats the scan until all StuffCounter
-                                        // captured crates have been announced and removed.
-                                        while (StuffCounter > 0)
+                                        // The while loop repeats the scan until all CapturedCount
+                                        // crates have been announced and removed.
+                                        while (CapturedCount > 0)
                                         {
                                             for (int i = 0; i < FloatingCargo.Count; i++)
                                             {
@@ -1783,14 +1779,14 @@ namespace SpacePirates
                                                         HL.BaseColour = Color.HotPink.ToVector3();
                                                         HL.Fade = 1.00f;
                                                         HL.Text = "** Power-Up crate captured! **";
-                                                        Cue puckup = WeaponsSoundBank.GetCue("PowerUpCollect");
-                                                        puckup.Play();
+                                                        Cue powerUpCollect = WeaponsSoundBank.GetCue("PowerUpCollect");
+                                                        powerUpCollect.Play();
                                                         LocalPlayer.AddToLog(2, 0, "A powerup was captured in free space. ");
                                                     }
 
 
                                                     PlayerHUD.HUDLines.Add(HL);
-                                                    StuffCounter--;
+                                                    CapturedCount--;
                                                     FloatingCargo.RemoveAt(i);
                                                     LocalPlayer.CargoStatus = 5f;
 
@@ -1830,16 +1826,16 @@ namespace SpacePirates
                                                     lz.Velocity = Vector3.Zero;
                                                     lz.Position = Vector3.Zero;
 
-                                                    Cue sourceda = WeaponsSoundBank.GetCue("FullExplosion");
-                                                    Cue sourceda2 = WeaponsSoundBank.GetCue("FullExplosion");
+                                                    Cue explosion = WeaponsSoundBank.GetCue("FullExplosion");
+                                                    Cue explosion2 = WeaponsSoundBank.GetCue("FullExplosion");
                                                     SoundEar.Position = Vector3.Zero;
                                                     SoundSource.Position = Vector3.Zero;
-                                                    sourceda.Apply3D(SoundEar, SoundSource);
+                                                    explosion.Apply3D(SoundEar, SoundSource);
                                                     SoundSource.Position = lz.Position;
                                                     SoundEar.Position = LocalPlayer.Position;
-                                                    sourceda2.Apply3D(SoundEar, SoundSource);
-                                                    sourceda2.Play();
-                                                    sourceda.Play();
+                                                    explosion2.Apply3D(SoundEar, SoundSource);
+                                                    explosion2.Play();
+                                                    explosion.Play();
                                                     LocalPlayer.ShieldStatus = 2;
                                                 }
                                             }
@@ -1994,7 +1990,6 @@ namespace SpacePirates
                                         }
 
                                         // Docking is offered within 5000 units of the station.
-                                        Vector3 dock = LocalPlayer.Position - CurrentSolarSystem.Station.Position;
                                         LocalPlayer.DockAvailable = false;
 
                                         if (Vector3.Distance(LocalPlayer.Position, CurrentSolarSystem.Station.Position) < 5000)
@@ -2052,26 +2047,26 @@ namespace SpacePirates
                                                     }
 
 
-                                                    int wsms = -1;
+                                                    int waitingIndex;
 
                                                     // The waiting mission is looked up by reference. If
                                                     // it is no longer in the list, a mission with the
                                                     // same Reward is used instead, and when several
                                                     // match, the last one in the list wins.
-                                                    wsms = LocalPlayer.EnrolledMissions.IndexOf(WaitingToStockMission);
-                                                    if (wsms == -1)
+                                                    waitingIndex = LocalPlayer.EnrolledMissions.IndexOf(WaitingToStockMission);
+                                                    if (waitingIndex == -1)
                                                     {
                                                         foreach (Mission mss in LocalPlayer.EnrolledMissions)
                                                         {
                                                             if (mss.Reward == WaitingToStockMission.Reward)
                                                             {
-                                                                wsms = LocalPlayer.EnrolledMissions.IndexOf(mss);
+                                                                waitingIndex = LocalPlayer.EnrolledMissions.IndexOf(mss);
                                                             }
                                                         }
                                                     }
-                                                    if (wsms != -1)
+                                                    if (waitingIndex != -1)
                                                     {
-                                                        LocalPlayer.EnrolledMissions[wsms].FinishedPart1 = true;
+                                                        LocalPlayer.EnrolledMissions[waitingIndex].FinishedPart1 = true;
                                                     }
                                                     WaitingToStockMission = null;
                                                 }
@@ -2127,32 +2122,32 @@ namespace SpacePirates
                                                         // Initialize. 0 and 3 both give 0, and the rest give
                                                         // 9, 11, 10, 13 and 14, so 0 comes up twice as often
                                                         // as any other value.
-                                                        int math = Rnd.Next(7);
-                                                        if (math == 1)
+                                                        int modelIndex = Rnd.Next(7);
+                                                        if (modelIndex == 1)
                                                         {
-                                                            math = 9;
+                                                            modelIndex = 9;
                                                         }
-                                                        if (math == 2)
+                                                        if (modelIndex == 2)
                                                         {
-                                                            math = 11;
+                                                            modelIndex = 11;
                                                         }
-                                                        if (math == 3)
+                                                        if (modelIndex == 3)
                                                         {
-                                                            math = 0;
+                                                            modelIndex = 0;
                                                         }
-                                                        if (math == 4)
+                                                        if (modelIndex == 4)
                                                         {
-                                                            math = 10;
+                                                            modelIndex = 10;
                                                         }
-                                                        if (math == 5)
+                                                        if (modelIndex == 5)
                                                         {
-                                                            math = 13;
+                                                            modelIndex = 13;
                                                         }
-                                                        if (math == 6)
+                                                        if (modelIndex == 6)
                                                         {
-                                                            math = 14;
+                                                            modelIndex = 14;
                                                         }
-                                                        killship.Initialize(gameTime, TargetType.Planet, 3, ShipMode.ToPlanet, math, LocalPlayer.Position, 23);
+                                                        killship.Initialize(gameTime, TargetType.Planet, 3, ShipMode.ToPlanet, modelIndex, LocalPlayer.Position, 23);
                                                         killship.CurrentSolarSystem = m.ActionSystem;
                                                         killship.Name = m.MainTargetName;
                                                         killship.IsMissionEnemy = true;
@@ -2287,8 +2282,7 @@ namespace SpacePirates
 
                                                 CurrentSolarSystem.Market[sellrow].Stock += 1;
                                                 LocalPlayer.Hold.RemoveAt(firstitem);
-                                                float itemprice = CurrentSolarSystem.Market[sellrow].Price;
-                                                LocalPlayer.Cash += itemprice;
+                                                LocalPlayer.Cash += CurrentSolarSystem.Market[sellrow].Price;
                                             }
 
                                             LocalPlayer.ComputerFeedback = 0;
@@ -2328,8 +2322,7 @@ namespace SpacePirates
                                                     }
                                                     CurrentSolarSystem.Market[sellrow].Stock += 1;
                                                     LocalPlayer.Hold.RemoveAt(firstitem);
-                                                    float itemprice = CurrentSolarSystem.Market[sellrow].Price;
-                                                    LocalPlayer.Cash += itemprice;
+                                                    LocalPlayer.Cash += CurrentSolarSystem.Market[sellrow].Price;
 
                                                 }
                                             }
@@ -2349,9 +2342,9 @@ namespace SpacePirates
                                         {
                                             if ((PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price) <= LocalPlayer.Cash)
                                             {
-                                                string Gorilla = (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Name);
+                                                string ItemName = (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Name);
 
-                                                if (Gorilla == "Fuel")
+                                                if (ItemName == "Fuel")
                                                 {
                                                     // Fuel is always filled to capacity, for the full
                                                     // listed price.
@@ -2361,7 +2354,7 @@ namespace SpacePirates
                                                     buyact.Play();
                                                 }
 
-                                                if (Gorilla == "VX220 Homing Missile")
+                                                if (ItemName == "VX220 Homing Missile")
                                                 {
                                                     // The missile goes into the first empty slot of the
                                                     // four. With all four full, the loop stops at slot 4
@@ -2393,7 +2386,7 @@ namespace SpacePirates
                                                 // Laser purchases set a laser level and its cooling
                                                 // rate: defensive 1 and 4, combat 3 and 10, military
                                                 // 5 and 25 (front only).
-                                                if (Gorilla == "Front defensive laser")
+                                                if (ItemName == "Front defensive laser")
                                                 {
                                                     LocalPlayer.FrontLaser = 1;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2402,7 +2395,7 @@ namespace SpacePirates
                                                     buyact.Play();
                                                 }
 
-                                                if (Gorilla == "Rear defensive laser")
+                                                if (ItemName == "Rear defensive laser")
                                                 {
                                                     LocalPlayer.RearLaser = 1;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2411,7 +2404,7 @@ namespace SpacePirates
                                                     buyact.Play();
                                                 }
 
-                                                if (Gorilla == "Front combat laser")
+                                                if (ItemName == "Front combat laser")
                                                 {
                                                     LocalPlayer.FrontLaser = 3;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2420,7 +2413,7 @@ namespace SpacePirates
                                                     buyact.Play();
                                                 }
 
-                                                if (Gorilla == "Rear combat laser")
+                                                if (ItemName == "Rear combat laser")
                                                 {
                                                     LocalPlayer.RearLaser = 3;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2429,7 +2422,7 @@ namespace SpacePirates
                                                     buyact.Play();
                                                 }
 
-                                                if (Gorilla == "Military laser")
+                                                if (ItemName == "Military laser")
                                                 {
                                                     LocalPlayer.FrontLaser = 5;
                                                     LocalPlayer.FrontLaserCoolingRate = 25;
@@ -2441,7 +2434,7 @@ namespace SpacePirates
                                                 // Boosters stack: each purchase adds 0.05 recharge
                                                 // or 100 thrust, and a cargo extension adds 10
                                                 // slots.
-                                                if (Gorilla == "Shield Booster")
+                                                if (ItemName == "Shield Booster")
                                                 {
                                                     LocalPlayer.ShieldRechargeRate += .05f;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2449,7 +2442,7 @@ namespace SpacePirates
                                                     buyact.Play();
                                                 }
 
-                                                if (Gorilla == "Engine Booster")
+                                                if (ItemName == "Engine Booster")
                                                 {
                                                     LocalPlayer.ThrustForce += 100;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2457,7 +2450,7 @@ namespace SpacePirates
                                                     buyact.Play();
                                                 }
 
-                                                if (Gorilla == "Cargo bay extension")
+                                                if (ItemName == "Cargo bay extension")
                                                 {
                                                     LocalPlayer.HoldCapacity += 10;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2467,7 +2460,7 @@ namespace SpacePirates
 
                                                 // The fuel tank extension sets capacity to 20 rather
                                                 // than adding to it.
-                                                if (Gorilla == "Fueltank extension")
+                                                if (ItemName == "Fueltank extension")
                                                 {
                                                     LocalPlayer.FuelCapacity = 20;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2479,7 +2472,7 @@ namespace SpacePirates
                                                 // are sold only when none are held. Proximity mines
                                                 // top up to 6 whenever fewer are held, at the full
                                                 // price.
-                                                if (Gorilla == "4x Mining droid" && LocalPlayer.MiningDroidCount == 0)
+                                                if (ItemName == "4x Mining droid" && LocalPlayer.MiningDroidCount == 0)
                                                 {
                                                     LocalPlayer.MiningDroidCount = 4;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2487,7 +2480,7 @@ namespace SpacePirates
                                                     buyact.Play();
                                                 }
 
-                                                if (Gorilla == "Short-range teleport" && !LocalPlayer.HasTeleport)
+                                                if (ItemName == "Short-range teleport" && !LocalPlayer.HasTeleport)
                                                 {
                                                     LocalPlayer.HasTeleport = true;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2495,7 +2488,7 @@ namespace SpacePirates
                                                     buyact.Play();
                                                 }
 
-                                                if (Gorilla == "4x Tracking Limpet" && LocalPlayer.TrackingLimpetCount == 0)
+                                                if (ItemName == "4x Tracking Limpet" && LocalPlayer.TrackingLimpetCount == 0)
                                                 {
                                                     LocalPlayer.TrackingLimpetCount = 4;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2503,7 +2496,7 @@ namespace SpacePirates
                                                     buyact.Play();
                                                 }
 
-                                                if (Gorilla == "Proximity Mines" && LocalPlayer.ProxMineCount < 6)
+                                                if (ItemName == "Proximity Mines" && LocalPlayer.ProxMineCount < 6)
                                                 {
                                                     LocalPlayer.ProxMineCount = 6;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2511,7 +2504,7 @@ namespace SpacePirates
                                                     buyact.Play();
                                                 }
 
-                                                if (Gorilla == "Cloaking device")
+                                                if (ItemName == "Cloaking device")
                                                 {
                                                     LocalPlayer.HasCloak = true;
                                                     LocalPlayer.Cash -= (PlayerHUD.CurrentShipYard[LocalPlayer.SelectedShipyardRow].Price);
@@ -2736,7 +2729,7 @@ namespace SpacePirates
                                             {
                                                 if (playerDevice.HasValidStorageDevice && playerDevice.FileExists("N" + LocalPlayer.SelectedSaveSlot.ToString()))
                                                 {
-                                                    bool OKSave = false;
+                                                    bool OKSave;
                                                     try
                                                     {
                                                         playerDevice.Load("N" + LocalPlayer.SelectedSaveSlot.ToString(), QuickLoad);
@@ -2793,7 +2786,7 @@ namespace SpacePirates
                                         {
                                             if (!Guide.IsTrialMode && playerDevice.HasValidStorageDevice)
                                             {
-                                                bool OKSave = false;
+                                                bool OKSave;
                                                 try
                                                 {
                                                     OKSave = playerDevice.Save("N" + LocalPlayer.SelectedSaveSlot.ToString(), QuickSave);
@@ -2858,7 +2851,7 @@ namespace SpacePirates
                                         // Paid FindAndKill and Harry missions are removed after
                                         // the loop, because the list cannot change during the
                                         // foreach.
-                                        Mission mm = null;
+                                        Mission paidMission = null;
 
                                         foreach (Mission missie in LocalPlayer.EnrolledMissions)
                                         {
@@ -2868,7 +2861,7 @@ namespace SpacePirates
                                             // before paying.
                                             if (missie.Type == MissionType.FindAndKill && missie.FinishedPart2 == true)
                                             {
-                                                mm = missie;
+                                                paidMission = missie;
 
                                                 if (missie.FinishedPart1 && missie.FinishedPart2)
                                                 {
@@ -2889,30 +2882,30 @@ namespace SpacePirates
                                                 PlayerMessage pm = new PlayerMessage();
                                                 pm.From = missie.MissionContact.Name;
                                                 pm.CanReply = false;
-                                                int wots = Rnd.Next(4);
+                                                int variant = Rnd.Next(4);
                                                 pm.Title = "Nice job!";
                                                 pm.Body = "Good work.  The cash should be in your account now.  I'll be in touch with something else for you soon - busy busy busy! ";
-                                                if (wots == 0)
+                                                if (variant == 0)
                                                 {
                                                     pm.Title = "Nice job!";
                                                     pm.Body = "Good work.  The cash should be in your account now.  I'll be in touch with something else for you soon - busy busy busy! ";
                                                 }
-                                                if (wots == 1)
+                                                if (variant == 1)
                                                 {
                                                     pm.Title = "Well done";
                                                     pm.Body = "That's a nice bit of work chief, there's more coming if you want it.  Just wired the cash over to you.  Laters! ";
                                                 }
-                                                if (wots == 2)
+                                                if (variant == 2)
                                                 {
                                                     pm.Title = "Good work.";
                                                     pm.Body = "Job done eh? Very nice, I'm likeing your style.  Don't wander too far if you want more work.  I've sent the cash to you already. ";
                                                 }
-                                                if (wots == 3)
+                                                if (variant == 3)
                                                 {
                                                     pm.Title = "Good shot!";
                                                     pm.Body = "YOu got that done nice and sharp, well done.  The cash is with you now, and I'll be in touch with more work soon.  Don't forget to upgrade your ship systems for higher-paid work. ";
                                                 }
-                                                if (wots == 4)
+                                                if (variant == 4)
                                                 {
                                                     pm.Title = "Nice";
                                                     pm.Body = "Excellent job, I'm happy to pay you for your efforts.  I'll be throwing you some more jobs shortly, make sure you're upgraing your ship if you want some more lucrative work. ";
@@ -2941,7 +2934,7 @@ namespace SpacePirates
                                             // (FinishedPart2) the reward is nothing.
                                             if (missie.Type == MissionType.Harry && missie.FinishedPart1 == true)
                                             {
-                                                mm = missie;
+                                                paidMission = missie;
 
                                                 if (missie.FinishedPart1 == true && missie.FinishedPart2 == false)
                                                 {
@@ -2973,9 +2966,9 @@ namespace SpacePirates
                                                 PlayerHUD.AddPopUp("New message recieved!", PopUpIcon, PopUpBar);
                                             }
                                         }
-                                        if (mm != null)
+                                        if (paidMission != null)
                                         {
-                                            LocalPlayer.EnrolledMissions.Remove(mm);
+                                            LocalPlayer.EnrolledMissions.Remove(paidMission);
                                             LocalPlayer.CompletedMissions++;
                                         }
 
@@ -3063,37 +3056,37 @@ namespace SpacePirates
                                                     // units on either side of the laser's current
                                                     // position, so a laser that moved through the racer
                                                     // between two frames still counts.
-                                                    Ray LensFlare = new Ray(lz.Position - lz.Direction * 600, lz.Direction);
+                                                    Ray LaserRay = new Ray(lz.Position - lz.Direction * 600, lz.Direction);
                                                     foreach (ModelMesh mesh in ModelZoo[ar.Model].Meshes)
                                                     {
                                                         BoundingSphere modelSphere = mesh.BoundingSphere;
                                                         modelSphere.Center = modelSphere.Center + ar.Position;
                                                         modelSphere.Radius = modelSphere.Radius * 2.0f;
-                                                        float? result = LensFlare.Intersects(modelSphere);
+                                                        float? result = LaserRay.Intersects(modelSphere);
                                                         if (result < 1200 && result.HasValue && lz.Velocity != Vector3.Zero)
                                                         {
-                                                            Vector3 PixiePosition = lz.Position;
+                                                            Vector3 HitPosition = lz.Position;
 
                                                             ar.TakeLaserHit(1);
 
-                                                            Cue sourceda = WeaponsSoundBank.GetCue("FullExplosion");
+                                                            Cue explosion = WeaponsSoundBank.GetCue("FullExplosion");
                                                             SoundEar.Velocity = LocalPlayer.Velocity;
                                                             SoundEar.Position = LocalPlayer.Position;
                                                             SoundEar.Forward = Camera.ChaseDirection;
                                                             SoundEar.Up = Camera.Up;
                                                             SoundSource.Velocity = ar.Velocity;
                                                             SoundSource.Position = ar.Position;
-                                                            sourceda.Apply3D(SoundEar, SoundSource);
-                                                            sourceda.Play();
+                                                            explosion.Apply3D(SoundEar, SoundSource);
+                                                            explosion.Play();
                                                             lz.Velocity = Vector3.Zero;
                                                             lz.Position = Vector3.Zero;
                                                             explosionParticles.AddParticle(ar.Position, ar.Velocity);
                                                             explosionSmokeParticles.AddParticle(ar.Position, ar.Velocity);
-                                                            fireParticles.AddParticle(PixiePosition, ar.Velocity);
+                                                            fireParticles.AddParticle(HitPosition, ar.Velocity);
                                                             
                                                             if (Vector3.Distance(ar.Position, LocalPlayer.Position)<50000)
                                                             {
-                                                                fireParticles.AddParticle(PixiePosition, ar.Velocity);
+                                                                fireParticles.AddParticle(HitPosition, ar.Velocity);
                                                             }
 
                                                             ar.LastHitBy = lz.FiredBy;
@@ -3172,13 +3165,13 @@ namespace SpacePirates
                                                     CurrentSolarSystem.Race.CheckPoints[i].Alpha = 1f / ((i - CurrentSolarSystem.Race.NextCheckPoint + 1) * 2);
                                                 }
 
-                                                Cue puckup = WeaponsSoundBank.GetCue("PowerUpCollect");
+                                                Cue powerUpCollect = WeaponsSoundBank.GetCue("PowerUpCollect");
                                                 HLine HL = new HLine();
                                                 HL.BaseColour = Color.White.ToVector3();
                                                 HL.Fade = 1.00f;
                                                 HL.Text = "Checkpoint " + CurrentSolarSystem.Race.NextCheckPoint.ToString("F0") + " cleared!";
                                                 PlayerHUD.HUDLines.Add(HL);
-                                                puckup.Play();
+                                                powerUpCollect.Play();
                                             }
 
                                             // The placing is the number of racers that finished
@@ -3190,17 +3183,17 @@ namespace SpacePirates
                                                 LocalPlayer.InRaceMode = false;
                                                 MediaControl.ChangeMode(SongMode.FreeSpace);
                                                 CurrentSolarSystem.Race.NextCheckPoint = 0;
-                                                int BlueRibbons = 0;
+                                                int RacersAhead = 0;
                                                 foreach (aiRacer ar in Racers)
                                                 {
                                                     if (ar.RaceFinished == true)
                                                     {
-                                                        BlueRibbons += 1;
+                                                        RacersAhead += 1;
                                                     }
                                                 }
 
 
-                                                if (BlueRibbons == 0)
+                                                if (RacersAhead == 0)
                                                 {
                                                     PlayerHUD.AddPopUp("You came first! 1000CR prize awarded!", PopUpIcon, PopUpBar);
                                                     LocalPlayer.Cash += 1000;
@@ -3208,21 +3201,21 @@ namespace SpacePirates
                                                     Cue droidChat1 = WeaponsSoundBank.GetCue("Droid Chatter-01");
                                                     droidChat1.Play();
                                                 }
-                                                if (BlueRibbons == 1)
+                                                if (RacersAhead == 1)
                                                 {
                                                     PlayerHUD.AddPopUp("You came second! 500CR prize awarded!", PopUpIcon, PopUpBar);
                                                     LocalPlayer.Cash += 500;
                                                     Cue droidChat2 = WeaponsSoundBank.GetCue("Droid Chatter-07");
                                                     droidChat2.Play();
                                                 }
-                                                if (BlueRibbons == 2)
+                                                if (RacersAhead == 2)
                                                 {
                                                     PlayerHUD.AddPopUp("You came third! 200CR prize awarded!", PopUpIcon, PopUpBar);
                                                     LocalPlayer.Cash += 200;
                                                     Cue droidChat2 = WeaponsSoundBank.GetCue("Droid Chatter-08");
                                                     droidChat2.Play();
                                                 }
-                                                if (BlueRibbons > 2)
+                                                if (RacersAhead > 2)
                                                 {
                                                     PlayerHUD.AddPopUp("Hard lines.  Better luck next time!", PopUpIcon, PopUpBar);
                                                     Cue droidChat2 = WeaponsSoundBank.GetCue("Droid Chatter-09");
@@ -3414,13 +3407,13 @@ namespace SpacePirates
                                                 }
                                                 else //capture ship's cargo
                                                 {
-                                                    int wecap = Math.Min(LocalPlayer.HoldCapacity - LocalPlayer.Hold.Count, Enemies[EnemyNamed(LocalPlayer.TargetName)].Hold.Count);
-                                                    for (int i = 0; i < wecap; i++)
+                                                    int captureCount = Math.Min(LocalPlayer.HoldCapacity - LocalPlayer.Hold.Count, Enemies[EnemyNamed(LocalPlayer.TargetName)].Hold.Count);
+                                                    for (int i = 0; i < captureCount; i++)
                                                     {
                                                         LocalPlayer.Hold.Add(Enemies[EnemyNamed(LocalPlayer.TargetName)].Hold[0]);
                                                         Enemies[EnemyNamed(LocalPlayer.TargetName)].Hold.RemoveAt(0);
                                                     }
-                                                    PlayerHUD.AddPopUp(wecap.ToString() + " crates captured!", PopUpIcon, PopUpBar);
+                                                    PlayerHUD.AddPopUp(captureCount.ToString() + " crates captured!", PopUpIcon, PopUpBar);
                                                     Cue droidChat1 = WeaponsSoundBank.GetCue("Droid Chatter-01");
                                                     droidChat1.Play();
                                                     LocalPlayer.TeleportModeSelected = false;
@@ -3566,8 +3559,8 @@ namespace SpacePirates
 
                                             Cue laserShot1 = WeaponsSoundBank.GetCue("LaserShot1");
                                             laserShot1.Play();
-                                            Cue sourceda = WeaponsSoundBank.GetCue("FullExplosion");
-                                            sourceda.Play();
+                                            Cue explosion = WeaponsSoundBank.GetCue("FullExplosion");
+                                            explosion.Play();
                                             LocalPlayer.TakeLaserHit(2);
                                             LocalPlayer.FrontLaserTemp += 25;
                                             LocalPlayer.RearLaserTemp += 25;
@@ -3578,9 +3571,9 @@ namespace SpacePirates
                                         // Using the last mine clears HasProxMines.
                                         if (LocalPlayer.DeployProxMine)
                                         {
-                                            proximityMine surf = new proximityMine();
-                                            surf.Fire(LocalPlayer.Position, LocalPlayer.Direction, 15, LocalPlayer.Up, LocalPlayer.Right);
-                                            ProxMines.Add(surf);
+                                            proximityMine mine = new proximityMine();
+                                            mine.Fire(LocalPlayer.Position, LocalPlayer.Direction, 15, LocalPlayer.Up, LocalPlayer.Right);
+                                            ProxMines.Add(mine);
                                             LocalPlayer.ProxMineCount -= 1;
                                             if (LocalPlayer.ProxMineCount == 0)
                                             {
@@ -3670,35 +3663,35 @@ namespace SpacePirates
                                 return;
                             }
 
-                            TutStep churr = FlightTutorial[LocalPlayer.FlightTutorialStage];
+                            TutStep step = FlightTutorial[LocalPlayer.FlightTutorialStage];
 
                             // Start counts from FlightTutorialStarted. From the tutorial start,
                             // the intro plays at 0:01 and the basic flight briefing at 0:29 or
                             // once the intro ends, whichever is later.
-                            if (System.DateTime.Now > (FlightTutorialStarted + churr.Start))
+                            if (System.DateTime.Now > (FlightTutorialStarted + step.Start))
                             {
-                                if (churr.Action == TutStepMode.Sound)
+                                if (step.Action == TutStepMode.Sound)
                                 {
                                     //if queuing, check if finished.
-                                    int gordoncat = 0;
+                                    int prevSound = 0;
                                     // The backward search uses 0 to mean "not found yet" and 9999
                                     // to mean "no earlier sound step". Because 0 is the sentinel,
                                     // the sound at index 0 is never the one waited on. That step
                                     // never runs anyway: stage 0 is turned into stage 1 before any
                                     // step is read.
-                                    int snuffles = LocalPlayer.FlightTutorialStage - 1;
-                                    while (gordoncat == 0)
+                                    int searchIndex = LocalPlayer.FlightTutorialStage - 1;
+                                    while (prevSound == 0)
                                     {
-                                        if (snuffles > -1 && FlightTutorial[snuffles].Action == TutStepMode.Sound)
+                                        if (searchIndex > -1 && FlightTutorial[searchIndex].Action == TutStepMode.Sound)
                                         {
-                                            gordoncat = snuffles;
+                                            prevSound = searchIndex;
                                         }
 
-                                        if (snuffles < 0)
+                                        if (searchIndex < 0)
                                         {
-                                            gordoncat = 9999;
+                                            prevSound = 9999;
                                         }
-                                        snuffles--;
+                                        searchIndex--;
                                     }
 
                                     // A sound step plays only after the nearest earlier sound step
@@ -3706,9 +3699,9 @@ namespace SpacePirates
                                     // reset FlightTutorialStarted. The Start of the step after a
                                     // sound therefore still counts from the last reset: checkpoint
                                     // reached, lock made or cargo grabbed.
-                                    if (gordoncat == 9999 || FlightTutorial[gordoncat].Sound == null || (FlightTutorial[gordoncat].Sound != null && FlightTutorial[gordoncat].Sound.IsPlaying == false))
+                                    if (prevSound == 9999 || FlightTutorial[prevSound].Sound == null || (FlightTutorial[prevSound].Sound != null && FlightTutorial[prevSound].Sound.IsPlaying == false))
                                     {
-                                        churr.Sound.Play();
+                                        step.Sound.Play();
 
 
                                         LocalPlayer.FlightTutorialStage += 1;
@@ -3718,7 +3711,7 @@ namespace SpacePirates
                                 // Cargo grab: two crates in the hold complete the step. With no
                                 // loose crates, too few crates held and no ship around, a ship is
                                 // placed 12500 ahead and 855 to the right.
-                                if (churr.Action == TutStepMode.CargoGrab)
+                                if (step.Action == TutStepMode.CargoGrab)
                                 {
                                     if (LocalPlayer.Hold.Count >= 2)
                                     {
@@ -3745,11 +3738,11 @@ namespace SpacePirates
                                 // WaitForLock, the stage moves on to it at once. None of these
                                 // steps may be last in the list, because the step after it is
                                 // read.
-                                if (churr.Action == TutStepMode.CreateEnemy && Enemies.Count == 0 || (churr.Action == TutStepMode.WaitForLock && Enemies.Count == 0) || (churr.Action == TutStepMode.WaitForKill && Enemies.Count == 0))
+                                if (step.Action == TutStepMode.CreateEnemy && Enemies.Count == 0 || (step.Action == TutStepMode.WaitForLock && Enemies.Count == 0) || (step.Action == TutStepMode.WaitForKill && Enemies.Count == 0))
                                 {
                                     aiPlayer tut = new aiPlayer();
                                     tut.Initialize(gameTime, TargetType.Planet, 1, ShipMode.ToPlanet, 12, Vector3.Zero, 123);
-                                    if (churr.Action == TutStepMode.CreateEnemy)
+                                    if (step.Action == TutStepMode.CreateEnemy)
                                     {
                                         tut.TargetClass = TargetType.NONE;
                                         tut.ShipBehaviour = ShipMode.NONE;
@@ -3767,7 +3760,7 @@ namespace SpacePirates
 
                                 // The target is sent toward a planet with an empty hold, and then
                                 // the stage moves on.
-                                if (churr.Action == TutStepMode.ChangeEnemyMode)
+                                if (step.Action == TutStepMode.ChangeEnemyMode)
                                 {
                                     if (Enemies.Count < 1)
                                     {
@@ -3795,7 +3788,7 @@ namespace SpacePirates
                                 // radii from each planet, checked planet by planet. Each push
                                 // divides the position by 0.95, about 5.3% further out: a point
                                 // 10000 from the origin moves to about 10526.
-                                if (churr.Action == TutStepMode.CreateCheckPoint && !TutorialCheckPointActive)
+                                if (step.Action == TutStepMode.CreateCheckPoint && !TutorialCheckPointActive)
                                 {
                                     TutorialCheckPoint = new CheckPoint();
                                     TutorialCheckPoint.Position = LocalPlayer.Position + (LocalPlayer.Direction * 28500) + (LocalPlayer.Right * 8575);
@@ -3812,7 +3805,7 @@ namespace SpacePirates
 
                                 // Final step: the tutorial ends, the music volume is restored and
                                 // empty missile slots are refilled.
-                                if (churr.Action == TutStepMode.OpenUpSystem)
+                                if (step.Action == TutStepMode.OpenUpSystem)
                                 {
                                     LocalPlayer.FlightTutorialInProgress = false;
                                     LocalPlayer.FlightTutorialStage = -1;
@@ -3987,12 +3980,12 @@ namespace SpacePirates
                             PlayerHUD.PlayerScanner.Bodies.Add(sb);
                         }
 
-                        foreach (missile mukunburg in LocalPlayer.Missiles)
+                        foreach (missile playerMissile in LocalPlayer.Missiles)
                         {
-                            if (mukunburg != null && mukunburg.Launched)
+                            if (playerMissile != null && playerMissile.Launched)
                             {
                                 ScannerBody sb = new ScannerBody();
-                                sb.RealPosition = mukunburg.Position;
+                                sb.RealPosition = playerMissile.Position;
                                 sb.Class = 3;
                                 sb.Name = "Missile";
                                 sb.Flashing = true;

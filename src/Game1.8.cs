@@ -644,9 +644,9 @@ namespace SpacePirates
 
                 // Centred on the local player, not on this enemy. Each enemy's aim ray is tested
                 // against this 800-unit sphere when it decides whether to fire at the player.
-                Microsoft.Xna.Framework.BoundingSphere ENEMYShieldArea = new Microsoft.Xna.Framework.BoundingSphere();
-                ENEMYShieldArea.Center = LocalPlayer.Position;
-                ENEMYShieldArea.Radius = 800;
+                Microsoft.Xna.Framework.BoundingSphere PlayerShieldArea = new Microsoft.Xna.Framework.BoundingSphere();
+                PlayerShieldArea.Center = LocalPlayer.Position;
+                PlayerShieldArea.Radius = 800;
 
                 // This is the hit sphere for lasers aimed at this ship. The 600-unit distance test
                 // below limits the ray test to nearby shots.
@@ -866,7 +866,7 @@ namespace SpacePirates
                     Microsoft.Xna.Framework.Ray Looking = new Microsoft.Xna.Framework.Ray(ENEMY.Position, ENEMY.Direction);
                     if (ENEMY.ShipBehaviour == ShipMode.AttackPlayer)
                     {
-                        float? LocalPlayerIntercept = Looking.Intersects(ENEMYShieldArea);
+                        float? LocalPlayerIntercept = Looking.Intersects(PlayerShieldArea);
                         // With the player within 40000 along the aim ray, the ship fires on one
                         // frame in 17.
                         if (LocalPlayerIntercept < 40000 && LocalPlayerIntercept != null && ENEMY.RndGen.Next(17) == 1)
@@ -916,7 +916,7 @@ namespace SpacePirates
                     {
                         if (ENEMY.LockTargetIndex < Enemies.Count || ENEMY.ShipBehaviour == ShipMode.AttackPlayer)
                         {
-                            Microsoft.Xna.Framework.Vector3 range = Microsoft.Xna.Framework.Vector3.Zero;
+                            Microsoft.Xna.Framework.Vector3 range;
                             if (ENEMY.LockTargetClass == TargetType.AI && ENEMY.LockTargetIndex < Enemies.Count)
                             {
                                 range = ENEMY.Position - Enemies[ENEMY.LockTargetIndex].Position;
@@ -1195,11 +1195,11 @@ namespace SpacePirates
                             foreach (aiPlayer ENEMY2 in Enemies)
                                 if (ENEMY2.TargetName == ENEMY.Name || ENEMY2.TargetIndex == EnemyNamed(ENEMY.Name))
                                     ChooseNewAITarget(ENEMY2, ENEMY2.RndGen);
-                            HLine NOT = new HLine();
-                            NOT.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
-                            NOT.Fade = 1;
-                            NOT.Text = ENEMY.Name + " docked at the station.";
-                            PlayerHUD.HUDLines.Add(NOT);
+                            HLine hudLine = new HLine();
+                            hudLine.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
+                            hudLine.Fade = 1;
+                            hudLine.Text = ENEMY.Name + " docked at the station.";
+                            PlayerHUD.HUDLines.Add(hudLine);
                             foreach (Crate Cargo in ENEMY.Hold)
                             {
                                 int GoodType = Cargo.CargoType;
@@ -1227,17 +1227,17 @@ namespace SpacePirates
                                     ENEMY.Missiles[LoadSelection] = new missile();
                                 }
                             }
-                            bool GoodWork = false;
+                            bool DoneBuying = false;
                             // At most 81 random picks are made: WorkCounter starts at 80, and the
                             // loop stops after the pass that takes it below 0. It also stops when
                             // the hold count equals HoldCapacity or Cash falls below the cheapest
                             // price.
                             int WorkCounter = 80;
-                            while (!GoodWork)
+                            while (!DoneBuying)
                             {
                                 WorkCounter--;
                                 if (WorkCounter < 0)
-                                    GoodWork = true;
+                                    DoneBuying = true;
                                 int randomPurchase = Rnd.Next(CurrentSolarSystem.Market.Count());
                                 if (ENEMY.Cash >= CurrentSolarSystem.Market[randomPurchase].Price &&
                                                  CurrentSolarSystem.Market[randomPurchase].Stock > 0)
@@ -1258,7 +1258,7 @@ namespace SpacePirates
                                     ENEMY.Hold.Add(NewBuy);
                                 }
                                 if (ENEMY.Hold.Count == ENEMY.HoldCapacity)
-                                    GoodWork = true;
+                                    DoneBuying = true;
 
                                 float cheapest = float.MaxValue;
                                 foreach (cargoCats ITEM in CurrentSolarSystem.Market)
@@ -1267,7 +1267,7 @@ namespace SpacePirates
                                         cheapest = ITEM.Price;
                                 }
                                 if (ENEMY.Cash < cheapest)
-                                    GoodWork = true;
+                                    DoneBuying = true;
                             }
 
                             // A docked ship stays for 30 s before undocking.
@@ -1310,11 +1310,11 @@ namespace SpacePirates
                         }
                         // Using a power-up consumes its crate from the hold, found by CargoIndex.
                         ENEMY.Hold.RemoveAt(ENEMY.PowerUps[ENEMY.ActivePowerUp].CargoIndex);
-                        HLine NOT = new HLine();
-                        NOT.BaseColour = Microsoft.Xna.Framework.Color.HotPink.ToVector3();
-                        NOT.Fade = 1;
-                        NOT.Text = ENEMY.Name + " re-stocked missiles!";
-                        PlayerHUD.HUDLines.Add(NOT);
+                        HLine hudLine = new HLine();
+                        hudLine.BaseColour = Microsoft.Xna.Framework.Color.HotPink.ToVector3();
+                        hudLine.Fade = 1;
+                        hudLine.Text = ENEMY.Name + " re-stocked missiles!";
+                        PlayerHUD.HUDLines.Add(hudLine);
                     }
 
                     // Laser Boost
@@ -1323,11 +1323,11 @@ namespace SpacePirates
                         ENEMY.Hold.RemoveAt(ENEMY.PowerUps[ENEMY.ActivePowerUp].CargoIndex);
                         ENEMY.LaserMode = 2;
                         ENEMY.LaserBoostStart = System.DateTime.Now;
-                        HLine NOT = new HLine();
-                        NOT.BaseColour = Microsoft.Xna.Framework.Color.HotPink.ToVector3();
-                        NOT.Fade = 1;
-                        NOT.Text = ENEMY.Name + " got a Laser Boost!";
-                        PlayerHUD.HUDLines.Add(NOT);
+                        HLine hudLine = new HLine();
+                        hudLine.BaseColour = Microsoft.Xna.Framework.Color.HotPink.ToVector3();
+                        hudLine.Fade = 1;
+                        hudLine.Text = ENEMY.Name + " got a Laser Boost!";
+                        PlayerHUD.HUDLines.Add(hudLine);
                     }
 
                     // Cargo Capture Teleport
@@ -1341,11 +1341,11 @@ namespace SpacePirates
                             if (Microsoft.Xna.Framework.Vector3.Distance(ENEMY.Position, Cargo.Position) < 50000 && ENEMY.Hold.Count - 1 < ENEMY.HoldCapacity)
                                 Cargo.Position = ENEMY.Position;
                         }
-                        HLine NOT = new HLine();
-                        NOT.BaseColour = Microsoft.Xna.Framework.Color.HotPink.ToVector3();
-                        NOT.Fade = 1;
-                        NOT.Text = ENEMY.Name + " used a Cargo Capture Teleport!";
-                        PlayerHUD.HUDLines.Add(NOT);
+                        HLine hudLine = new HLine();
+                        hudLine.BaseColour = Microsoft.Xna.Framework.Color.HotPink.ToVector3();
+                        hudLine.Fade = 1;
+                        hudLine.Text = ENEMY.Name + " used a Cargo Capture Teleport!";
+                        PlayerHUD.HUDLines.Add(hudLine);
                     }
 
                     // The flag is cleared whichever type ran, so each request is used once.
@@ -1461,20 +1461,20 @@ namespace SpacePirates
                         // victim is reported. Removal matches on name, so ship names need to be
                         // unique.
                         RemoveEnemies.Add(Enemies[NumShips].Name);
-                        HLine NOT = new HLine();
-                        NOT.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
-                        NOT.Fade = 1;
+                        HLine hudLine = new HLine();
+                        hudLine.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
+                        hudLine.Fade = 1;
 
                         // LastHitBy -1 means the player made the last hit, by laser, missile or
                         // mine, and so collects the bounty.
                         if (Enemies[NumShips].LastHitBy == -1)
                         {
-                            NOT.Text = "You destroyed ship " + Enemies[NumShips].Name + "!";
-                            PlayerHUD.HUDLines.Add(NOT);
-                            NOT = new HLine();
-                            NOT.BaseColour = Microsoft.Xna.Framework.Color.Yellow.ToVector3();
-                            NOT.Fade = 1;
-                            NOT.Text = "Bounty of " + Enemies[NumShips].Bounty.ToString("F2") + " awarded!";
+                            hudLine.Text = "You destroyed ship " + Enemies[NumShips].Name + "!";
+                            PlayerHUD.HUDLines.Add(hudLine);
+                            hudLine = new HLine();
+                            hudLine.BaseColour = Microsoft.Xna.Framework.Color.Yellow.ToVector3();
+                            hudLine.Fade = 1;
+                            hudLine.Text = "Bounty of " + Enemies[NumShips].Bounty.ToString("F2") + " awarded!";
                             LocalPlayer.Cash += Enemies[NumShips].Bounty;
 
                             // Only mission enemies with no bounty come through here. Hit targets
@@ -1506,9 +1506,6 @@ namespace SpacePirates
                                         for (int spawnPolice = 0; spawnPolice < 1 + CurrentSolarSystem.LawStrength / 10; spawnPolice++)
                                         {
                                             policeShip newPolice = new policeShip();
-                                            int NewTarget = Enemies[NumShips].LastHitBy;
-                                            if (NewTarget > NumShips)
-                                                NewTarget--;
                                             newPolice.Initialize(gameTime, TargetType.Planet, -1, ShipMode.AttackPlayer, 11,
                                                                   LocalPlayer.Position, RNDThreshold.Next(30));
                                             if (Police.Count < CurrentSolarSystem.LawStrength / 2.2)
@@ -1541,9 +1538,6 @@ namespace SpacePirates
                                         for (int spawnPolice = 0; spawnPolice < 1 + CurrentSolarSystem.LawStrength / 5; spawnPolice++)
                                         {
                                             policeShip newPolice = new policeShip();
-                                            int NewTarget = Enemies[NumShips].LastHitBy;
-                                            if (NewTarget > NumShips)
-                                                NewTarget--;
                                             newPolice.Initialize(gameTime, TargetType.Planet, -1, ShipMode.AttackPlayer, 11,
                                                                   LocalPlayer.Position, RNDThreshold.Next(30));
                                             if (Police.Count < CurrentSolarSystem.LawStrength / 2.8)
@@ -1695,9 +1689,6 @@ namespace SpacePirates
                                     for (int spawnPolice = 0; spawnPolice < 1 + CurrentSolarSystem.LawStrength / 5; spawnPolice++)
                                     {
                                         policeShip newPolice = new policeShip();
-                                        int NewTarget = Enemies[NumShips].LastHitBy;
-                                        if (NewTarget > NumShips)
-                                            NewTarget--;
                                         newPolice.Initialize(gameTime, TargetType.Planet, -1, ShipMode.AttackPlayer, 11,
                                                               LocalPlayer.Position, RNDThreshold.Next(30));
                                         if (Police.Count < CurrentSolarSystem.LawStrength / 2.8)
@@ -1727,9 +1718,9 @@ namespace SpacePirates
                                 }
                             }
 
-                            // NOT now holds the bounty line. The "You destroyed" line was added
-                            // before NOT was replaced.
-                            PlayerHUD.HUDLines.Add(NOT);
+                            // hudLine now holds the bounty line. The "You destroyed" line was added
+                            // before hudLine was replaced.
+                            PlayerHUD.HUDLines.Add(hudLine);
 
                             LocalPlayer.CashStatus = 1;
                             // Kills is rebuilt from LegalKills and Murders, so a mission failure,
@@ -1758,13 +1749,13 @@ namespace SpacePirates
                             // Add reserve power if there are enough kills (3, 6, 9....)
                             if (LocalPlayer.Kills % 3 == 0 && LocalPlayer.Kills > 2)
                             {
-                                Crate NEWBIE = new Crate();
-                                NEWBIE.CargoType = 13;
-                                NEWBIE.PurchasedInSystem = RNDThreshold.Next(3);
-                                NEWBIE.PurchasedValue = 500;
-                                NEWBIE.Model = 2;
-                                NEWBIE.Eject(Enemies[NumShips].Position, Enemies[NumShips].Velocity / 2);
-                                FloatingCargo.Add(NEWBIE);
+                                Crate powerUpCrate = new Crate();
+                                powerUpCrate.CargoType = 13;
+                                powerUpCrate.PurchasedInSystem = RNDThreshold.Next(3);
+                                powerUpCrate.PurchasedValue = 500;
+                                powerUpCrate.Model = 2;
+                                powerUpCrate.Eject(Enemies[NumShips].Position, Enemies[NumShips].Velocity / 2);
+                                FloatingCargo.Add(powerUpCrate);
                             }
                         }
 
@@ -1772,13 +1763,13 @@ namespace SpacePirates
                         // Enemies.Count, since a shot's FiredBy may be stale after removals.
                         if (Enemies[NumShips].LastHitBy > -1 && Enemies[NumShips].LastHitBy < Enemies.Count)
                         {
-                            NOT.Text = "Ship " + Enemies[NumShips].Name + " destroyed by "
+                            hudLine.Text = "Ship " + Enemies[NumShips].Name + " destroyed by "
                                        + Enemies[Enemies[NumShips].LastHitBy].Name;
                             Enemies[Enemies[NumShips].LastHitBy].Kills++;
-                            PlayerHUD.HUDLines.Add(NOT);
+                            PlayerHUD.HUDLines.Add(hudLine);
                             // Killing a non-combat ship (zero mode, ToStation, GrabCrate or NONE)
                             // sends police after the killer.
-                            if ((int)Enemies[NumShips].ShipBehaviour == 0 ||
+                            if (Enemies[NumShips].ShipBehaviour == 0 ||
                                 Enemies[NumShips].ShipBehaviour == ShipMode.ToStation ||
                                 Enemies[NumShips].ShipBehaviour == ShipMode.GrabCrate ||
                                 Enemies[NumShips].ShipBehaviour == ShipMode.NONE)
@@ -1984,11 +1975,11 @@ namespace SpacePirates
                         {
                             if (Enemies[i].TrackerAttached == false && !Enemies[i].IsMissionEnemy)
                             {
-                                HLine NOT = new HLine();
-                                NOT.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
-                                NOT.Fade = 1;
-                                NOT.Text = "Ship " + Enemies[i].Name + " entered Hyperspace.";
-                                PlayerHUD.HUDLines.Add(NOT);
+                                HLine hudLine = new HLine();
+                                hudLine.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
+                                hudLine.Fade = 1;
+                                hudLine.Text = "Ship " + Enemies[i].Name + " entered Hyperspace.";
+                                PlayerHUD.HUDLines.Add(hudLine);
                                 Enemies.RemoveAt(i);
                                 ShipLeft(i);
                             }
@@ -2028,11 +2019,11 @@ namespace SpacePirates
                                     tempEnemy.HyperSpaceInProgress = false;
                                     tempEnemy.Velocity = Microsoft.Xna.Framework.Vector3.Zero;
                                     ExternalEnemies.Add(tempEnemy);
-                                    HLine NOT = new HLine();
-                                    NOT.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
-                                    NOT.Fade = 1;
-                                    NOT.Text = "Ship " + tempEnemy.Name + " jumped to " + Sector[tempEnemy.CurrentSolarSystem].Name + ".";
-                                    PlayerHUD.HUDLines.Add(NOT);
+                                    HLine hudLine = new HLine();
+                                    hudLine.BaseColour = Microsoft.Xna.Framework.Color.White.ToVector3();
+                                    hudLine.Fade = 1;
+                                    hudLine.Text = "Ship " + tempEnemy.Name + " jumped to " + Sector[tempEnemy.CurrentSolarSystem].Name + ".";
+                                    PlayerHUD.HUDLines.Add(hudLine);
 
                                     // The player is told where a guarded ship went, since it has
                                     // left this system.
@@ -2322,31 +2313,30 @@ namespace SpacePirates
                     }
 
                     // Destroy police marked for destruction
-                    for (int sum = 0; sum < Police.Count; sum++)
+                    for (int i = 0; i < Police.Count; i++)
                     {
                         // Only one police ship is removed per frame, because the break ends the
                         // scan after the first removal; the rest go on later frames. Destroyed
                         // police also get an explosion, while those leaving by hyperspace just
                         // vanish.
-                        if (Police[sum].ShipBehaviour == ShipMode.ToHyperspace || Police[sum].Damage == -1)
+                        if (Police[i].ShipBehaviour == ShipMode.ToHyperspace || Police[i].Damage == -1)
                         {
-                            if (Police[sum].Damage == -1)
+                            if (Police[i].Damage == -1)
                             {
-                                fireParticles.AddParticle(Police[sum].Position + new Microsoft.Xna.Framework.Vector3(100 - (float)RNDThreshold.NextDouble() * 100, 100 - (float)RNDThreshold.NextDouble() * 100, 100 - (float)RNDThreshold.NextDouble() * 100),
+                                fireParticles.AddParticle(Police[i].Position + new Microsoft.Xna.Framework.Vector3(100 - (float)RNDThreshold.NextDouble() * 100, 100 - (float)RNDThreshold.NextDouble() * 100, 100 - (float)RNDThreshold.NextDouble() * 100),
                                                                           Microsoft.Xna.Framework.Vector3.Zero);
-                                fireParticles.AddParticle(Police[sum].Position + new Microsoft.Xna.Framework.Vector3(100 - (float)RNDThreshold.NextDouble() * 200, 100 - (float)RNDThreshold.NextDouble() * 200, 100 - (float)RNDThreshold.NextDouble() * 200),
+                                fireParticles.AddParticle(Police[i].Position + new Microsoft.Xna.Framework.Vector3(100 - (float)RNDThreshold.NextDouble() * 200, 100 - (float)RNDThreshold.NextDouble() * 200, 100 - (float)RNDThreshold.NextDouble() * 200),
                                                                           Microsoft.Xna.Framework.Vector3.Zero);
-                                explosionParticles.AddParticle(Police[sum].Position + new Microsoft.Xna.Framework.Vector3(100 - (float)RNDThreshold.NextDouble() * 20, 100 - (float)RNDThreshold.NextDouble() * 20, 100 - (float)RNDThreshold.NextDouble() * 20),
+                                explosionParticles.AddParticle(Police[i].Position + new Microsoft.Xna.Framework.Vector3(100 - (float)RNDThreshold.NextDouble() * 20, 100 - (float)RNDThreshold.NextDouble() * 20, 100 - (float)RNDThreshold.NextDouble() * 20),
                                                                           Microsoft.Xna.Framework.Vector3.Zero);
                                 projectiles.Add(new Projectile(explosionParticles,
-                                                                explosionSmokeParticles, projectileTrailParticles, Police[sum].Position));
+                                                                explosionSmokeParticles, projectileTrailParticles, Police[i].Position));
                                 projectiles.Add(new Projectile(explosionParticles,
-                                                                explosionSmokeParticles, projectileTrailParticles, Police[sum].Position));
+                                                                explosionSmokeParticles, projectileTrailParticles, Police[i].Position));
                                 projectiles.Add(new Projectile(explosionParticles,
-                                                                explosionSmokeParticles, projectileTrailParticles, Police[sum].Position));
+                                                                explosionSmokeParticles, projectileTrailParticles, Police[i].Position));
                             }
-                            Police.RemoveAt(sum);
-                            sum = 0;
+                            Police.RemoveAt(i);
                             break;
                         }
                     }

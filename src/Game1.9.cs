@@ -18,7 +18,7 @@ namespace SpacePirates
         /// Reuses the first free slot in Wreckage so the list does not grow with every debris
         /// piece; it only grows when no slot is free.
         /// </summary>
-        private void WreckageAdd(ShipBits junk)
+        private void WreckageAdd(ShipBits debris)
         {
             int ResetLoc = -1;
             for (int i = 0; i < Wreckage.Count; ++i)
@@ -31,8 +31,8 @@ namespace SpacePirates
                     break;
                 }
             }
-            if (ResetLoc > -1) Wreckage[ResetLoc] = junk;
-            else Wreckage.Add(junk);
+            if (ResetLoc > -1) Wreckage[ResetLoc] = debris;
+            else Wreckage.Add(debris);
         }
 
         /// <summary>
@@ -243,26 +243,26 @@ namespace SpacePirates
                 if (LocalPlayer.Kills == 50)
                 {
                     PlayerHUD.AddPopUp("50 Kills - Congratulations!", Medals[0, 0, 0], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.Kills == 100)
                 {
                     PlayerHUD.AddPopUp("100 Kills - Excellent!", Medals[0, 0, 1], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.Kills == 250)
                 {
                     PlayerHUD.AddPopUp("250 Kills - Outstanding!", Medals[0, 0, 2], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.Kills == 500)
                 {
                     PlayerHUD.AddPopUp("500 Kills - Supreme!", Medals[0, 0, 3], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
             }
 
@@ -288,26 +288,26 @@ namespace SpacePirates
                 if (LocalPlayer.CompletedMissions == 50)
                 {
                     PlayerHUD.AddPopUp("50 missions completed!", Medals[0, 1, 0], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.CompletedMissions == 100)
                 {
                     PlayerHUD.AddPopUp("100 missions completed!", Medals[0, 1, 1], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.CompletedMissions == 250)
                 {
                     PlayerHUD.AddPopUp("250 missions completed!", Medals[0, 1, 2], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.CompletedMissions == 500)
                 {
                     PlayerHUD.AddPopUp("500 missions completed!", Medals[0, 1, 3], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
             }
 
@@ -333,26 +333,26 @@ namespace SpacePirates
                 if (LocalPlayer.CollectedCargo == 50)
                 {
                     PlayerHUD.AddPopUp("50 cargo crates captured!", Medals[0, 2, 0], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.CollectedCargo == 100)
                 {
                     PlayerHUD.AddPopUp("100 cargo crates captured!", Medals[0, 2, 1], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.CollectedCargo == 250)
                 {
                     PlayerHUD.AddPopUp("250 cargo crates captured!", Medals[0, 2, 2], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.CollectedCargo == 500)
                 {
                     PlayerHUD.AddPopUp("500 cargo crates captured!", Medals[0, 2, 3], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
             }
 
@@ -397,26 +397,26 @@ namespace SpacePirates
                 if (LocalPlayer.RacesWon == 50)
                 {
                     PlayerHUD.AddPopUp("50 races won!", Medals[0, 4, 0], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.RacesWon == 100)
                 {
                     PlayerHUD.AddPopUp("100 races won!", Medals[0, 4, 1], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.RacesWon == 250)
                 {
                     PlayerHUD.AddPopUp("250 races won!", Medals[0, 4, 2], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
                 if (LocalPlayer.RacesWon == 500)
                 {
                     PlayerHUD.AddPopUp("500 races won!", Medals[0, 4, 3], WarningBar);
-                    Cue Blah = WeaponsSoundBank.GetCue("Droid Chatter-01");
-                    Blah.Play();
+                    Cue medalCue = WeaponsSoundBank.GetCue("Droid Chatter-01");
+                    medalCue.Play();
                 }
             }
 

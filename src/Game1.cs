@@ -384,10 +384,10 @@ namespace SpacePirates
                     // Seven characters are drawn one at a time from this set, so repeats are
                     // possible and two missions can get the same ship name. They are appended to
                     // whatever MainTargetName already holds.
-                    string Target = "ABCDFGHJKLMNPQRTUWXYZ123456790";
+                    string NameChars = "ABCDFGHJKLMNPQRTUWXYZ123456790";
                     for (int i = 0; i < 7; i++)
                     {
-                        m1.MainTargetName += Target.Substring(r.Next(Target.Length), 1); 
+                        m1.MainTargetName += NameChars.Substring(r.Next(NameChars.Length), 1); 
 
                     }
 
@@ -475,10 +475,10 @@ namespace SpacePirates
                     m2.LeadsToContact = false;
                     m2.MinRanking = (int)LocalPlayer.Ranking - 1;
                     m2.MissionTitle = "Heist!";
-                    string Target2 = "ABCDFGHJKLMNPQRTUWXYZ123456790";
+                    string NameChars2 = "ABCDFGHJKLMNPQRTUWXYZ123456790";
                     for (int i = 0; i < 7; i++)
                     {
-                        m2.MainTargetName += Target2.Substring(r.Next(Target2.Length), 1); 
+                        m2.MainTargetName += NameChars2.Substring(r.Next(NameChars2.Length), 1); 
 
                     }
                     m2.MissionContact = con;
@@ -566,10 +566,10 @@ namespace SpacePirates
                     m3.LeadsToContact = false;
                     m3.MinRanking = (int)LocalPlayer.Ranking - 1;
                     m3.MissionTitle = "Hunting trip";
-                    string Target3 = "ABCDFGHJKLMNPQRTUWXYZ123456790";
+                    string NameChars3 = "ABCDFGHJKLMNPQRTUWXYZ123456790";
                     for (int i = 0; i < 7; i++)
                     {
-                        m3.MainTargetName += Target3.Substring(r.Next(Target3.Length), 1); 
+                        m3.MainTargetName += NameChars3.Substring(r.Next(NameChars3.Length), 1); 
 
                     }
                     m3.MissionContact = con; 
