@@ -123,9 +123,9 @@ namespace SpacePirates
             }
 
             Unread = 0;
-            foreach (PlayerMessage test in LocalPlayer.Inbox)
+            foreach (PlayerMessage message in LocalPlayer.Inbox)
             {
-                if (!test.Read) Unread++;
+                if (!message.Read) Unread++;
             }
             NewMessages = false;
             if (Unread > 0) NewMessages = true;
@@ -197,7 +197,7 @@ namespace SpacePirates
             if ((LocalPlayer.LockAcquired) && (LocalPlayer.LockType == 1)) ReticleColour = Color.Red;
             if ((LocalPlayer.LockAcquired) && (LocalPlayer.LockType == 2)) ReticleColour = Color.Blue;
             // A speed of 280 gives a thrust of 1.0. For example, a speed of 140 gives 0.5.
-            CurrentThrust = ((float)LocalPlayer.Velocity.Length() / (float)280);
+            CurrentThrust = (LocalPlayer.Velocity.Length() / 280);
             if (LocalPlayer.CameraNumber == 0) LaserTemp = LocalPlayer.FrontLaserTemp;
             if (LocalPlayer.CameraNumber == 1) LaserTemp = LocalPlayer.RearLaserTemp;
 
@@ -292,7 +292,7 @@ namespace SpacePirates
             LastHBP = CurrHBP;
             // Shields from 0 to 10 blend red into green. At 10 the colour is (0, 1, 0.25); at 5 it
             // is (0.5, 0.5, 0.25).
-            ShieldPlotColour = new Color(((float)10 - LocalPlayer.Shields) / 10, LocalPlayer.Shields / 10f, (float)0.25);
+            ShieldPlotColour = new Color((10 - LocalPlayer.Shields) / 10, LocalPlayer.Shields / 10f, (float)0.25);
             OldPanelMode = NewPanelMode;
             // The selected panel changes only while ShieldStatus is 0. Each alpha moves by 0.1 per
             // update, so a cross-fade takes 10 updates.
@@ -477,44 +477,44 @@ namespace SpacePirates
                 }
 
                 //player can only upgrade one step at a time
-                int MBoltUpgrade = 6;
-                int ScatterGunUpgrade = 7;
-                int MultiGunUpgrade = 8;
-                int MiningLaserUpgrade = 9;
-                int GammaLaserUpgrade = 10;
+                int FrontDefensiveLaser = 6;
+                int RearDefensiveLaser = 7;
+                int FrontCombatLaser = 8;
+                int RearCombatLaser = 9;
+                int MilitaryLaser = 10;
                 int HoldUpgradeOnce = 4;
-                int HoldUpgradeTwice = 5;
-                int ProxySlot = 11;
-                int DefencePlatform = 12;
-                int TransponderChip = 13;
+                int FuelTankExtension = 5;
+                int ProximityMines = 11;
+                int MiningDroids = 12;
+                int ShortRangeTeleport = 13;
                 int CloakingDevice = 14;
 
                 // The checks below only ever remove availability. An item already unavailable for
                 // tech level or price stays unavailable.
                 if (player.FrontLaser == 1)
                 {
-                    player.UpgradeAvailable[MBoltUpgrade] = false;
-                    CurrentShipYard[MBoltUpgrade].IsAvailable = false;
+                    player.UpgradeAvailable[FrontDefensiveLaser] = false;
+                    CurrentShipYard[FrontDefensiveLaser].IsAvailable = false;
                 }
                 if (player.RearLaser == 1)
                 {
-                    player.UpgradeAvailable[ScatterGunUpgrade] = false;
-                    CurrentShipYard[ScatterGunUpgrade].IsAvailable = false;
+                    player.UpgradeAvailable[RearDefensiveLaser] = false;
+                    CurrentShipYard[RearDefensiveLaser].IsAvailable = false;
                 }
                 if (player.FrontLaser == 3)
                 {
-                    player.UpgradeAvailable[MultiGunUpgrade] = false;
-                    CurrentShipYard[MultiGunUpgrade].IsAvailable = false;
+                    player.UpgradeAvailable[FrontCombatLaser] = false;
+                    CurrentShipYard[FrontCombatLaser].IsAvailable = false;
                 }
                 if (player.RearLaser == 3)
                 {
-                    player.UpgradeAvailable[MiningLaserUpgrade] = false;
-                    CurrentShipYard[MiningLaserUpgrade].IsAvailable = false;
+                    player.UpgradeAvailable[RearCombatLaser] = false;
+                    CurrentShipYard[RearCombatLaser].IsAvailable = false;
                 }
                 if (player.FrontLaser == 5)
                 {
-                    player.UpgradeAvailable[GammaLaserUpgrade] = false;
-                    CurrentShipYard[GammaLaserUpgrade].IsAvailable = false;
+                    player.UpgradeAvailable[MilitaryLaser] = false;
+                    CurrentShipYard[MilitaryLaser].IsAvailable = false;
                 }
                 // A hold capacity above 50 blocks index 4. Index 5 is blocked by a fuel capacity
                 // above 10.
@@ -525,18 +525,18 @@ namespace SpacePirates
                 }
                 if (player.FuelCapacity > 10f)
                 {
-                    player.UpgradeAvailable[HoldUpgradeTwice] = false;
-                    CurrentShipYard[HoldUpgradeTwice].IsAvailable = false;
+                    player.UpgradeAvailable[FuelTankExtension] = false;
+                    CurrentShipYard[FuelTankExtension].IsAvailable = false;
                 }
                 if (player.MiningDroidCount > 0)
                 {
-                    player.UpgradeAvailable[DefencePlatform] = false;
-                    CurrentShipYard[DefencePlatform].IsAvailable = false;
+                    player.UpgradeAvailable[MiningDroids] = false;
+                    CurrentShipYard[MiningDroids].IsAvailable = false;
                 }
                 if (player.HasTeleport)
                 {
-                    player.UpgradeAvailable[TransponderChip] = false;
-                    CurrentShipYard[TransponderChip].IsAvailable = false;
+                    player.UpgradeAvailable[ShortRangeTeleport] = false;
+                    CurrentShipYard[ShortRangeTeleport].IsAvailable = false;
                 }
                 if (player.HasCloak)
                 {
@@ -546,8 +546,8 @@ namespace SpacePirates
                 // Index 11 is blocked when the player owns prox mines or still has any in stock.
                 if ((player.HasProxMines) || (player.ProxMineCount > 0))
                 {
-                    player.UpgradeAvailable[ProxySlot] = false;
-                    CurrentShipYard[ProxySlot].IsAvailable = false;
+                    player.UpgradeAvailable[ProximityMines] = false;
+                    CurrentShipYard[ProximityMines].IsAvailable = false;
                 }
             }
         }

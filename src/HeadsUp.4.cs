@@ -822,7 +822,7 @@ namespace SpacePirates
                 spriteBatch.DrawString(MediumFont, "No messages.", new Vector2(MsgText.X + 10, MsgText.Y + 10), DimTextColour);
                 return;
             }
-            int selected = (int)MathHelper.Clamp(LocalPlayer.SelectedMessage, 0, inbox.Count - 1);
+            int selected = MathHelper.Clamp(LocalPlayer.SelectedMessage, 0, inbox.Count - 1);
             PlayerMessage sel = inbox[selected];
             Rectangle area = Inset(MsgText, 10);
 
@@ -1092,7 +1092,7 @@ namespace SpacePirates
                 spriteBatch.DrawString(MediumFont, "No work is available here at the moment.", new Vector2(FullScreenRect.X + 16, FullScreenRect.Y + 16), DimTextColour);
                 return;
             }
-            selected = (int)MathHelper.Clamp(selected, 0, missions.Count - 1);
+            selected = MathHelper.Clamp(selected, 0, missions.Count - 1);
             if (mode == 1)
             {
                 Rectangle map = new Rectangle(JobList.X, JobList.Y, JobList.Width, JobList.Height);
@@ -1112,7 +1112,7 @@ namespace SpacePirates
                 spriteBatch.DrawString(MediumFont, "You have not accepted any jobs.", new Vector2(FullScreenRect.X + 16, FullScreenRect.Y + 16), DimTextColour);
                 return;
             }
-            int selected = (int)MathHelper.Clamp(LocalPlayer.SelectedJob, 0, missions.Count - 1);
+            int selected = MathHelper.Clamp(LocalPlayer.SelectedJob, 0, missions.Count - 1);
             if (mode == 1)
                 DrawSectorMap(JobList, missions[selected].StartSystem, missions[selected].EndSystem);
             else

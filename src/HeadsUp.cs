@@ -404,15 +404,14 @@ namespace SpacePirates {
         /// </summary>
         public string FormatText(int Width, string Body) {
 
-            int dim = Width;
             int wordStart = 0;
-            string word = "";
-            int space = 0;
+            string word;
+            int space;
             int cChar = 0;
-            bool flag = false;
+            bool done = false;
             string result = "";
             int growingStrCount = 0;
-            while (flag == false) {
+            while (done == false) {
                 // Finds the next space at or after wordStart; -1 means the rest of Body is the
                 // final word.
                 space = Body.IndexOf(" ", wordStart);
@@ -424,7 +423,7 @@ namespace SpacePirates {
 
                     // Breaks before this word when the line would exceed Width. A word that starts
                     // a line (growingStrCount 0) gets no break, even when longer than Width.
-                    if (growingStrCount > 0 && growingStrCount + word.Length > dim) {
+                    if (growingStrCount > 0 && growingStrCount + word.Length > Width) {
                         result += "\n";
                         growingStrCount = 0;               
                     }
@@ -441,13 +440,13 @@ namespace SpacePirates {
                     word = Body.Substring(wordStart);
                     // The length check stops a trailing empty word from adding a stray line break.
                     // The final word has no trailing space, so it is measured without one.
-                    if (word.Length > 0 && growingStrCount > 0 && growingStrCount + word.Length > dim) {
+                    if (word.Length > 0 && growingStrCount > 0 && growingStrCount + word.Length > Width) {
                         result += "\n";
                     }
                     result += word;
                     // The only exit. Body must not be null, or IndexOf will throw before this is
                     // reached.
-                    flag = true;
+                    done = true;
                 }
             }
 

@@ -650,7 +650,7 @@ namespace SpacePirates
                 TargetSolarSystem = CurrentSolarSystem;
                 // The starting system is recorded as visited.
                 VisitedSystems.Add(CurrentSolarSystem);
-                Ranking = Ranking = 0;
+                Ranking = 0;
                 CurrRanking = (int)Ranking;
                 PrevRanking = CurrRanking;
             }
@@ -813,17 +813,17 @@ namespace SpacePirates
             float timeDifference = (float)gameTime.ElapsedGameTime.TotalSeconds;
             Vector3 VectorTowardsChasePosition;
             Vector3 PreviousDirection = Direction;
-            Vector3 CombinedDirection = Vector3.Zero;
+            Vector3 CombinedDirection;
             VectorTowardsChasePosition = ChasePosition - Position;
-            Vector2 direction = Vector2.Zero;
+            Vector2 turn = Vector2.Zero;
 
             // The chase target pulls the heading by its offset divided by 1600000/TurnLimit. With
             // TurnLimit 0.5 the divisor is 3200000, so a target 1600000 away adds 0.5 to the
             // heading before normalising.
             CombinedDirection = PreviousDirection + VectorTowardsChasePosition / (1600000.0f / TurnLimit);
             Direction = CombinedDirection;
-            direction = direction * RotationRate * timeDifference;
-            Matrix rotation = Matrix.CreateFromAxisAngle(Right, direction.Y) * Matrix.CreateRotationZ(direction.X);
+            turn = turn * RotationRate * timeDifference;
+            Matrix rotation = Matrix.CreateFromAxisAngle(Right, turn.Y) * Matrix.CreateRotationZ(turn.X);
             Direction = Vector3.TransformNormal(Direction, rotation);
             Up = Vector3.TransformNormal(Up, rotation);
             // realign right and up to forward vector.
@@ -846,7 +846,7 @@ namespace SpacePirates
         public void RefreshDeployable()
         {
             bool found = false;
-            int qqq = 0;
+            int steps = 0;
             while (!found)
             {
                 CurrentDeployable++;
@@ -855,8 +855,8 @@ namespace SpacePirates
                 if (CurrentDeployable == 1 && HasTeleport) found = true;
                 if (CurrentDeployable == 2 && HasCloak) found = true;
                 if (CurrentDeployable == 3 && HasProxMines) found = true;
-                qqq++;
-                if (!found && qqq > 6)
+                steps++;
+                if (!found && steps > 6)
                 {
                     CurrentDeployable = -1;
                     found = true;
@@ -2057,7 +2057,7 @@ namespace SpacePirates
                             {
                                 //Moving left through the deployable items
                                 bool found = false;
-                                int qqq = 0;
+                                int steps = 0;
                                 // Steps backwards through the four deployables, wrapping 3→0,
                                 // until an owned one is found. If nothing is found after 7 steps,
                                 // the selection becomes -1 and the loop ends, so owning nothing
@@ -2070,8 +2070,8 @@ namespace SpacePirates
                                     if (CurrentDeployable == 1 && HasTeleport) found = true;
                                     if (CurrentDeployable == 2 && HasCloak) found = true;
                                     if (CurrentDeployable == 3 && HasProxMines) found = true;
-                                    qqq++;
-                                    if (!found && qqq > 6)
+                                    steps++;
+                                    if (!found && steps > 6)
                                     {
                                         CurrentDeployable = -1;
                                         found = true;
@@ -2082,7 +2082,7 @@ namespace SpacePirates
                             {
                                 //moving right through the deployable items
                                 bool found = false;
-                                int qqq = 0;
+                                int steps = 0;
                                 // Same as the loop above but stepping forwards, wrapping 3→0.
                                 while (!found)
                                 {
@@ -2092,8 +2092,8 @@ namespace SpacePirates
                                     if (CurrentDeployable == 1 && HasTeleport) found = true;
                                     if (CurrentDeployable == 2 && HasCloak) found = true;
                                     if (CurrentDeployable == 3 && HasProxMines) found = true;
-                                    qqq++;
-                                    if (!found && qqq > 6)
+                                    steps++;
+                                    if (!found && steps > 6)
                                     {
                                         CurrentDeployable = -1;
                                         found = true;
