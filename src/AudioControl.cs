@@ -165,7 +165,7 @@ namespace SpacePirates
 					// track nor index 3.
 					while (NextSong == LastSong || NextSong == 3 || NextSong == 0)
 					{
-						NextSong = (int)Rnd1.Next(TotalSongs);
+						NextSong = Rnd1.Next(TotalSongs);
 					}
 					LastSong = NextSong;
 					MediaPlayer.IsRepeating = false;

@@ -29,23 +29,22 @@ namespace SpacePirates
 		public string CreateName(float Seed1, float Seed2, float Seed3)
 		{
 			string Output = "";
-			double Test1 = Seed1 * Seed2 * Seed3 * 3.1415927f * 25894.67;
-			string Test2 = Test1.ToString("F0").PadLeft(6, '0');
-			string Template = "";
-			Template = "odi-fy-oba-che-ip-op-lae-zz-we-fth-ai-pph-zaf-zaph-sno-mo-swe-sve-dji-ahm-du-feo-besh-qe-qu-pen-jun-plo-pho-thu-unc-hoe-jov-vul-ishi-twa-gah-pi-spo-swi-wro-kun-xel-ean-ian-iai-pad-char-eme-ups-leo-ard-bar-tag-ewi-etha-tilo-ash-uta-tat-ine-bok-maas-sle-gun-ril-dum-fre-ach-odo-cri-das-les-bra-ill-dri-ven-chi-obe-raec-tis-hob-lar-tep-com-yhi-yho-pro-iun-umi-ille-evi-soan-ban-ger-san-dma-shi-smy-fav-";
+			double Hash = Seed1 * Seed2 * Seed3 * 3.1415927f * 25894.67;
+			string HashDigits = Hash.ToString("F0").PadLeft(6, '0');
+			string Syllables = "odi-fy-oba-che-ip-op-lae-zz-we-fth-ai-pph-zaf-zaph-sno-mo-swe-sve-dji-ahm-du-feo-besh-qe-qu-pen-jun-plo-pho-thu-unc-hoe-jov-vul-ishi-twa-gah-pi-spo-swi-wro-kun-xel-ean-ian-iai-pad-char-eme-ups-leo-ard-bar-tag-ewi-etha-tilo-ash-uta-tat-ine-bok-maas-sle-gun-ril-dum-fre-ach-odo-cri-das-les-bra-ill-dri-ven-chi-obe-raec-tis-hob-lar-tep-com-yhi-yho-pro-iun-umi-ille-evi-soan-ban-ger-san-dma-shi-smy-fav-";
 			int SplitLen = 2;
 			for (int cnt = 0; cnt < (SplitLen + 1); cnt++)
 			{
-				string TempSection = Test2.Substring(cnt * 2, 2);
+				string TempSection = HashDigits.Substring(cnt * 2, 2);
 				// Two digits give a syllable position of 0 to 99.
 				int Pos = Convert.ToInt16(TempSection);
-				int counter = -1;
+				int dashPos = -1;
 				for (int i = 0; i < Pos; i++)
 				{
-					counter = Template.IndexOf("-", counter + 1);
+					dashPos = Syllables.IndexOf("-", dashPos + 1);
 				}
-				int Length = Template.IndexOf("-", counter + 1) - counter;
-				string chunk = Template.Substring(counter + 1, Length - 1);
+				int Length = Syllables.IndexOf("-", dashPos + 1) - dashPos;
+				string chunk = Syllables.Substring(dashPos + 1, Length - 1);
 				Output += chunk;
 			}
 			Output = Output.ToUpper();

@@ -58,7 +58,7 @@ namespace SpacePirates
 
 			Viewport viewport = GraphicsDevice.Viewport;
 
-			float aspectRatio = (float)viewport.Width / (float)viewport.Height;
+			float aspectRatio = (float)viewport.Width / viewport.Height;
 
 			// Field of view 1 radian, near plane 1, far plane 10000; this replaces any Projection
 			// set before LoadContent.

@@ -46,7 +46,7 @@ namespace SpacePirates
 
 		public void GenBasicMission(Random RndGen, int Seed1, int Seed2, float Seed3, int startSystem, List<SystemStub> Sector)
 		{
-			int TempIndex = RndGen.Next(3) + 1;
+			int MissionKind = RndGen.Next(3) + 1;
 			// Ranking is 0 to 9 while the sum is non-negative. Example: seeds 2, 3 and 1.5 give
 			// 2*3*4 = 24, plus 0 to 59, modulo 10.
 			int TempRanking = (Seed1 * Seed2 * (int)(Seed3 * 3.1412) + RndGen.Next(60)) % 10;
@@ -74,10 +74,10 @@ namespace SpacePirates
 				}
 				SearchRadius *= 2;  // if no satisfactory destination found, expand search radius and try again
 			}
-			var TargetLegal = new Vector2();
+			Vector2 TargetOffset;
 
-			// TempIndex is 1 to 3, one case each.
-			switch (TempIndex)
+			// MissionKind is 1 to 3, one case each.
+			switch (MissionKind)
 			{
 				//courier mission
 				case 1:
@@ -85,16 +85,16 @@ namespace SpacePirates
 					MissionCargo = RndGen.Next(3) + 1;
 					StartSystem = startSystem;
 					EndSystem = ValidTargetSystems[RndGen.Next(ValidTargetSystems.Count)];
-					TargetLegal = new Vector2(Sector[EndSystem].Position.X, Sector[EndSystem].Position.Z);
-					TargetLegal -= SourcePosition;
+					TargetOffset = new Vector2(Sector[EndSystem].Position.X, Sector[EndSystem].Position.Z);
+					TargetOffset -= SourcePosition;
 					// Example: a distance of 40 becomes 5, giving 840 seconds (14 minutes) and a
 					// reward of 77 * 31 = 2387.
-					TargetLegal /= 8;
-					MissionDuration = new TimeSpan(0, 0, (int)(TargetLegal.Length() * 168));
+					TargetOffset /= 8;
+					MissionDuration = new TimeSpan(0, 0, (int)(TargetOffset.Length() * 168));
 					DurH = MissionDuration.Hours;
 					DurM = MissionDuration.Minutes;
 					DurS = MissionDuration.Seconds;
-					Reward = 77 * (6 + TargetLegal.Length() * 5);
+					Reward = 77 * (6 + TargetOffset.Length() * 5);
 					MissionTitle = "CARGO DELIVERY";
 					MissionDescription = "The shipping of a " + MissionCargo.ToString() + "T package to the " + Sector[EndSystem].Name + " space station is requested.  ";
 					MissionDescription += "A reward of " + Reward.ToString("F02") + " is offered for delivery within ";
@@ -107,16 +107,16 @@ namespace SpacePirates
 					MissionPassengers = 1;
 					StartSystem = startSystem;
 					EndSystem = ValidTargetSystems[RndGen.Next(ValidTargetSystems.Count)];
-					TargetLegal = new Vector2(Sector[EndSystem].Position.X, Sector[EndSystem].Position.Z);
-					TargetLegal -= SourcePosition;
-					TargetLegal /= 8;
+					TargetOffset = new Vector2(Sector[EndSystem].Position.X, Sector[EndSystem].Position.Z);
+					TargetOffset -= SourcePosition;
+					TargetOffset /= 8;
 					// Passengers get 146 seconds per unit and 83 per reward step, against 168 and
 					// 77 for cargo.
-					MissionDuration = new TimeSpan(0, 0, (int)(TargetLegal.Length() * 146));
+					MissionDuration = new TimeSpan(0, 0, (int)(TargetOffset.Length() * 146));
 					DurH = MissionDuration.Hours;
 					DurM = MissionDuration.Minutes;
 					DurS = MissionDuration.Seconds;
-					Reward = 83 * (6 + TargetLegal.Length() * 5);
+					Reward = 83 * (6 + TargetOffset.Length() * 5);
 					MissionTitle = "PASSAGE REQUIRED";
 					MissionDescription = "Transport of a passenger to the " + Sector[EndSystem].Name + " space station is requested.  ";
 					MissionDescription += "A reward of " + Reward.ToString("F02") + " is offered for delivery within ";
@@ -127,14 +127,14 @@ namespace SpacePirates
 				case 3:
 					Type = MissionType.Hit;
 					StartSystem = startSystem;
-					string TempName = "ABCDFGHJKLMNPQRTUWXYZ123456790";
+					string LetterPool = "ABCDFGHJKLMNPQRTUWXYZ123456790";
 					for (int i = 0; i < 7; i++)
 					{
-						MainTargetName += TempName.Substring(RndGen.Next(TempName.Length), 1);
+						MainTargetName += LetterPool.Substring(RndGen.Next(LetterPool.Length), 1);
 					}
 					// Base reward (12 + rank) * 27.4 plus 0 to 723.1; rank 0 gives 328.8 to
 					// 1051.9.
-					Reward = (12 + MinRanking) * 27.4f + (float)(RndGen.Next(7232) / 10f);
+					Reward = (12 + MinRanking) * 27.4f + (RndGen.Next(7232) / 10f);
 					float CaseNum = Reward * Seed3;
 					MissionTitle = "SANCTIONED RETIREMENT";
 					MissionDescription = "Sector Flight Control has sanctioned the retirement of the pilot of ship ";

@@ -21,35 +21,34 @@ namespace SpacePirates
 		/// </summary>
 		public string FormatBodyText(int Width)
 		{
-			int SearchWidth = Width;
 			int StartNewSlice = 0;
-			string Chunk = "";
-			int Start = 0;
+			string Chunk;
+			int SpacePos;
 			int Length = 0;
 			bool Finished = false;
 			string Output = "";
-			int TempLength = 0;
+			int LineLength = 0;
 			while (!Finished)
 			{
-				Start = Body.IndexOf(" ", StartNewSlice);
+				SpacePos = Body.IndexOf(" ", StartNewSlice);
 
-				if (Start > -1)
+				if (SpacePos > -1)
 				{
-					Chunk = (Body.Substring(StartNewSlice, 1 + Start - StartNewSlice));
+					Chunk = (Body.Substring(StartNewSlice, 1 + SpacePos - StartNewSlice));
 					Length += Chunk.Length;
 					// Example with Width 10: "aa bbbb " is 8, so adding "ccc " would reach 12 and
 					// starts a new line.
-					if (TempLength + Chunk.Length > SearchWidth)
+					if (LineLength + Chunk.Length > Width)
 					{
 						Output += "\n";
-						TempLength = 0;
+						LineLength = 0;
 					}
 					Output += Chunk;
-					StartNewSlice = Start + 1;
-					TempLength += Chunk.Length;
+					StartNewSlice = SpacePos + 1;
+					LineLength += Chunk.Length;
 				}
 
-				if (Start == -1)
+				if (SpacePos == -1)
 				{
 					Finished = true;
 				}

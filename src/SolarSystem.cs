@@ -149,7 +149,7 @@ namespace SpacePirates
             float rot = baseDist / 10000000000.0f;
             rot *= 0.000035F;
 
-            float MassMul = 1;
+            float MassMul;
 
             // The cast binds before % 5, so pType is 1..5 for a non-negative quotient. A negative
             // or zero TechLevel could give a value of 0 or below, which the checks after this line
@@ -197,7 +197,7 @@ namespace SpacePirates
 
             // Orbital mass is taken as Mass times one million, so the 1500..24999 range becomes
             // roughly 1.5e9..2.5e10.
-            newplanet.Mass = (float)Mass * 1000000; //orbital mass is measure of kg (fairly crude estimate),
+            newplanet.Mass = Mass * 1000000; //orbital mass is measure of kg (fairly crude estimate),
                                                           //we are multiplying by a million because planets will likely
                                                           //be in the millions of kilograms at a minimum, with orbital masses
                                                           //above 10^12
@@ -278,8 +278,8 @@ namespace SpacePirates
                 // it, which is why the Substring below starts one past spos and takes len - 1
                 // characters.
                 int len = Syllables.IndexOf("-", spos + 1) - spos;
-                string retval = Syllables.Substring(spos + 1, len - 1);
-                tname = tname + retval;
+                string syllable = Syllables.Substring(spos + 1, len - 1);
+                tname = tname + syllable;
             }
 
 
@@ -418,15 +418,14 @@ namespace SpacePirates
                 diffprices[c, 1] = (int)diff;
                 // The squared diff is never negative, so only the upper clamp of 150 applies,
                 // limiting the rise to 60% of the old price.
-                diff = (float)Math.Min(150, diff);
-                diff = (float)Math.Max(-150.0f, diff);
+                diff = Math.Min(150, diff);
+                diff = Math.Max(-150.0f, diff);
                 Market[diffprices[c, 0]].Price = Market[diffprices[c, 0]].Price + (((Market[diffprices[c, 0]].Price / 250) * (diff)));
             }
 
-            float lawStr = LawStrength;
             // Slots 10 and 11 rise by LawStrength/200, about 0.5% to 2.5% of their price.
-            Market[10].Price = Market[10].Price + (((Market[10].Price / 200) * (lawStr)));
-            Market[11].Price = Market[11].Price + (((Market[11].Price / 200) * (lawStr)));
+            Market[10].Price = Market[10].Price + (((Market[10].Price / 200) * (LawStrength)));
+            Market[11].Price = Market[11].Price + (((Market[11].Price / 200) * (LawStrength)));
 
 
             // cast and fix overlapping planets. Will run a max of once per planetcount in system. Better to push it out and hope the system is big enough

@@ -120,7 +120,7 @@ namespace SpacePirates
 
             // TechLevel is an int here but a float in solarSystem. The values only match while the
             // product stays non-negative.
-            TechLevel = 1 + (int)((BaseSeed * (SecondSeed) + (int)asteroiddensity) % 19);
+            TechLevel = 1 + ((BaseSeed * (SecondSeed) + (int)asteroiddensity) % 19);
             ShippingLevel = 1 + (float)(((BaseSeed * SecondSeed) * PlanetSeed) % 19);
             LawStrength = 1 + (float)(Math.Log(Key1)) % 19;
             // GovType uses a different formula from solarSystem.SeedSolarSystem, so the stub's

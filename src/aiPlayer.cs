@@ -39,7 +39,7 @@ namespace SpacePirates
         public bool LeavingHyperSpace;
         public bool RemoveFromSystem;
 
-        public void Initialize(GameTime gameTime, TargetType targetClass, int targetName, ShipMode Mode, int modelIndex,
+        public void Initialize(GameTime gameTime, TargetType targetClass, int targetIndex, ShipMode Mode, int modelIndex,
             Vector3 ChasePosition, int Seed)
         {
             PowerUps = new List<powerUp>();
@@ -51,7 +51,7 @@ namespace SpacePirates
             LastHitBy = -2;
 
             TargetClass = targetClass;
-            TargetIndex = targetName;
+            TargetIndex = targetIndex;
 
             Direction = Vector3.Forward;
             Up = Vector3.Up;
@@ -195,12 +195,8 @@ namespace SpacePirates
         {
             float delta = (float) (gameTime.ElapsedGameTime.TotalSeconds);
 
-            Vector3 Direction2 = ChasePosition - Position;
-            Vector3 AI_Direction = Direction;
-            Vector3 direction = Vector3.Zero;
-            direction = AI_Direction + Direction2/(1600000f/TurnLimit);
-
-            Direction = direction;
+            Vector3 toTarget = ChasePosition - Position;
+            Direction = Direction + toTarget/(1600000f/TurnLimit);
 
             Vector2 angle = Vector2.Zero;
             // angle starts at zero, so both rotation matrices below are identity and the steering
@@ -300,10 +296,9 @@ namespace SpacePirates
                 UsingActivePowerUp = true;
             }
 
-            // Mode 0 is compared by its numeric value. Thrust eases down inside 7000 units and up
-            // beyond 8000, and holds steady between them, which avoids flicker at a single
-            // threshold.
-            if ((int) ShipBehaviour == 0) // Engaged in a mission - stay on course to destination
+            // Thrust eases down inside 7000 units and up beyond 8000, and holds steady between
+            // them, which avoids flicker at a single threshold.
+            if (ShipBehaviour == ShipMode.ToPlanet) // Engaged in a mission - stay on course to destination
             {
                 CalculateRotation(gameTime, 1.0f);
 

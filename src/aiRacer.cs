@@ -90,13 +90,9 @@ namespace SpacePirates
         {
         	float delta = (float)(gameTime.ElapsedGameTime.TotalSeconds);
 
-			Vector3 Direction2 = ChasePosition - Position;           
-			Vector3 AI_Direction = Direction;
-            Vector3 direction = Vector3.Zero;
+			Vector3 toTarget = ChasePosition - Position;           
 			
-			direction = AI_Direction +  Direction2 / (1100000 / TurnLimit);
-				
-            Direction = direction;
+			Direction = Direction +  toTarget / (1100000 / TurnLimit);
 
             Vector2 angle = Vector2.Zero;
             angle = angle * RotationRate * delta;

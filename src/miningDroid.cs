@@ -11,14 +11,10 @@ namespace SpacePirates
 
             float TimeDelta = (float)gameTime.ElapsedGameTime.TotalSeconds;
             Vector3 aimvec = ChasePosition - Position;
-            Vector3 aimdir = Direction;
 
-            Vector3 tmpdir = Vector3.Zero;
             // A TurnLimit of 20 gives a divisor of 800, so the droid turns five times more gently
             // than a missile.
-            tmpdir = aimdir + (aimvec / (16000 / TurnLimit));
-
-            Direction = tmpdir;
+            Direction = Direction + (aimvec / (16000 / TurnLimit));
 
             Vector2 rot = Vector2.Zero;
             

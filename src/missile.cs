@@ -11,16 +11,12 @@ namespace SpacePirates
 
             float TimeDelta = (float)gameTime.ElapsedGameTime.TotalSeconds;
             Vector3 aimvec = ChasePosition - Position;
-            Vector3 aimdir = Direction;
 
-            Vector3 tmpdir = Vector3.Zero;
             // Steering adds a fraction of the offset to the target onto the current heading; with
             // TurnLimit 100 the divisor is 160, so a target 8000 units away adds 50 to the heading
             // before normalising. Both values are float, so a TurnLimit of zero gives an infinite
             // divisor and no turn rather than an exception.
-            tmpdir = aimdir + (aimvec / (16000 / TurnLimit));
-
-            Direction = tmpdir;
+            Direction = Direction + (aimvec / (16000 / TurnLimit));
 
             Vector2 rot = Vector2.Zero;
 
@@ -113,14 +109,14 @@ namespace SpacePirates
 
                         // ChasePosition is used even when not locked, so the boost follows
                         // whatever point it currently holds.
-                        var thrust = targetrange.Length();
+                        var distance = targetrange.Length();
 
                         var smart_thrust = 25.0f;
 
                         // Beyond 8000 units thrust rises from 25 to 37 times ThrustForce; with
                         // 1900 and mass 8 that is about 8790 rather than 5940 units per second
                         // squared.
-                        if (thrust > 8000.0f)
+                        if (distance > 8000.0f)
                         {
                             smart_thrust = 37;
                         }

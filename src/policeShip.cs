@@ -27,7 +27,7 @@ namespace SpacePirates
         public DateTime LaserBoostStart;
         public bool DockAvailable;
 		
-		public void Initialize(GameTime gameTime, TargetType targetClass, int targetName, ShipMode Mode, int modelIndex, 
+		public void Initialize(GameTime gameTime, TargetType targetClass, int targetIndex, ShipMode Mode, int modelIndex, 
 							   Vector3 ChasePosition, int Seed)
 		{
             PowerUps = new List<powerUp>();
@@ -38,7 +38,7 @@ namespace SpacePirates
 		    LastHitBy = -2;
 			
 		    TargetClass = targetClass;
-		    TargetIndex = targetName;
+		    TargetIndex = targetIndex;
 			
 		    ThrustForce = 45000.0f;
 		    Direction = Vector3.Forward;
@@ -72,13 +72,9 @@ namespace SpacePirates
         {
         	float delta = (float)(gameTime.ElapsedGameTime.TotalSeconds);
 			
-        	Vector3 Direction2 = ChasePosition - Position;
-			Vector3 AI_Direction = Direction;
-            Vector3 direction = Vector3.Zero;
+        	Vector3 toTarget = ChasePosition - Position;
 			// 1600000 is an int, so division by the float TurnLimit happens in float.
-			direction = AI_Direction +  Direction2 / (1600000 / TurnLimit);
-			
-        	Direction = direction;
+			Direction = Direction +  toTarget / (1600000 / TurnLimit);
 
             Vector2 angle = Vector2.Zero;
             angle = angle * RotationRate * delta;
