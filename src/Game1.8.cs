@@ -1656,10 +1656,10 @@ namespace SpacePirates
                                 }
                             }
 
-                            // Ships in NONE mode or with the zero value are tutorial targets. Each
+                            // Ships in NONE or ToPlanet mode are tutorial targets. Each
                             // such kill advances the tutorial, unless the current step waits for a
                             // lock.
-                            if (Enemies[NumShips].ShipBehaviour == ShipMode.NONE || Enemies[NumShips].ShipBehaviour == 0)
+                            if (Enemies[NumShips].ShipBehaviour == ShipMode.NONE || Enemies[NumShips].ShipBehaviour == ShipMode.ToPlanet)
                             {
                                 if (LocalPlayer.FlightTutorialInProgress)
                                 {
@@ -1767,9 +1767,9 @@ namespace SpacePirates
                                        + Enemies[Enemies[NumShips].LastHitBy].Name;
                             Enemies[Enemies[NumShips].LastHitBy].Kills++;
                             PlayerHUD.HUDLines.Add(hudLine);
-                            // Killing a non-combat ship (zero mode, ToStation, GrabCrate or NONE)
+                            // Killing a non-combat ship (ToPlanet, ToStation, GrabCrate or NONE)
                             // sends police after the killer.
-                            if (Enemies[NumShips].ShipBehaviour == 0 ||
+                            if (Enemies[NumShips].ShipBehaviour == ShipMode.ToPlanet ||
                                 Enemies[NumShips].ShipBehaviour == ShipMode.ToStation ||
                                 Enemies[NumShips].ShipBehaviour == ShipMode.GrabCrate ||
                                 Enemies[NumShips].ShipBehaviour == ShipMode.NONE)

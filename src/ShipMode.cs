@@ -1,8 +1,7 @@
 namespace SpacePirates
 {
     /// <summary>
-    /// An AI ship's behaviour. ToPlanet must stay 0: aiPlayer.Update tests (int)ShipBehaviour == 0
-    /// for "on course to a destination", and NONE is a different mode.
+    /// An AI ship's behaviour. ToPlanet is "on course to a destination"; NONE is a different mode.
     /// </summary>
     public enum ShipMode
     {
