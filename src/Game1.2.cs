@@ -64,11 +64,11 @@ namespace SpacePirates
 
             // Entries 1 and 3 mirror entries 0 and 2 along Z, and CameraPositionOffsets uses the
             // same indexes.
-            CameraLootAtOffsets = new Vector3[4];
-            CameraLootAtOffsets[0] = new Vector3(0, 0, -8000);
-            CameraLootAtOffsets[1] = new Vector3(0, 0, 8000);
-            CameraLootAtOffsets[2] = new Vector3(0, 250, -80000);
-            CameraLootAtOffsets[3] = new Vector3(0, 250, 80000);
+            CameraLookAtOffsets = new Vector3[4];
+            CameraLookAtOffsets[0] = new Vector3(0, 0, -8000);
+            CameraLookAtOffsets[1] = new Vector3(0, 0, 8000);
+            CameraLookAtOffsets[2] = new Vector3(0, 250, -80000);
+            CameraLookAtOffsets[3] = new Vector3(0, 250, 80000);
 
             CameraPositionOffsets = new Vector3[4];
             CameraPositionOffsets[0] = new Vector3(0, 0, -10);

@@ -17,7 +17,7 @@ namespace SpacePirates
     public partial class Game1 : Microsoft.Xna.Framework.Game
     {
         // background thread for planet generation
-        Thread Planet;
+        Thread PlanetGenWorker;
 
         /// <summary>
         /// save game slots
@@ -233,8 +233,8 @@ namespace SpacePirates
                 // method.
                 PlanetGenThread =
                     new ThreadStart(PlanetGen);
-                Planet = new Thread(PlanetGenThread);
-                Planet.Start();
+                PlanetGenWorker = new Thread(PlanetGenThread);
+                PlanetGenWorker.Start();
                 // The started flag is raised only after Start returns, so a reader never sees it
                 // set for a thread that was never launched.
                 PlanetGenThreadStarted = true;

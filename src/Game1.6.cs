@@ -48,13 +48,13 @@ namespace SpacePirates
             {
                 MediaControl.ChangeMode(SongMode.GameStart);
                 GameGenThread = new ThreadStart(ThreadedGameGenerationAsync);
-                Game = new Thread(GameGenThread);
-                Game.Start();
+                GameGenWorker = new Thread(GameGenThread);
+                GameGenWorker.Start();
                 GameGenThreadStarted = true;
 
                 PlayerHUDThread = new ThreadStart(PlayerHUDInit);
-                HUD = new Thread(PlayerHUDThread);
-                HUD.Start();
+                PlayerHUDWorker = new Thread(PlayerHUDThread);
+                PlayerHUDWorker.Start();
                 PlayerHUDThreadStarted = true;
                 PlayerHUDThreadCompleted = false;
             }
@@ -488,15 +488,15 @@ namespace SpacePirates
                         // Generation runs on a worker thread. The completion block below polls its
                         // flags each frame instead of waiting.
                         SysGenThread = new ThreadStart(ThreadedSystemGenerationAsync);
-                        Sys = new Thread(SysGenThread);
+                        SysGenWorker = new Thread(SysGenThread);
                        
-                            Sys.Start();
+                            SysGenWorker.Start();
                             SysGenThreadStarted = true;
                        
                         // The camera tables hold two entries per camera setting (option 0), and
                         // CameraNumber picks between them. Example: setting 1 with camera 1 reads
                         // entry 2*1+1 = 3.
-                        Camera.LookAtOffset = CameraLootAtOffsets[2 * gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
+                        Camera.LookAtOffset = CameraLookAtOffsets[2 * gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
                         Camera.DesiredPositionOffset = CameraPositionOffsets[2 * gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
                         
 
@@ -557,7 +557,7 @@ namespace SpacePirates
                         LocalPlayer.Presence = GamerPresenceMode.ScenarioMode;
 
                         LocalPlayer.CameraChange = true;
-                        Camera.LookAtOffset = CameraLootAtOffsets[2 * gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
+                        Camera.LookAtOffset = CameraLookAtOffsets[2 * gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
                         Camera.DesiredPositionOffset = CameraPositionOffsets[2 * gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
                         PlayerHUD.PlayerUpdate(LocalPlayer, CurrentSolarSystem.Market);
                         // Autosave. Option 3 is 0 for off, or a slot number plus one: setting 2
@@ -937,7 +937,7 @@ namespace SpacePirates
                                 LocalPlayer.Shields = 10f;
                                 LocalPlayer.ShieldStatus = 0f;
                                 LocalPlayer.Damage = 0;
-                                Camera.LookAtOffset = CameraLootAtOffsets[0];
+                                Camera.LookAtOffset = CameraLookAtOffsets[0];
                                 Camera.DesiredPositionOffset = CameraPositionOffsets[2 * gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
                                 
                                 DeathTimer = DateTime.Now + new TimeSpan(0, 0, 6);
@@ -1984,7 +1984,7 @@ namespace SpacePirates
                                         // It uses the same two-per-setting index as above.
                                         if (LocalPlayer.CameraChange)
                                         {
-                                            Camera.LookAtOffset = CameraLootAtOffsets[2 * gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
+                                            Camera.LookAtOffset = CameraLookAtOffsets[2 * gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
                                             Camera.DesiredPositionOffset = CameraPositionOffsets[2 * gameOptions[0].currentSetting + LocalPlayer.CameraNumber];
                                             LocalPlayer.CameraChange = false;
                                         }

@@ -80,7 +80,7 @@ namespace SpacePirates
         // Cameras. Camera is static because other classes draw from its view (Game1.Camera).
         internal static ChaseCamera Camera;
         internal static ChaseCamera RadarC;
-        Vector3[] CameraLootAtOffsets;
+        Vector3[] CameraLookAtOffsets;
         Vector3[] CameraPositionOffsets;
 
         // Particle systems
@@ -151,9 +151,9 @@ namespace SpacePirates
         System.Threading.ThreadStart PlayerHUDThread;
         System.Threading.ThreadStart SysGenThread;
         System.Threading.ThreadStart PlanetGenThread;
-        System.Threading.Thread Game;
-        System.Threading.Thread HUD;
-        System.Threading.Thread Sys;
+        System.Threading.Thread GameGenWorker;
+        System.Threading.Thread PlayerHUDWorker;
+        System.Threading.Thread SysGenWorker;
         bool GameGenThreadStarted;
         volatile bool GameGenThreadCompleted;
         volatile bool PlayerHUDThreadStarted;

@@ -35,11 +35,11 @@ namespace SpacePirates
             MissionIcons = new Texture2D[9];
             // Only the first shield selection starts fully visible; the other three start
             // transparent.
-            ShieldSelectAlpha = new float[4];
-            ShieldSelectAlpha[0] = 1.0f;
-            ShieldSelectAlpha[1] = 0.0f;
-            ShieldSelectAlpha[2] = 0.0f;
-            ShieldSelectAlpha[3] = 0.0f;
+            PanelSelectAlpha = new float[4];
+            PanelSelectAlpha[0] = 1.0f;
+            PanelSelectAlpha[1] = 0.0f;
+            PanelSelectAlpha[2] = 0.0f;
+            PanelSelectAlpha[3] = 0.0f;
 
             DeployableIcons[0] = Content.Load<Texture2D>(@"HUDAssets\mining droid");
             DeployableIcons[1] = Content.Load<Texture2D>(@"HUDAssets\short range teleport");

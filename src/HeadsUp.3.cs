@@ -301,18 +301,18 @@ namespace SpacePirates
             {
                 if (i == NewPanelMode)
                 {
-                    ShieldSelectAlpha[i] += 0.1f;
-                    if (ShieldSelectAlpha[i] > 1)
+                    PanelSelectAlpha[i] += 0.1f;
+                    if (PanelSelectAlpha[i] > 1)
                     {
-                        ShieldSelectAlpha[i] = 1;
+                        PanelSelectAlpha[i] = 1;
                     }
                 }
                 else
                 {
-                    ShieldSelectAlpha[i] -= 0.1f;
-                    if (ShieldSelectAlpha[i] < 0)
+                    PanelSelectAlpha[i] -= 0.1f;
+                    if (PanelSelectAlpha[i] < 0)
                     {
-                        ShieldSelectAlpha[i] = 0;
+                        PanelSelectAlpha[i] = 0;
                     }
                 }
             }

@@ -447,14 +447,14 @@ namespace SpacePirates
                 if (i == 1 && NewMessages && !BlinkOn()) tint = Color.Yellow;
                 if (i == 3 && LocalPlayer.HyperSpaceAvailable) tint = Color.LimeGreen;
                 Vector2 centre = InfoIconPlotPosition[i] + new Vector2(InfoIcons[0].Width / 2, InfoIcons[0].Height / 2);
-                if (ShieldSelectAlpha[i] > 0)
+                if (PanelSelectAlpha[i] > 0)
                 {
-                    spriteBatch.Draw(IconHighlight, centre, null, Fade(Color.White, ShieldSelectAlpha[i]), HighlightRot,
+                    spriteBatch.Draw(IconHighlight, centre, null, Fade(Color.White, PanelSelectAlpha[i]), HighlightRot,
                                      new Vector2(IconHighlight.Width / 2, IconHighlight.Height / 2), 1.25f, SpriteEffects.None, 0);
-                    DrawFrame(new Rectangle((int)centre.X - 20, (int)centre.Y - 20, 40, 40), Fade(Color.Yellow, ShieldSelectAlpha[i]));
+                    DrawFrame(new Rectangle((int)centre.X - 20, (int)centre.Y - 20, 40, 40), Fade(Color.Yellow, PanelSelectAlpha[i]));
                 }
                 spriteBatch.Draw(InfoIcons[i], InfoIconPlotPosition[i], tint);
-                DrawPanelInfo(i, Fade(TextColour, ShieldSelectAlpha[i]));
+                DrawPanelInfo(i, Fade(TextColour, PanelSelectAlpha[i]));
             }
         }
 

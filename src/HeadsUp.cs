@@ -311,7 +311,7 @@ namespace SpacePirates {
               public List<SystemStub> Sector = new List<SystemStub>();         // List of systems that player currently knows about.
                                                                  // Largely redundant... but still used to index all player known systems for pathfinding maths read from PD.
 
-        float[] ShieldSelectAlpha;
+        float[] PanelSelectAlpha;
         Color CurrentReticleColour;
         Texture2D[] LogIcons;
 

@@ -9,7 +9,7 @@ namespace SpacePirates
     /// set the Seed and Type, build the permutation table from the seed, load their shaders and
     /// palette and then call Generate, which builds the surface texture and the sphere mesh.
     /// 
-    /// Planets orbit the star at the origin in the X/Z plane; OrbitalDistance, OrbitalVelocity
+    /// Planets orbit the star at the origin in the X/Z plane; OrbitalDistance, OrbitalPeriod
     /// and RotationRate are set by solarSystem.GeneratePlanet.
     /// </summary>
     public class Planet
@@ -60,7 +60,7 @@ namespace SpacePirates
         public float c_radius;
 
         public float OrbitalDistance;
-        public float OrbitalVelocity;
+        public float OrbitalPeriod;
         public float RotationRate;
         public string Name;
 
@@ -259,7 +259,7 @@ namespace SpacePirates
         /// </summary>
         public void Update(GameTime gameTime, float elapsed)
         {
-            double angle = Seed + (double)elapsed / (OrbitalVelocity * 100);
+            double angle = Seed + (double)elapsed / (OrbitalPeriod * 100);
             Position = new Vector3((float)Math.Cos(angle) * OrbitalDistance, 0, (float)Math.Sin(angle) * OrbitalDistance);
             Rotation = elapsed * RotationRate;
         }

@@ -221,7 +221,7 @@ namespace SpacePirates
             // Adding two radii keeps the planet's surface clear of the centre even at the smallest
             // base distance.
             newplanet.OrbitalDistance = baseDist + (newplanet.Radius*2);
-            newplanet.OrbitalVelocity = (oV / 10);
+            newplanet.OrbitalPeriod = (oV / 10);
 
             newplanet.RotationRate = rot;
 
@@ -372,7 +372,7 @@ namespace SpacePirates
             // Planets[3] must exist; with at least 4 planets per seeded system this index is valid
             // once every planet has been generated.
             Station.OrbitalDistance = Planets[3].Radius * 5.5f;
-            Station.OrbitalVelocity = Station.OrbitalDistance * 100;
+            Station.OrbitalPeriod = Station.OrbitalDistance * 100;
             Station.Model = 4;
 
 
@@ -389,7 +389,7 @@ namespace SpacePirates
                 float oV = baseDist/2;
 
                 newasteroid.OrbitalDistance = baseDist;
-                newasteroid.OrbitalVelocity = oV;
+                newasteroid.OrbitalPeriod = oV;
 
                 newasteroid.Initialize(1, new Vector3(0), new Vector2((0.5f - (float)PosGen.NextDouble()), (0.5f - (float)PosGen.NextDouble())));
                 Asteroids.Add(newasteroid);

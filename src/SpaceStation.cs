@@ -22,7 +22,7 @@ namespace SpacePirates
         /// <summary>
         /// The larger, the slower the station goes round its planet
         /// </summary>
-        public float OrbitalVelocity;
+        public float OrbitalPeriod;
 
         /// <summary>
         /// Position of the planet the station orbits, set before each Update
@@ -43,7 +43,7 @@ namespace SpacePirates
         /// </summary>
         public void Update(GameTime gameTime, float elapsed)
         {
-            float angle = elapsed / OrbitalVelocity;
+            float angle = elapsed / OrbitalPeriod;
             Position = ParentPosition + new Vector3((float)Math.Cos(angle) * OrbitalDistance, 0, (float)Math.Sin(angle) * OrbitalDistance);
             World = Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
         }

@@ -35,7 +35,7 @@ namespace SpacePirates
         public float Scale;
 
         public float OrbitalDistance;
-        public float OrbitalVelocity;
+        public float OrbitalPeriod;
 
         public Vector3 Position;
         public Matrix World;
@@ -66,7 +66,7 @@ namespace SpacePirates
         /// </summary>
         public void Update(GameTime gameTime, float elapsed)
         {
-            double angle = OrbitalDistance + (double)elapsed / (OrbitalVelocity * 100);
+            double angle = OrbitalDistance + (double)elapsed / (OrbitalPeriod * 100);
             Position = new Vector3((float)Math.Cos(angle) * OrbitalDistance, 0, (float)Math.Sin(angle) * OrbitalDistance);
             float seconds = elapsed / 1000;
             World = Matrix.CreateScale(Scale) * Matrix.CreateRotationX(Spin.X * seconds) * Matrix.CreateRotationY(Spin.Y * seconds) *

@@ -86,7 +86,7 @@ public class FlightTests
 
         // Back: the rear view of the external camera set.
         Assert.Equal(1, player.CameraNumber);
-        Assert.Equal(GameRun.Get<Vector3[]>(game, "CameraLootAtOffsets")[3], Game1.Camera.LookAtOffset);
+        Assert.Equal(GameRun.Get<Vector3[]>(game, "CameraLookAtOffsets")[3], Game1.Camera.LookAtOffset);
         Assert.False(player.ShowArrow);
         Assert.False(player.LongRangeScanner);
         Assert.Equal(50000f, Game1.PlayerHUD.PlayerScanner.RadarRange);

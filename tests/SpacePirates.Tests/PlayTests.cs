@@ -34,7 +34,7 @@ public class PlayTests
             if (!name.StartsWith("note-")) return false;
             localPlayer p = GameRun.Get<localPlayer>(game, "LocalPlayer");
             AudioControl music = GameRun.Get<AudioControl>(game, "MediaControl");
-            Vector3[] lookAt = GameRun.Get<Vector3[]>(game, "CameraLootAtOffsets");
+            Vector3[] lookAt = GameRun.Get<Vector3[]>(game, "CameraLookAtOffsets");
             List<Song> songs = GameRun.Get<List<Song>>(music, "GameSongLib");
             seen[name] = "paused=" + p.Paused + " confirm=" + p.WaitingForConfirmation + " menu=" + p.ReturnToMenu + " quit=" + p.QuitGame
                 + " mode=" + music.CurrentMode + " menusong=" + (MediaPlayer.Queue.ActiveSong == songs[0])

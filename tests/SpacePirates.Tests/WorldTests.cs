@@ -18,7 +18,7 @@ public class WorldTests
             p.Seed = i + 1;
             p.Radius = 5000 + 1000 * i;
             p.OrbitalDistance = 40000;          // all on one orbit: TieUpSystem must spread them
-            p.OrbitalVelocity = 3000 + 500 * i;
+            p.OrbitalPeriod = 3000 + 500 * i;
             sys.Planets.Add(p);
         }
         cargoCats[] market = new cargoCats[15];
