@@ -24,7 +24,7 @@ public class Game1Tests
         aiPlayer escort = Ship("AB3CDE9-0");
         game.Enemies = new List<aiPlayer> { trader, target, escort };
 
-        // The escort looks up its charge as Game1.8.cs does, by the first seven characters.
+        // The escort looks up its charge as Game1.UpdateEverythingElse.cs does, by the first seven characters.
         string charge = escort.Name.Substring(0, 7);
         Assert.Equal(1, game.EnemyNamed(charge));
         Assert.Equal(2, game.EnemyNamed("AB3CDE9-0"));
