@@ -22,6 +22,7 @@ public class FlightTests
             if (name == "menu" || name == "space") return false;
             localPlayer p = GameRun.Get<localPlayer>(game, "LocalPlayer");
             snaps[name] = new Snap { Thrust = p.thrustAmount, Speed = p.Velocity.Length(), Direction = p.Direction, Up = p.Up };
+            p.Shields = 10; // the system's ships may attack; a death would reset the camera
             return true;
         };
         return snaps;
