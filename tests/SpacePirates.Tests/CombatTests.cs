@@ -332,9 +332,10 @@ public class CombatTests
                         droidsLeft = lp.MiningDroidCount;
                         return mining = droids.Count == 1 && droids[0].Mining;
                     case "crate":
-                        // one crate every 20 seconds of the clock
+                        // one crate every 20 seconds of the clock, made at the asteroid (ships
+                        // destroyed elsewhere in the system spill their cargo, ore among it)
                         foreach (Crate c in floating)
-                            if (c.CargoType == 5 || c.CargoType == 7) ore = c;
+                            if ((c.CargoType == 5 || c.CargoType == 7) && Vector3.Distance(c.Position, near.Position) < 100) ore = c;
                         oreLeft = near.Ore + near.HeavyElems;
                         return ore != null;
                     case "grab":
